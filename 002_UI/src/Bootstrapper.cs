@@ -3,7 +3,6 @@ using Microsoft.WindowsCE.Forms;
 using OpenNETCF.IoC;
 using UI.Features.EnterItem;
 using UI.Features.Redemption.FoodBasket;
-using UI.Features.Redemption.Waiting;
 using UI.Features.SmartParts;
 using UI.Helpers;
 using UI.Infrastructure.IoC;

@@ -18,7 +18,7 @@ namespace SimpleFileDB
 			_path = path;
 		}
 
-		public void Open(bool createIfNotExists)
+		public void Open(bool createIfNotExists = true)
 		{
 			if (!File.Exists(_path) && !createIfNotExists)
 			{

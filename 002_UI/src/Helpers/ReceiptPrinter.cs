@@ -4,13 +4,11 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
 using OpenNETCF.IoC;
-using OpenNETCF.Win32;
 using RentaRa.WSPI;
 using UI.Model;
 using UI.Services;
 using UI.Features.Redemption;
 using UI.Features.Redemption.FoodBasket;
-using UI.Exceptions;
 using log4net;
 
 namespace UI.Helpers

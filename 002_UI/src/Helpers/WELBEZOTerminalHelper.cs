@@ -3,13 +3,11 @@ using System.Text;
 using SCReaderCE;
 using System.Windows.Forms;
 using UI.Infrastructure.GUI;
-using UI.Features.Messages;
 using System.Xml.XPath;
 using System.Threading;
 using OpenNETCF.IoC;
 using UI.Services;
 using UI.Infrastructure.IoC;
-using UI.Utils;
 using UI.Features.SmartParts;
 using UI.Features.TerminalHelper;
 

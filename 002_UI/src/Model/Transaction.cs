@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using SimpleFileDB;
 using UI.Helpers;
-using FoodBasket;
 
 namespace UI.Model
 {

@@ -9,6 +9,7 @@ using UI.Model;
 using OpenNETCF.IoC;
 using System.Collections;
 using log4net;
+using Previous = UI.Model.Previous;
 
 namespace UI.Services
 {

@@ -1,5 +1,4 @@
 using System;
-using UI.Repository;
 using OpenNETCF.IoC;
 using UI.Model;
 using log4net;

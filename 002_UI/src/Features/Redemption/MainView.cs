@@ -4,33 +4,21 @@ using OpenNETCF.IoC;
 using UI.Features.MessageBox;
 using UI.Features.POS;
 using UI.Features.SmartParts;
-using UI.Features.Utils;
 using UI.Infrastructure;
 using UI.Infrastructure.GUI;
 using UI.Infrastructure.IoC;
 using OpenNETCF.IoC.UI;
-using UI.Services.Receipt;
-using UI.Services.Card;
 using log4net;
-using UI.Infrastructure.Conf;
 using System.Security.Cryptography;
-using UI.Features.SmartCard;
 using UI.Services;
-using UI.Services.Settings;
-using UI.Services.Card.Exceptions;
-using UI.Services.SessionLog;
 using UI.Helpers;
-using UI.Services.Connectivity;
 using System.Threading;
-using UI.Tools.Helpers;
 using System.Collections.Generic;
-using FoodBasket;
+using UI.Features.Redemption.FoodBasket;
 using UI.Services.TerminalTime;
-using UI.Features.Administration;
 using SyncLib;
 using UI.Features.Settings;
 using UI.Services.ReceiptConfirmation;
-using UI.Services.SMBAdapter;
 
 namespace UI.Features.Redemption
 {
@@ -157,7 +145,7 @@ namespace UI.Features.Redemption
         /// The presenter. 
         /// </value>
         /// <SmartClassVersion>1.1</SmartClassVersion>
-        public AbstractPOSPresenter Presenter { get; set; }
+        public Presenter Presenter { get; set; }
         #region IPOSView
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace UI.Features.Redemption
         private VoidItemService voidItemService;
         private ReceiptConfirmationService confirmReceiptService;
         private ConfirmTransactionService confirmTransactionService;
-        private FoodBasket foodBasket;
+        private FoodBasket.FoodBasket foodBasket;
         private bool scanningItem = false;
         Int32 itemcount = 0;
 
@@ -61,7 +61,7 @@ namespace UI.Features.Redemption
 
                 // The basket is built from the transaction's items and the terminal surcharge once
                 // the base start has loaded the current transaction.
-                foodBasket = new FoodBasket(_currentTransaction.Items, _repository.CurrentTerminalSettings.Surcharge, true);
+                foodBasket = new FoodBasket.FoodBasket(_currentTransaction.Items, _repository.CurrentTerminalSettings.Surcharge, true);
 
                 //Imprime Beginning Balance
                 if (_userSettings.PreferencesSettings.PrintBeginningBalance)

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Linq;
 using CustomControls;
-using DataObject;
 using OpenNETCF.IoC;
 using UI.Events;
 using UI.Features.MessageBox;
@@ -13,7 +12,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using FoodBasket;
+using UI.Features.Redemption.FoodBasket;
 
 namespace UI.Features.Redemption
 {
@@ -64,7 +63,7 @@ namespace UI.Features.Redemption
         /// Assigned by SetPresenter. Every key handler except OnF1_Cnl dereferences it, and so does
         /// a confirmed cancel dialog.
         /// </summary>
-        private AbstractPOSPresenter Presenter { get; set; }
+        private Presenter Presenter { get; set; }
 
         ConfirmTransactionService confirmService;
         [InjectionConstructor]
@@ -84,7 +83,7 @@ namespace UI.Features.Redemption
             
         }
 
-        public void SetPresenter(AbstractPOSPresenter presenter)
+        public void SetPresenter(Presenter presenter)
         {
             this.Presenter = presenter;
         }

@@ -41,7 +41,7 @@ namespace UI.Infrastructure.GUI
         /// keysからナビゲーションキーをセットする。
         /// </summary>
         /// <param name="keys"></param>
-        protected void SetNatigationKeys(IEnumerable<NavigationKey> keys)
+        protected void SetNatigationKeys(params NavigationKey[] keys)
         {
             // 設定済み
             for (int i = this.panel1.Controls.Count - 1; 1 < i; i--)

@@ -1,4 +1,3 @@
-using OpenNETCF.WindowsCE.Forms;
 using System.Windows.Forms;
 using System;
 using CustomControls;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using UI.Services.Receipt;
 
 namespace UI.Services.ReceiptConfirmation
 {

@@ -3,9 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using OpenNETCF.IoC;
 using UI.Model;
-using UI.Services.Receipt;
-using UI.Services.Employee;
-using UI.Presenters;
 using log4net;
 
 namespace UI.Services.ScanItem

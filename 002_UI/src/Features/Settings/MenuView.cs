@@ -1,0 +1,38 @@
+using System.Drawing;
+using System.Windows.Forms;
+using UI.Infrastructure.GUI;
+
+namespace UI.Features.Settings
+{
+    /// <summary>
+    /// The settings menu: 1 opens the preferences, 2 the smart-card slot.
+    /// </summary>
+    public class MenuView : NavigableViewBase
+    {
+        public MenuView()
+        {
+            Label titleLabel = new Label { Text = "Settings", Location = new Point(0, 45), Size = new Size(240, 25), TextAlign = ContentAlignment.MiddleCenter };
+            titleLabel.Font = new Font(titleLabel.Font, FontStyle.Bold);
+            Label menuLabel = new Label { Text = "1  Preferences\n2  Smart Card", Location = new Point(20, 80), Size = new Size(200, 60) };
+            Controls.Add(titleLabel);
+            Controls.Add(menuLabel);
+            SetNatigationKeys(NavigationKey.EscBack);
+        }
+
+        public void OnESC_Back()
+        {
+            CloseView();
+        }
+
+        protected override bool OnKeyPressed(KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.D1)
+                Stack.Push<PreferencesView>();
+            else if (e.KeyCode == Keys.D2)
+                Stack.Push<SmartCardSettingsView>();
+            else
+                return false;
+            return true;
+        }
+    }
+}
