@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using OpenNETCF.IoC;
+using UI;
+using UI.Features;
+using UI.Features.MessageBox;
+using UI.Helpers;
+using UI.Infrastructure.GUI;
+using UI.Infrastructure.IoC;
+using UI.Model;
+using UI.Services;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The program as Main joins it, on a terminal data folder (\FileBox\MWICData) made anew for
+    /// each test, with keys sent to the main window.
+    /// </summary>
+    public class ProgramTests : IDisposable
+    {
+        private FormContainer container;
+
+        private FormStack Start(TerminalSettings settings, bool upgraded)
+        {
+            if (Directory.Exists(FileSystemHelper.DataPath))
+                Directory.Delete(FileSystemHelper.DataPath, true);
+            Directory.CreateDirectory(FileSystemHelper.RepositoryPath);
+            UserSettingsService userSettings = new UserSettingsService();
+            userSettings.ControlSettings.Upgraded = upgraded;
+            userSettings.ControlSettings.Save();
+            if (settings != null)
+                new RepositoryService(userSettings).SetTerminalSettings(settings);
+
+            container = Program.Start();
+            container.Show();
+            Application.DoEvents();
+            return RootWorkItem.Items.Get<FormStack>(ItemNames.ViewStack);
+        }
+
+        private void Press(Keys key)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(container, new object[] { new KeyEventArgs(key) });
+            Application.DoEvents();
+        }
+
+        private static string[] Texts(Control control)
+        {
+            return new[] { control.Text }.Concat(control.Controls.Cast<Control>().SelectMany(Texts)).ToArray();
+        }
+
+        private static Form[] Notifications()
+        {
+            return Application.OpenForms.OfType<NotificationView>().ToArray();
+        }
+
+        public void Dispose()
+        {
+            foreach (Form notification in Notifications())
+                notification.Close();
+            container.Dispose();
+        }
+
+        [Fact]
+        public void MainMenuShowsWithHeaderModeBannerAndTiles()
+        {
+            FormStack stack = Start(new TerminalSettings { TerminalId = "12", Mode = "Training", LastSynchronizationTime = DateTime.Now }, false);
+
+            MainMenuView menu = Assert.IsType<MainMenuView>(stack.Current);
+            Assert.True(menu.Visible);
+            Control header = (Control)RootWorkItem.SmartParts.Get(ViewNames.AppHeader);
+            Control banner = (Control)RootWorkItem.SmartParts.Get(ViewNames.TerminalMode);
+            Assert.Same(menu, header.Parent.Parent);
+            Assert.Same(menu, banner.Parent.Parent);
+            Assert.True(header.Visible && banner.Visible);
+            Assert.Contains("mWIC", Texts(header)[1]);
+            Assert.Equal("Training Mode", Texts(banner)[1]);
+            foreach (string tile in new[] { "pictureBox1", "pictureBox2", "pictureBox3", "pictureBox4" })
+                Assert.NotNull(((PictureBox)menu.Controls[tile]).Image);
+            foreach (string key in new[] { "ESC_Close", "F1_Settings" })
+                Assert.True(menu.Controls.Find(key, true).Single().Visible);
+        }
+
+        [Fact]
+        public void EscapeAsksBeforeExitingNoStaysYesCloses()
+        {
+            FormStack stack = Start(null, false);
+
+            Press(Keys.Escape);
+            Assert.IsType<MessageBoxView>(stack.Current);
+            Assert.Contains("Are you sure you want to exit?", Texts(stack.Current));
+            Press(Keys.F2);
+            Assert.IsType<MainMenuView>(stack.Current);
+            Assert.False(container.IsDisposed);
+
+            Press(Keys.Escape);
+            Press(Keys.F1);
+            Assert.True(container.IsDisposed);
+        }
+
+        [Fact]
+        public void RedemptionBalanceAndReportsWaitForSynchronization()
+        {
+            FormStack stack = Start(null, false);
+            foreach (Keys key in new[] { Keys.D1, Keys.D2, Keys.D4 })
+            {
+                Press(key);
+                Assert.IsType<MainMenuView>(stack.Current);
+                Assert.Contains("Synchronization required", Texts(Notifications().Single()));
+                Notifications().Single().Close();
+            }
+
+            container.Dispose();
+            stack = Start(new TerminalSettings { TerminalId = "12", LastSynchronizationTime = DateTime.Now }, true);
+            Press(Keys.D1);
+            Assert.IsType<MainMenuView>(stack.Current);
+            Assert.Contains("Synchronization required", Texts(Notifications().Single()));
+        }
+
+        [Fact]
+        public void F1OpensTheSettingsMenu()
+        {
+            FormStack stack = Start(null, false);
+
+            Press(Keys.F1);
+            Assert.IsType<UI.Features.Settings.MenuView>(stack.Current);
+            Press(Keys.Escape);
+            Assert.IsType<MainMenuView>(stack.Current);
+        }
+    }
+}
