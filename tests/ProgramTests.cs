@@ -66,9 +66,21 @@ namespace Tests
         }
 
         [Fact]
-        public void MainMenuShowsWithHeaderModeBannerAndTiles()
+        public void MainMenuShowsWithHeaderModeBannerTilesAndStaleSyncWarningOnce()
         {
-            FormStack stack = Start(new TerminalSettings { TerminalId = "12", Mode = "Training", LastSynchronizationTime = DateTime.Now }, false);
+            int alerts = 0;
+            Timer alertCloser = new Timer { Interval = 100 };
+            alertCloser.Tick += delegate
+            {
+                foreach (Form alert in Application.OpenForms.Cast<Form>().Where(f => f.Text == "MobiWIC Alert").ToArray())
+                {
+                    alerts++;
+                    alert.Close();
+                }
+            };
+            alertCloser.Start();
+            FormStack stack = Start(new TerminalSettings { TerminalId = "12", Mode = "Training", LastSynchronizationTime = DateTime.Now.AddHours(-25) }, false);
+            Assert.Equal(1, alerts);
 
             MainMenuView menu = Assert.IsType<MainMenuView>(stack.Current);
             Assert.True(menu.Visible);
@@ -83,6 +95,13 @@ namespace Tests
                 Assert.NotNull(((PictureBox)menu.Controls[tile]).Image);
             foreach (string key in new[] { "ESC_Close", "F1_Settings" })
                 Assert.True(menu.Controls.Find(key, true).Single().Visible);
+
+            Press(Keys.F1);
+            Press(Keys.Escape);
+            Assert.Same(menu, stack.Current);
+            Assert.Same(menu, header.Parent.Parent);
+            Assert.Equal(1, alerts);
+            alertCloser.Dispose();
         }
 
         [Fact]
@@ -128,6 +147,9 @@ namespace Tests
 
             Press(Keys.F1);
             Assert.IsType<UI.Features.Settings.MenuView>(stack.Current);
+            Control header = (Control)RootWorkItem.SmartParts.Get(ViewNames.AppHeader);
+            Assert.Same(stack.Current, header.Parent.Parent);
+            Assert.True(header.Visible);
             Press(Keys.Escape);
             Assert.IsType<MainMenuView>(stack.Current);
         }

@@ -60,6 +60,11 @@ namespace UI.Features.MessageBox
             view.timer.Start();
         }
 
+        protected override bool ShowWithoutActivation
+        {
+            get { return true; }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
