@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using OpenNETCFbyWELBEZO.IO.Serial;
-using OpenNETCFbyWELBEZO.IO.Ports;
 using OpenNETCFbyWELBEZO.Win32;
 using System.Windows.Forms;
 

@@ -125,7 +125,7 @@ namespace RENVIMEX
             // call is then skipped.
             if (false == m_IsPowerOn)
             {
-				ExtPincPad.Core.ExtPinPadPowerOn();
+				Core.ExtPinPadPowerOn();
                 m_IsPowerOn = true;
                 return true;
             }
@@ -153,7 +153,7 @@ namespace RENVIMEX
                 Close();
             }
 
-			ExtPincPad.Core.ExtPinPadPowerOff();
+			Core.ExtPinPadPowerOff();
             m_IsPowerOn = false;
 
             return true;
@@ -161,7 +161,7 @@ namespace RENVIMEX
 
         public bool IsPowerStatus()
         {
-			return ExtPincPad.Core.ExtPinPadPowerStatus();
+			return Core.ExtPinPadPowerStatus();
         }
 
         // Sync Reader Send

@@ -2,7 +2,6 @@ namespace RENVIMEX
 {
     using System;
     using System.Runtime.CompilerServices;
-    using Microsoft.WindowsCE.Forms;
     using OpenNETCFbyWELBEZO.IO.Serial;
     using System.Windows.Forms;
 
