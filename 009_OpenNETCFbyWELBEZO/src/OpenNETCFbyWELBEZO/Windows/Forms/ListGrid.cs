@@ -337,7 +337,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                             cm(this, cellItemEventHandler);
                         }
                     }
-                    else if (rowItem.CellItems.Contains(i + 1))
+                    else if (rowItem.CellItems.Contains(i))
                     {
                         // First we need to check if there is an image in the image list
                         if (cellItem.ImageIndex > -1 && this.imageList != null)
