@@ -24,5 +24,8 @@ namespace WICReaderCE
         EFCLIENTIMMUN = 0x1206,
         EFWICKEYS = 0x120A,     
         EFWICTRANSCTR = 0x1209,
+        // The names the reader and the service use for these files.
+        MFDF_WIC = MF, CommonData = MF, EF_PAN = EFCARD, EF_CSN = EFCARD, EF_PREISSUING_DATA = EFISSUER,
+        EF_CARD_SC = EFCARDSC, EF_WICADMIN = EFWICADMIN, FPDF = EFWICFP, EF_CTC = EFWICTRANSCTR,
     }
 }

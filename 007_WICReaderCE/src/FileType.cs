@@ -7,6 +7,7 @@ namespace WICReaderCE
     internal enum FileType
     {
         Master,
+        MasterFile = Master,
         Dedicated,
         Elementary,
         Transparent,

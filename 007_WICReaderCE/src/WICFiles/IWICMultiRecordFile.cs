@@ -1,4 +1,5 @@
 using WICReaderCE.Controllers;
+using WICFileRecord = WICReaderCE.Record;
 
 namespace WICReaderCE.WICFiles
 {

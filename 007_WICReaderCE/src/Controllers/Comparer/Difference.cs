@@ -1,0 +1,9 @@
+namespace WICReaderCE.Controllers.Comparer
+{
+    /// <summary>
+    /// A field whose value differs between two compared objects (IWICDataComparer).
+    /// </summary>
+    internal class Difference
+    {
+    }
+}
