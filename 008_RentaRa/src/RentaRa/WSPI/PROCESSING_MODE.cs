@@ -6,6 +6,7 @@ namespace RentaRa.WSPI
     public enum PROCESSING_MODE : byte
     {
         REDEMPTION = 0x00,
+        NORMAL = REDEMPTION,
         TRAINING = 0x01,
         CERTIFICATION = 0x02,
     }

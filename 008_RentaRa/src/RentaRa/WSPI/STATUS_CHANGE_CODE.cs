@@ -21,6 +21,8 @@ namespace RentaRa.WSPI
         PIN_PRESENTATION_FAILURE = 0x12,
         CARD_HOTCARDED_BY_GROCER = 0x13,
         CARD_ALREADY_HOTCARDED = 0x14,
+        PSAMERROR_CONEX_RECHAZADA = 0x15,
+        INTERNAL_ERROR = 0x16,
         UNKNOWN = 0xFF
     }
 }

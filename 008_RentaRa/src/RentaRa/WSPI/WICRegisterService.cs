@@ -93,6 +93,8 @@ namespace RentaRa.WSPI
 				// Cached here because WriteDisplay and WaitForCashier use these fields, so they
 				// must be set before the first prompt.
 				cardTerminal = wspiService.CardTerminal;
+				if (cardTerminal.Monitor != null)
+					cardTerminal.Monitor.CardRemoved += Monitor_CardRemoved;
 				
 				terminalHelper = wspiService.TerminalHelper;
 

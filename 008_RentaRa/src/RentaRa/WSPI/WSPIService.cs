@@ -9,8 +9,6 @@ using SCReaderCE;
 using WICReaderCE.APDU;
 using WICReaderCE;
 using WICReaderCE.WICFiles;
-using WICReaderCE.WICFiles.HighSecurity;
-using WICReaderCE.WICFiles.LowSecurity;
 using System.Collections;
 
 namespace RentaRa.WSPI
@@ -1252,12 +1250,10 @@ namespace RentaRa.WSPI
 
             // The low nibble of byte 0 is compared with the number of set bits in byte 1. When
             // they are equal, the PIN counts as already locked. Example: byte 0 = 0x23 gives 3,
-            // and byte 1 = 0x07 has three set bits, so this returns true. Because an int shifts
-            // left and then right arithmetically, the high nibble of byte 0 is not actually
-            // cleared here.
-            if ((applData[0] << 4) >> 4 == onesCounter)
+            // and byte 1 = 0x07 has three set bits, so this returns true.
+            if ((applData[0] & 0x0F) == onesCounter)
             {
-                log.Debug(string.Format("PINAlreadyLocked: PIN locked - {0} / {1}", ((applData[0] << 4) >> 4), onesCounter));
+                log.Debug(string.Format("PINAlreadyLocked: PIN locked - {0} / {1}", (applData[0] & 0x0F), onesCounter));
                 log.Debug("true");
                 return true;
             }
@@ -1316,7 +1312,7 @@ namespace RentaRa.WSPI
             catch (WICVerifySecretCodeException ex)
             {
                 // Any other VerifyResult falls through and is reported as OK.
-                if (ex.VerifyResult == VerifySecretCodeResult.SecretCodeError)
+                if (ex.VerifyResult == VerifySecretCodeResult.INVALID)
                 {                    
                     // 0x63C0 means zero retries remain, so the result is treated as a lock and the
                     // counter is not incremented.
@@ -1328,7 +1324,7 @@ namespace RentaRa.WSPI
                     Session.Instance.IncrementPINRetryCounter();
                     return WSPI_RETURN_CODE.WSPI_INVALID_PIN;
                 }
-                else if (ex.VerifyResult == VerifySecretCodeResult.SecretCodeBlocked)
+                else if (ex.VerifyResult == VerifySecretCodeResult.LOCKED)
                 {
                     return WSPI_RETURN_CODE.WSPI_PIN_LOCKED;
                 }

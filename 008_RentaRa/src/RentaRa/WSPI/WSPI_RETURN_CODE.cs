@@ -51,5 +51,12 @@ namespace RentaRa.WSPI
         WSPI_SCODE_FAILURE = 36889UL,
         WSPI_ZERO_BENEFITS = 36890UL,
         WSPI_NO_BENEFITS = 36891UL,
+        /// <summary>
+        /// The names the program uses: the first three are success, the others it tests for.
+        /// </summary>
+        CORRECTLY_EXECUTED = WSPI_OK, APPROVED = WSPI_OK, ENTIRE_UTILIZATION_DEBITED = WSPI_OK,
+        PARTIAL_UTILIZATION_DEBITED = 36892UL, MANUAL_INTERVENTION_REQUIRED = 36893UL,
+        TWO_FAILURES_REQUIRE_EBT_VOUCHER = 36894UL, BAD_BIN = 36895UL, BIN_NOT_FOUND = 36896UL,
+        CARDREADER_FAILURE = 36897UL, WIC_CARD_ERROR = 36898UL,
     }
 }
