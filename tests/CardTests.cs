@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using RentaRa.WSPI;
@@ -142,6 +143,16 @@ namespace Tests
             return signature;
         }
 
+        /// <summary>
+        /// The card reader library on its own, with the built-in test keys.
+        /// </summary>
+        private static WicReader OpenReader()
+        {
+            WicReader reader = new WicReader(CardTerminals.Instance.GetTerminal("ICC Terminal #: 0").Connect());
+            reader.OpenSession();
+            return reader;
+        }
+
         private static XElement CardElement(string file, string element, string attribute, string value)
         {
             return XDocument.Load(file).Root.Elements(element).First(e => (string)e.Attribute(attribute) == value);
@@ -278,7 +289,7 @@ namespace Tests
         {
             Insert();
             byte[] signature = Debit(new WICItemStructure("05", "100", 2m), new WICItemStructure("02", "101", 1m), new WICItemStructure("05", "100", 0.5m));
-            byte[] crc = BitConverter.GetBytes(System.IO.Hashing.Crc32.HashToUInt32(System.Text.Encoding.ASCII.GetBytes("02101001000510000250")));
+            byte[] crc = BitConverter.GetBytes(System.IO.Hashing.Crc32.HashToUInt32(Encoding.ASCII.GetBytes("02101001000510000250")));
             Array.Reverse(crc);
             Assert.Equal(Hex(crc) + "00000001", Hex(signature.Take(8)));
             Assert.Equal("00000001", Hex(CardData(CardFile, "1209", 0)));
@@ -309,8 +320,7 @@ namespace Tests
         public void DatesAreDayOffsetsFromTheReferenceDate()
         {
             Insert();
-            WicReader reader = new WicReader(CardTerminals.Instance.GetTerminal("ICC Terminal #: 0").Connect());
-            reader.OpenSession();
+            WicReader reader = OpenReader();
             FoodPackages packages = new FoodPackages(reader);
             packages.Read();
             Assert.Equal(new DateTime(2020, 1, 1), reader.ReferenceDate);
@@ -319,6 +329,17 @@ namespace Tests
             packages.ElementAt(2).FirstRedeemDate = new DateTime(2019, 12, 31);
             packages.ElementAt(2).Update();
             Assert.Equal("FFFF", Hex(CardData(CardFile, "1207", 3).Take(2)));
+        }
+
+        [Fact]
+        public void ALockedPinIsResetWithTheUnblockCode()
+        {
+            Insert("pin-locked.xml");
+            WicReader reader = OpenReader();
+            Assert.Equal(VerifySecretCodeResult.LOCKED, Assert.Throws<WICVerifySecretCodeException>(() => reader.VerifyUserPin(Encoding.ASCII.GetBytes("1234"))).VerifyResult);
+            reader.ResetUserSecretCode(Encoding.ASCII.GetBytes("4321"));
+            reader.VerifyUserPin(Encoding.ASCII.GetBytes("4321"));
+            Assert.Equal("3", (string)CardElement(CardFile, "Code", "Number", "0").Attribute("Left"));
         }
 
         [Fact]

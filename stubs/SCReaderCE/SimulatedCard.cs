@@ -6,6 +6,7 @@
 //   00 B0 off Le / 00 D6 off Lc data   READ / UPDATE BINARY of the selected EF
 //   00 B2 n 04 Le / 00 DC n 04 Lc data READ / UPDATE RECORD n of the selected EF
 //   00 20 00 n 08 code   VERIFY secret code n: 9000; wrong 63Cx (x tries left); blocked 6983
+//   00 2C 00 n Lc unblock-code new-code   RESET RETRY COUNTER of code n (its Unblock attribute)
 //   00 88 0A k 08 data   INTERNAL AUTHENTICATE with key k: bytes 4-7 of 3DES(key, data)
 //   00 CA P1 P2 Le       GET DATA of the data object with tag P1P2
 // A file's Read / Update attribute names the secret code that must be verified first ("-":
@@ -103,6 +104,18 @@ namespace SCReaderCE
                         verified.Add(c.P2);
                     else
                         status = 0x63C0u | (uint)(left - 1);
+                    return none;
+                case 0x2C:
+                    XElement locked = Find("Code", "Number", c.P2.ToString());
+                    byte[] unblock = locked == null ? new byte[0] : SimulatedSam.Hex((string)locked.Attribute("Unblock") ?? "");
+                    if (unblock.Length == 0 || !c.Data.Take(unblock.Length).SequenceEqual(unblock))
+                    {
+                        status = 0x6982;
+                        return none;
+                    }
+                    locked.Value = Hex(c.Data.Skip(unblock.Length).ToArray());
+                    locked.SetAttributeValue("Left", (int)locked.Attribute("Tries"));
+                    doc.Save(path);
                     return none;
                 case 0x88:
                     XElement key = Find("Key", "Ref", c.P2.ToString());
