@@ -20,6 +20,7 @@ namespace Tests
     /// The program as Main joins it, on a terminal data folder (\FileBox\MWICData) made anew for
     /// each test, with keys sent to the main window.
     /// </summary>
+    [Collection("Terminal data folder")]
     public class ProgramTests : IDisposable
     {
         private FormContainer container;
@@ -152,6 +153,32 @@ namespace Tests
             Assert.True(header.Visible);
             Press(Keys.Escape);
             Assert.IsType<MainMenuView>(stack.Current);
+        }
+
+        [Fact]
+        public void Key3SynchronizesWithTheBackOfficeAndTheSaleJobsNoLongerWait()
+        {
+            using (BackOfficeUnderTest backOffice = new BackOfficeUnderTest())
+            {
+                FormStack stack = Start(null, true);
+                RootWorkItem.Services.Get<UserSettingsService>().SynchronizationSettings.ServiceUrl = backOffice.Url;
+
+                Press(Keys.D3);
+                ViewBase view = Assert.IsType<UI.Features.Synchronization.View>(stack.Current);
+                for (int i = 0; i < 600 && !Texts(view).Any(t => t.StartsWith("Synchronization ")); i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    Application.DoEvents();
+                }
+                Assert.Contains("Synchronization completed", Texts(view));
+                Assert.Contains("transaction(s)", File.ReadAllText(backOffice.Received));
+
+                Press(Keys.Escape);
+                Assert.IsType<MainMenuView>(stack.Current);
+                Press(Keys.D1);
+                Assert.IsType<CashierLogin>(stack.Current);
+                Assert.Empty(Notifications());
+            }
         }
     }
 }

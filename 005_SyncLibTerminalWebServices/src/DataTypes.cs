@@ -80,11 +80,28 @@ namespace SyncLib.TerminalWebServices {
         public string MerchantID { get; set; }
 
         public string Name { get; set; }
+
+        // The authority's settings in the card service (wspi.xml).
+        public string IRN { get; set; }
+
+        public int TrainingCardPosition { get; set; }
+
+        public int TrainingCardValue { get; set; }
+
+        public int SAMSlot { get; set; }
+
+        public int SAMVersion { get; set; }
+
+        public int MinorVersion { get; set; }
+
+        public int MajorVersion { get; set; }
     }
 
     /// <summary>
-    /// One page of a list file (APL, HCL or BEN) as it is stored on the terminal: the bytes of
-    /// the page, the page count and the file's name, which the terminal keeps as its version.
+    /// One page of a list file (APL, HCL or BEN): the bytes of the page (MaxArraySize at most),
+    /// the page count and the file's name, which the terminal keeps as its version. The APL and
+    /// BEN files are XML arrays of the terminal's records; the HCL file is the hot-card list the
+    /// card service reads.
     /// </summary>
     [XmlType(Namespace="http://schemas.datacontract.org/2004/07/TerminalSyncServices.Response")]
     public partial class ListFile {

@@ -15,8 +15,8 @@ namespace UI.Features
     private RepositoryService repository;
     private UserSettingsService userSettings;
     /// <summary>
-    /// Read once in the constructor. It stays null when there are no terminal settings or no sync
-    /// has happened yet, and then no stale-sync warning is shown.
+    /// Read from the stored settings at each activation. It is null when there are no terminal
+    /// settings or no sync has happened yet, and then no stale-sync warning is shown.
     /// </summary>
     private Nullable<DateTime> _lastSyncdate = null;
     /// <summary>
@@ -81,6 +81,7 @@ namespace UI.Features
 
       if (!_syncnoti)
       {
+        _lastSyncdate = repository.CurrentTerminalSettings == null ? null : repository.CurrentTerminalSettings.LastSynchronizationTime;
         if (_lastSyncdate.HasValue)
         {
           TimeSpan span = WindowsCE.DateTime.Now.Subtract(repository.CurrentTerminalSettings.LastSynchronizationTime.Value);

@@ -840,9 +840,10 @@ namespace UI.Services
 
             if (Directory.Exists(currentRepository) && Directory.Exists(temporaryRepository))
             {
-                // The main timestamp is copied into the temporary set before the main folder is
-                // deleted. Reversing these steps would lose it.
-                TemporaryRepository.SaveOrUpdateTerminalTimeStamp(GetTerminalTimeStamp());
+                // The main timestamp, if any, is copied into the temporary set before the main
+                // folder is deleted. Reversing these steps would lose it.
+                if (GetTerminalTimeStamp() != null)
+                    TemporaryRepository.SaveOrUpdateTerminalTimeStamp(GetTerminalTimeStamp());
                 Directory.Delete(currentRepository, true);
             }
 

@@ -117,7 +117,13 @@ namespace UI.Services
         public SynchronizationSettings()
         {
             TrxKeepDays = 30;
+            ServiceUrl = "http://127.0.0.1:8085/TerminalSyncService.asmx";
         }
+
+        /// <summary>
+        /// The back office's synchronization web service.
+        /// </summary>
+        public string ServiceUrl { get; set; }
 
         /// <summary>
         /// How many days uploaded transaction files are kept.
