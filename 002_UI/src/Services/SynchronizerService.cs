@@ -89,17 +89,29 @@ namespace UI.Services
                     string bin = authority.BIN;
                     decimal number = decimal.Parse(bin);
                     progress(string.Format("Product list of {0}", bin));
-                    ListFile apl = Download(n => Checked(service.GetAPL(new APLRequest { TerminalData = terminal, APLData = new APLData { BIN = number, BINSpecified = true, MaxArraySize = MaxArraySize, MaxArraySizeSpecified = true, PageNumber = n, PageNumberSpecified = true } })).APLFile);
+                    ListFile apl = Download(n => Checked(service.GetAPL(new APLRequest
+                    {
+                        TerminalData = terminal,
+                        APLData = new APLData { BIN = number, BINSpecified = true, MaxArraySize = MaxArraySize, MaxArraySizeSpecified = true, PageNumber = n, PageNumberSpecified = true }
+                    })).APLFile);
                     Store<APLRecord>(apl, FileSystemHelper.GetAPLFileName(bin, true));
                     progress(string.Format("Benefits of {0}", bin));
-                    ListFile ben = Download(n => Checked(service.GetBEN(new BENRequest { TerminalData = terminal, BENData = new BENData { BIN = number, BINSpecified = true, MaxArraySize = MaxArraySize, MaxArraySizeSpecified = true, PageNumber = n, PageNumberSpecified = true } })).BENFile);
+                    ListFile ben = Download(n => Checked(service.GetBEN(new BENRequest
+                    {
+                        TerminalData = terminal,
+                        BENData = new BENData { BIN = number, BINSpecified = true, MaxArraySize = MaxArraySize, MaxArraySizeSpecified = true, PageNumber = n, PageNumberSpecified = true }
+                    })).BENFile);
                     // Without a benefit list from the back office, the terminal makes it from the APL.
                     if (ben != null)
                         Store<BENRecord>(ben, FileSystemHelper.GetBENFileName(bin, true));
                     else
                         temp.IndexAPLFile(bin);
                     progress(string.Format("Hot cards of {0}", bin));
-                    ListFile hcl = Download(n => Checked(service.GetHCL(new HCLRequest { TerminalData = terminal, HCLData = new HCLData { BIN = number, BINSpecified = true, MaxArraySize = MaxArraySize, MaxArraySizeSpecified = true, PageNumber = n, PageNumberSpecified = true } })).HCLFile);
+                    ListFile hcl = Download(n => Checked(service.GetHCL(new HCLRequest
+                    {
+                        TerminalData = terminal,
+                        HCLData = new HCLData { BIN = number, BINSpecified = true, MaxArraySize = MaxArraySize, MaxArraySizeSpecified = true, PageNumber = n, PageNumberSpecified = true }
+                    })).HCLFile);
                     // The card service's hot-card list of the BIN (wspi.xml's HotCardList RootPath).
                     if (hcl != null)
                         File.WriteAllBytes(Path.Combine(FileSystemHelper.TempRepositoryPath, bin + ".xml"), hcl.Content);
