@@ -1,11 +1,13 @@
 using System.Drawing;
 using System.Windows.Forms;
+using OpenNETCF.IoC;
 using UI.Infrastructure.GUI;
+using UI.Services.TerminalTime;
 
 namespace UI.Features.Settings
 {
     /// <summary>
-    /// The settings menu: 1 opens the preferences, 2 the smart-card slot.
+    /// The settings menu: 1 opens the preferences, 2 the smart-card slot, F2 sets the date and time.
     /// </summary>
     public class MenuView : NavigableViewBase
     {
@@ -16,12 +18,19 @@ namespace UI.Features.Settings
             Label menuLabel = new Label { Text = "1  Preferences\n2  Smart Card", Location = new Point(20, 80), Size = new Size(200, 60) };
             Controls.Add(titleLabel);
             Controls.Add(menuLabel);
-            SetNatigationKeys(NavigationKey.EscBack);
+            SetNatigationKeys(NavigationKey.EscBack, NavigationKey.F2SetDate);
         }
 
         public void OnESC_Back()
         {
             CloseView();
+        }
+
+        public void OnF2_SetDate()
+        {
+            RootWorkItem.Services.Get<TerminalDateTimeService>().ChangeDate();
+            // The keys come back to this screen once the date form has closed.
+            Focus();
         }
 
         protected override bool OnKeyPressed(KeyEventArgs e)
