@@ -29,7 +29,8 @@ namespace UI.Features.MessageBox
             Controls.Add(messageLabel);
             Controls.Add(titleLabel);
             timer.Interval = RootWorkItem.Services.Get<UserSettingsService>().PreferencesSettings.NotificationTime;
-            timer.Tick += delegate { Close(); };
+            // Closing leaves the keys nowhere until the main window takes them back.
+            timer.Tick += delegate { Form owner = Owner; Close(); if (owner != null) owner.Focus(); };
         }
 
         public static void ShowInfo(string title, string message)

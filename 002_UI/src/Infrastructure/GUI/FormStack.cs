@@ -52,6 +52,9 @@ namespace UI.Infrastructure.GUI
             Workspace.Close(top);
             if (Current != null)
                 Workspace.Show(Current);
+            // The keys must not stay with a control of the screen taken away.
+            if (Current != null && !Current.ContainsFocus)
+                Current.Focus();
         }
     }
 }
