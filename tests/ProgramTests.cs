@@ -20,11 +20,12 @@ namespace Tests
     /// The program as Main joins it, on a terminal data folder (\FileBox\MWICData) made anew for
     /// each test, with keys sent to the main window.
     /// </summary>
+    [Collection("Program")]
     public class ProgramTests : IDisposable
     {
         private FormContainer container;
 
-        private FormStack Start(TerminalSettings settings, bool upgraded)
+        internal FormStack Start(TerminalSettings settings, bool upgraded)
         {
             if (Directory.Exists(FileSystemHelper.DataPath))
                 Directory.Delete(FileSystemHelper.DataPath, true);
@@ -41,19 +42,19 @@ namespace Tests
             return RootWorkItem.Items.Get<FormStack>(ItemNames.ViewStack);
         }
 
-        private void Press(Keys key)
+        internal void Press(Keys key, Form form = null)
         {
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(container, new object[] { new KeyEventArgs(key) });
+                .Invoke(form ?? container, new object[] { new KeyEventArgs(key) });
             Application.DoEvents();
         }
 
-        private static string[] Texts(Control control)
+        internal static string[] Texts(Control control)
         {
             return new[] { control.Text }.Concat(control.Controls.Cast<Control>().SelectMany(Texts)).ToArray();
         }
 
-        private static Form[] Notifications()
+        internal static Form[] Notifications()
         {
             return Application.OpenForms.OfType<NotificationView>().ToArray();
         }
