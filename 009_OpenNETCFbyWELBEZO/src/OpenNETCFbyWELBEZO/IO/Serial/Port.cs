@@ -11,7 +11,8 @@ namespace OpenNETCFbyWELBEZO.IO.Serial
     /// machine the line is the device path that the environment variable WIC_ plus the name
     /// without its colon gives (WIC_COM5=/dev/ttyUSB0, or one end of a pty pair). Bytes that
     /// arrive are kept until Read takes them, and DataReceived is raised on the port's own reader
-    /// thread.
+    /// thread, which reads through a stream of its own: Mono's FileStream is not safe for a write
+    /// while another thread reads, and sends a buffered write twice.
     /// </summary>
     public class Port : IDisposable
     {
@@ -24,6 +25,7 @@ namespace OpenNETCFbyWELBEZO.IO.Serial
         private readonly string portName;
         private BasicPortSettings settings;
         private FileStream stream;
+        private FileStream input;
         private Thread reader;
         private readonly List<byte> received = new List<byte>();
 
@@ -79,10 +81,14 @@ namespace OpenNETCFbyWELBEZO.IO.Serial
 
             try
             {
-                stream = new FileStream(path, FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite, 1);
+                input = new FileStream(path, FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite, 1);
+                stream = new FileStream(path, FileMode.Open, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 1);
             }
             catch (Exception e)
             {
+                if (input != null)
+                    input.Dispose();
+                input = null;
                 RaiseError(portName + ": " + e.Message);
                 return false;
             }
@@ -92,21 +98,23 @@ namespace OpenNETCFbyWELBEZO.IO.Serial
                 received.Clear();
             reader = new Thread(ReadLoop);
             reader.IsBackground = true;
-            reader.Start(stream);
+            reader.Start(input);
             return true;
         }
 
         public bool Close()
         {
-            FileStream closing = stream;
+            FileStream closing = stream, closingInput = input;
             if (closing == null)
                 return true;
 
             stream = null;
+            input = null;
             // A read that waits on a device does not return when its stream closes.
             if (reader != Thread.CurrentThread)
                 reader.Abort();
             closing.Dispose();
+            closingInput.Dispose();
             return true;
         }
 
@@ -161,7 +169,7 @@ namespace OpenNETCFbyWELBEZO.IO.Serial
                 }
                 catch (IOException e)
                 {
-                    if (stream == source)
+                    if (input == source)
                         RaiseError(portName + ": " + e.Message);
                     return;
                 }
@@ -170,7 +178,7 @@ namespace OpenNETCFbyWELBEZO.IO.Serial
                     return;
                 }
 
-                if (count == 0 || stream != source)
+                if (count == 0 || input != source)
                     return;
 
                 lock (received)
