@@ -120,16 +120,14 @@ namespace RENVIMEX
         {
             get
             {
-                // The reply is read straight from m_ReceivedData, which the receive handler
-                // empties as soon as it classifies a complete reply, so the text may already be
-                // gone when this reads it.
+                // The reply is read straight from m_ReceivedData, which Write empties first.
                 Write("at$phonenum?\r");
 
                 string[] sRecivedStringArray = new string[10];
 
-                // The loop has no delay and no timeout; if fewer than three characters ever arrive
-                // it spins forever on the caller's thread.
-                while (m_ReceivedData.Length < 3)
+                // The loop waits for the whole reply, with no delay and no timeout; if it never
+                // arrives the loop spins forever on the caller's thread.
+                while (m_ResultType == ATCommandResultTypeList.UNKNOWN)
                 {
                     sRecivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
                 }
@@ -859,6 +857,18 @@ namespace RENVIMEX
             return Core.PowerBtnControlEnable(a_bPowerBtn);
         }
 
+        /// <summary>
+        /// Sends an AT command; its reply is gathered from an empty buffer and result. Locked with
+        /// the receive handler, so a reply still being handled never lands in the next command's.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+        public override bool Write(string text)
+        {
+            m_ReceivedData = string.Empty;
+            m_ResultType = ATCommandResultTypeList.UNKNOWN;
+            return base.Write(text);
+        }
+
         #endregion
 
         #region [ Events ]
@@ -874,6 +884,7 @@ namespace RENVIMEX
         /// <summary>
         /// 데이터 수신 Event Handler
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void m_Port_DataReceived()
         {
             // 데이터 수신
@@ -882,23 +893,17 @@ namespace RENVIMEX
                 // Incoming bytes are appended, because one reply can arrive across several receive
                 // events; the buffer grows until a known result is seen.
                 this.m_ReceivedData += EncoderGetString(Read());
-                // Classification scans the whole buffer, so an "OK" from an earlier reply still in
-                // the buffer can end the wait for the next one.
-                m_ResultType = IsATCommand(m_ReceivedData);
+                // Classification scans the whole buffer, which holds only the reply to the last
+                // command written.
+                ATCommandResultTypeList result = IsATCommand(m_ReceivedData);
 
-                // Subscribers see the complete buffered reply before it is cleared below.
-                if (this.CdmaEvent != null && m_ResultType != ATCommandResultTypeList.UNKNOWN)
+                // Subscribers see the complete buffered reply; it stays for the waiting reader,
+                // whose wait ends only once they have run.
+                if (this.CdmaEvent != null && result != ATCommandResultTypeList.UNKNOWN)
                 {
-                    this.CdmaEvent(this, new CdmaEventArgs(m_ResultType, m_ReceivedData));
+                    this.CdmaEvent(this, new CdmaEventArgs(result, m_ReceivedData));
                 }
-
-                // Once a reply is recognized, the buffer and result are reset here on the receive
-                // thread; any waiting reader that has not copied the data yet finds it gone.
-                if (m_ResultType != ATCommandResultTypeList.UNKNOWN)
-                {
-                    m_ReceivedData = string.Empty;
-                    m_ResultType = ATCommandResultTypeList.UNKNOWN;
-                }
+                m_ResultType = result;
             }
             catch (Exception)
             {
@@ -1118,8 +1123,7 @@ namespace RENVIMEX
                 Application.DoEvents();
             }
 
-            // Unlike the untimed wait, this does not reset m_ResultType, though the receive
-            // handler usually has already reset it.
+            // Unlike the untimed wait, this does not reset m_ResultType; the next Write does.
             return bolReturn;
         }
 
