@@ -32,12 +32,8 @@ namespace RENVIMEX
         private string m_sGSMDataReceive = "";
         private ModemDmEventHandler m_GSMEvent;
 
-        /// <summary>
-        /// Chains only to the base. The baud rate, framing, event handlers and instance
-        /// registration set in the other constructor are not applied here.
-        /// </summary>
         public ModemDMPort()
-            : base("COM7:")
+            : this("COM7:")
         {
         }
 
@@ -206,9 +202,9 @@ namespace RENVIMEX
             {
                 Write("at$phonenum?\r");
                 string[] line = new string[10];
-                // Waits until at least 3 characters are buffered, then returns the second line,
-                // the one after the echoed command.
-                while (m_ReceivedData.Length < 3)
+                // Waits until the whole reply is buffered, then returns the second line, the one
+                // after the echoed command.
+                while (m_ResultType == ATCommandResultTypeList.UNKNOWN)
                 {
                     line = m_ReceivedData.Replace("\r", String.Empty).Split('\n');
                 }
@@ -412,10 +408,23 @@ namespace RENVIMEX
             return Core.PowerBtnControlEnable(a_bPowerBtn);
         }
 
+        /// <summary>
+        /// Sends an AT command; its reply is gathered from an empty buffer and result. Locked with
+        /// the receive handler, so a reply still being handled never lands in the next command's.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        public override bool Write(string text)
+        {
+            m_ReceivedData = string.Empty;
+            m_ResultType = ATCommandResultTypeList.UNKNOWN;
+            return base.Write(text);
+        }
+
         private void m_Port_OnError(string Description)
         {
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void m_Port_DataReceived()
         {
             
@@ -428,16 +437,13 @@ namespace RENVIMEX
 
 
                  
-                m_ResultType = IsATCommand(m_ReceivedData);
-                // The event is raised only once a reply is recognised. The buffer and result type
-                // are then reset so the next reply is parsed on its own.
-                if (this.m_GSMEvent != null && m_ResultType != ATCommandResultTypeList.UNKNOWN)
-                    m_GSMEvent(this, new ModemDmEventArgs (m_ResultType,m_ReceivedData));
-                if (m_ResultType != ATCommandResultTypeList.UNKNOWN)
-                {
-                    m_ReceivedData = string.Empty;
-                    m_ResultType = ATCommandResultTypeList.UNKNOWN;
-                }
+                ATCommandResultTypeList result = IsATCommand(m_ReceivedData);
+                // The event is raised only once a reply is recognised. The reply stays for the
+                // waiting reader, whose wait ends once the subscribers have run; the next Write
+                // clears it, so each reply is parsed on its own.
+                if (this.m_GSMEvent != null && result != ATCommandResultTypeList.UNKNOWN)
+                    m_GSMEvent(this, new ModemDmEventArgs (result,m_ReceivedData));
+                m_ResultType = result;
             }
             catch (Exception)
             {
