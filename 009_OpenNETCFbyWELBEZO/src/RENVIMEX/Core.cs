@@ -346,14 +346,10 @@ namespace RENVIMEX
         /// <returns>성공여부</returns>
         static public bool CdmaPowerOff()
         {
-            // The 0 written here is never sent to the driver. Power-off actually runs the staged
-            // sequence in ModemEmergencyPowerOff, which allocates its own buffer into lpSel. That
-            // replaces this pointer before this method frees it.
-            lpSel = MarshalEx.AllocHGlobal(4);
-            MarshalEx.WriteInt32(lpSel, 0, 0);
+            // Power-off runs the staged sequence in ModemEmergencyPowerOff, which allocates and
+            // frees its own buffer in lpSel.
             bool result = false;
             result = ModemEmergencyPowerOff();
-            MarshalEx.FreeHGlobal(lpSel);
             return result;
         }
 
