@@ -1217,7 +1217,7 @@ namespace RENVIMEX
 			// Each feed command is committed and waits for the printer's reply before the next one
 			// is queued.
 			oa = PrintCommit(false);
-			if(oa.ErrorCode < 0)
+			if(oa.ErrorCode != 0)
 			{
 				return false;
 			}
@@ -1237,7 +1237,7 @@ namespace RENVIMEX
 			if(!rc) return false;
 
 			oa = PrintCommit(false);
-			if(!rc) return false;
+			if(oa.ErrorCode != 0) return false;
 
 			return rc;
 		}
@@ -1332,7 +1332,6 @@ namespace RENVIMEX
             // seconds. It returns code 255 if no ACK or NACK frame arrives in that time.
             if (ShowMessageBox == false && AutoClose == false)
             {
-                m_PrintResult = null;
                 this.WaitForResultPrinter(6000);
 
                 if (m_PrintResult == null)
@@ -1595,10 +1594,8 @@ namespace RENVIMEX
 			// This is a fixed version-request frame. The type is '0', the length is zero, and the
 			// LRC equals the type byte because there is no payload.
 			byte[] msg = new Byte[] {0x2, 0x30, 0x00, 0x00, 0x30, 0x3};
-			Write(msg);
-			// The result is cleared after Write, so a reply that is processed before this line
-			// would be lost and the call would time out.
 			m_PrintVerResult = null;
+			Write(msg);
 			this.WaitForResultGetVersion(30);
 
 			if (m_PrintVerResult != null)
