@@ -50,10 +50,10 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
 		{
 			//Create a new RowItem, and
 			RowItem tempRow = new RowItem();
-			//Create a new CellItem as well
-			new CellItem(value, parent);
 			//Assign the new RowItem it's parent,
 			tempRow.Parent = parent;
+			//Create a new CellItem as well
+			tempRow.CellItems.Add(value);
 			//Give it the parent's font,
 			tempRow.Font = parent.Font;
 			//Give it the parent's forecolor,
