@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -17,15 +18,18 @@ namespace Tests
     public class HardwareTests
     {
         /// <summary>
-        /// A pty pair from socat: the port's end is mapped to a CE port name, the test is the device.
+        /// A pty pair from socat: the port's end is mapped to a CE port name; the device is the test,
+        /// or the stand-in device (stubs/devices) that standIn names with its arguments, which run in
+        /// the pair's folder.
         /// </summary>
         private sealed class PtyPair : IDisposable
         {
             private readonly string folder = Path.Combine(Path.GetTempPath(), "wic-" + Guid.NewGuid().ToString("N"));
             private readonly Process socat;
             private readonly FileStream device;
+            private readonly Process standIn;
 
-            public PtyPair(string portName)
+            public PtyPair(string portName, params string[] standIn)
             {
                 Directory.CreateDirectory(folder);
                 string port = Path.Combine(folder, "port"), end = Path.Combine(folder, "device");
@@ -33,7 +37,20 @@ namespace Tests
                 for (int wait = 0; wait < 100 && !(File.Exists(port) && File.Exists(end)); wait++)
                     Thread.Sleep(50);
                 Environment.SetEnvironmentVariable("WIC_" + portName, port);
-                device = new FileStream(end, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+                if (standIn.Length == 0)
+                {
+                    device = new FileStream(end, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+                    return;
+                }
+                string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "devices.py");
+                string arguments = string.Format("\"{0}\" {1} \"{2}\" {3}", program, standIn[0], end, string.Join(" ", standIn.Skip(1)));
+                this.standIn = Process.Start(new ProcessStartInfo("python3", arguments) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = folder });
+                Assert.Equal("ready", this.standIn.StandardOutput.ReadLine());
+            }
+
+            public string Folder
+            {
+                get { return folder; }
             }
 
             public byte[] Receive(int count)
@@ -57,9 +74,15 @@ namespace Tests
 
             public void Dispose()
             {
+                if (standIn != null)
+                {
+                    standIn.Kill();
+                    standIn.WaitForExit();
+                }
                 socat.Kill();
                 socat.WaitForExit();
-                device.Dispose();
+                if (device != null)
+                    device.Dispose();
                 Directory.Delete(folder, true);
             }
         }
@@ -103,6 +126,132 @@ namespace Tests
                 Assert.False(printer.IsOpen);
                 Assert.False(printer.IsPowerStatus());
             }
+        }
+
+        [Fact]
+        public void PrinterPrintsLinesFeedsPaperAndReadsASwipedCard()
+        {
+            using (PtyPair line = new PtyPair("COM5", "printer", "printed", "card"))
+            {
+                File.WriteAllText(Path.Combine(line.Folder, "card"), "%B4111111111111111^DOE/JANE^2512101?\n;4111111111111111=2512101?\n");
+                MsrPrinterPort printer = new MsrPrinterPort();
+                MsrEventArgs swiped = null;
+                ManualResetEvent tracks = new ManualResetEvent(false);
+                printer.MsrDataReveived += (sender, e) => { swiped = e; tracks.Set(); };
+
+                Assert.True(printer.CardReady(false, false));
+                printer.PrintInit();
+                printer.Print("WIC BENEFITS", 1, true, "N");
+                printer.Print("MILK 1 GAL 2.49", "N");
+                Assert.Equal(0, printer.PrintCommit(false).ErrorCode);
+                Assert.True(printer.PrintPaperFeed());
+                Assert.Equal("X1.0-STANDIN", printer.f_GetPrtVersion());
+                Assert.Equal(new[] { "WIC BENEFITS", "MILK 1 GAL 2.49", "" }, File.ReadAllLines(Path.Combine(line.Folder, "printed")));
+
+                Assert.True(printer.CardReady(true, false));
+                Assert.True(tracks.WaitOne(5000), "no swipe reported");
+                Assert.Equal("%B4111111111111111^DOE/JANE^2512101?", swiped.Track1.Substring(4, swiped.Track1.Length - 6));
+                Assert.Equal(";4111111111111111=2512101?", swiped.Track2.Substring(4, swiped.Track2.Length - 6));
+                printer.PowerOff();
+            }
+        }
+
+        [Fact]
+        public void PaperFeedFailsWithoutPaper()
+        {
+            using (new PtyPair("COM5", "printer", "printed", "card", "0"))
+            {
+                MsrPrinterPort printer = new MsrPrinterPort();
+                printer.CardReady(false, false);
+
+                Assert.False(printer.PrintPaperFeed());
+                printer.PowerOff();
+            }
+        }
+
+        [Fact]
+        public void CdmaModemReportsNumberSignalAndTimeDialsUpAndPowersOff()
+        {
+            using (new PtyPair("COM1", "modem"))
+            {
+                CdmaPort modem = new CdmaPort();
+                modem.PowerOn();
+                modem.Open();
+
+                Assert.Equal("01012345678", Within(() => modem.PhoneNumber));
+                Assert.Equal(-73, Within(() => modem.AntennaLevel));
+                Assert.Equal(3, Within(() => modem.AntennaLevelGrade));
+                Assert.InRange(Within(() => modem.CdmaTime), DateTime.Now.AddMinutes(-1), DateTime.Now);
+                Assert.True(modem.ConnectISP(1));
+                Assert.True(modem.IsConnected);
+                Assert.True(modem.DisconnectISP(1));
+                Assert.False(modem.IsConnected);
+
+                modem.PowerOff();
+                Assert.False(modem.IsPowerStatus());
+            }
+        }
+
+        [Fact]
+        public void GsmModemsAnswerAtCommandsAndSendAMessage()
+        {
+            using (new PtyPair("COM7", "modem"))
+            using (new PtyPair("VCA2", "modem"))
+            {
+                ModemDMPort modem = new ModemDMPort();
+                ManualResetEvent stored = new ManualResetEvent(false);
+                modem.ModemDmEvent += (sender, e) => { if (e.ReceivedData.Contains("AT+CPBW")) stored.Set(); };
+                modem.PowerOn();
+                modem.Open();
+                Assert.Equal("20,99", Within(() => modem.GetGSM_RSSI));
+                Assert.Equal("READY", Within(() => modem.GetGSM_CPIN));
+                modem.SetGSM_CPBW = "0105550100";
+                Assert.True(stored.WaitOne(5000), "the number was not stored");
+                Assert.Equal("+CPBR: 1,\"0105550100\",145,\"owner\"", Within(() => modem.GetGSM_CPBR));
+                modem.PowerOff();
+
+                ModemVca2Port gsm = new ModemVca2Port();
+                BlockingCollection<ATCommandResultTypeList> results = new BlockingCollection<ATCommandResultTypeList>();
+                gsm.ModemVca2Event += (sender, e) => results.Add(e.ATCommandResult);
+                gsm.Open();
+                ATCommandResultTypeList result;
+                gsm.Write("AT+CMGS=\"0105550100\"\r");
+                Assert.True(results.TryTake(out result, 5000) && result == ATCommandResultTypeList.MC55_CMGS);
+                gsm.Write("BALANCE LOW\x1a");
+                Assert.True(results.TryTake(out result, 5000) && result == ATCommandResultTypeList.UC864_CMGS);
+                gsm.PowerOff();
+            }
+        }
+
+        [Fact]
+        public void PinPadAnswersAFrameSentWithItsChecksum()
+        {
+            using (new PtyPair("COM8", "pinpad"))
+            {
+                ExtPinPadPort pinPad = new ExtPinPadPort();
+                BlockingCollection<byte[]> answers = new BlockingCollection<byte[]>();
+                pinPad.DataReveived += (sender, e) => answers.Add(e.bsData);
+
+                Assert.True(pinPad.CardEnable(true, false));
+                Assert.True(pinPad.IsPowerStatus());
+                pinPad.Write(new byte[] { 0x01, 0x20, 0x04 });
+                byte[] answer;
+                Assert.True(answers.TryTake(out answer, 5000), "the PIN pad did not answer");
+                Assert.Equal(new byte[] { 0x01, 0x20, 0x04, 0x25 }, answer);
+
+                pinPad.CardEnable(false, false);
+                Assert.False(pinPad.IsPowerStatus());
+            }
+        }
+
+        /// <summary>
+        /// A modem query, which waits without a time-out of its own for the reply.
+        /// </summary>
+        private static T Within<T>(Func<T> query)
+        {
+            Task<T> asking = Task.Run(query);
+            Assert.True(asking.Wait(10000), "the modem query did not end");
+            return asking.Result;
         }
 
         [Fact]
@@ -173,6 +322,8 @@ namespace Tests
                 for (int row = 0; row < 2; row++)
                     for (int column = 0; column < 2; column++)
                         Assert.True(HasRedPixel(picture, new Rectangle(column * 100, row * grid.ItemHeight, 100, grid.ItemHeight)), "cell " + row + "," + column + " not drawn");
+
+                Assert.Equal("BREAD", grid.RowItems.Add("BREAD").CellItems[0].Text);
             }
         }
 
