@@ -127,8 +127,27 @@ namespace UI.Services
 
     public class TransactionsSettings : SettingsGroup
     {
-        public int NextTrxNumber { get; set; }
+        public TransactionsSettings()
+        {
+            CurrentTrxNumber = 1;
+        }
 
+        /// <summary>
+        /// Takes the number of a new sale: the current one, and the counter moves on.
+        /// </summary>
+        public int NextTrxNumber
+        {
+            get
+            {
+                int number = CurrentTrxNumber++;
+                Save();
+                return number;
+            }
+        }
+
+        /// <summary>
+        /// The number the next sale gets.
+        /// </summary>
         public int CurrentTrxNumber { get; set; }
     }
 }
