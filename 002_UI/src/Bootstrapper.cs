@@ -59,6 +59,8 @@ namespace UI
       { }
 
       ObveTec.Net.ZHttpProtocol.Register();
+
+      RentaRa.WSPI.WICRegisterService.Instance.TerminalDisplayChanged += delegate { Events.EventPublisher.Publish(new Events.TerminalDisplayChangedEvent()); };
     }
 	}
 }

@@ -17,10 +17,18 @@ namespace UI.Events
                 handlers[typeof(T)] = list = new List<Delegate>();
             list.Add(handler);
         }
+
+        public static void Publish<T>(T evnt)
+        {
+            List<Delegate> list;
+            if (handlers.TryGetValue(typeof(T), out list))
+                foreach (Action<T> handler in list.ToArray())
+                    handler(evnt);
+        }
     }
 
     /// <summary>
-    /// The card reader's display changed.
+    /// The card reader's display changed; the card service raises it on every message it shows.
     /// </summary>
     public class TerminalDisplayChangedEvent
     {
