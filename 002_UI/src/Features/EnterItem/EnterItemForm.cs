@@ -84,6 +84,7 @@ namespace UI.Features.EnterItem
       if (String.IsNullOrEmpty(upcplu) || upcplu.Length < 4)
       {
         itemResult = null;
+        return;
       }
 
       try
