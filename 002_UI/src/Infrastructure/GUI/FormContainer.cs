@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using OpenNETCF.IoC;
 using OpenNETCF.IoC.UI;
@@ -13,6 +14,7 @@ namespace UI.Infrastructure.GUI
     public class FormContainer : Form
     {
         private readonly FormStack stack;
+        private readonly Timer keys = new Timer { Interval = 200 };
 
         public FormContainer()
         {
@@ -24,6 +26,26 @@ namespace UI.Infrastructure.GUI
             Controls.Add(workspace);
             stack = RootWorkItem.Items.Get<FormStack>(ItemNames.ViewStack);
             stack.Workspace = workspace;
+            keys.Tick += TakeBackKeys;
+            keys.Start();
+        }
+
+        /// <summary>
+        /// Mono leaves the keys with a modal form that closed, or a view that went away: the main
+        /// window takes them back while no modal form is open. A timer, as loops that wait for a
+        /// key pump messages without going idle.
+        /// </summary>
+        private void TakeBackKeys(object sender, System.EventArgs e)
+        {
+            if (!ContainsFocus && !IsDisposed && Application.OpenForms.Cast<Form>().All(form => !form.Modal))
+                Focus();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                keys.Dispose();
+            base.Dispose(disposing);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
