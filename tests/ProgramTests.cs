@@ -17,54 +17,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The program as Main joins it, on a terminal data folder (\FileBox\MWICData) made anew for
-    /// each test, with keys sent to the main window.
+    /// The main window and its menu.
     /// </summary>
-    public class ProgramTests : IDisposable
+    public class ProgramTests : ProgramDriver
     {
-        private FormContainer container;
-
-        private FormStack Start(TerminalSettings settings, bool upgraded)
-        {
-            if (Directory.Exists(FileSystemHelper.DataPath))
-                Directory.Delete(FileSystemHelper.DataPath, true);
-            Directory.CreateDirectory(FileSystemHelper.RepositoryPath);
-            UserSettingsService userSettings = new UserSettingsService();
-            userSettings.ControlSettings.Upgraded = upgraded;
-            userSettings.ControlSettings.Save();
-            if (settings != null)
-                new RepositoryService(userSettings).SetTerminalSettings(settings);
-
-            container = Program.Start();
-            container.Show();
-            Application.DoEvents();
-            return RootWorkItem.Items.Get<FormStack>(ItemNames.ViewStack);
-        }
-
-        private void Press(Keys key)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(container, new object[] { new KeyEventArgs(key) });
-            Application.DoEvents();
-        }
-
-        private static string[] Texts(Control control)
-        {
-            return new[] { control.Text }.Concat(control.Controls.Cast<Control>().SelectMany(Texts)).ToArray();
-        }
-
-        private static Form[] Notifications()
-        {
-            return Application.OpenForms.OfType<NotificationView>().ToArray();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form notification in Notifications())
-                notification.Close();
-            container.Dispose();
-        }
-
         [Fact]
         public void MainMenuShowsWithHeaderModeBannerTilesAndStaleSyncWarningOnce()
         {
