@@ -153,7 +153,7 @@ namespace Tests
             return reader;
         }
 
-        private static XElement CardElement(string file, string element, string attribute, string value)
+        internal static XElement CardElement(string file, string element, string attribute, string value)
         {
             return XDocument.Load(file).Root.Elements(element).First(e => (string)e.Attribute(attribute) == value);
         }
@@ -161,13 +161,13 @@ namespace Tests
         /// <summary>
         /// Record n (1-based) of a card file's EF, or its transparent content when n is 0.
         /// </summary>
-        private static byte[] CardData(string file, string fileId, int n)
+        internal static byte[] CardData(string file, string fileId, int n)
         {
             XElement ef = CardElement(file, "File", "Id", fileId);
             return SimulatedSam.Hex(n == 0 ? ef.Value : ef.Elements("Record").ElementAt(n - 1).Value);
         }
 
-        private static string Hex(IEnumerable<byte> data)
+        internal static string Hex(IEnumerable<byte> data)
         {
             return BitConverter.ToString(data.ToArray()).Replace("-", "");
         }

@@ -19,7 +19,7 @@ namespace Tests
         /// <summary>
         /// A pty pair from socat: the port's end is mapped to a CE port name, the test is the device.
         /// </summary>
-        private sealed class PtyPair : IDisposable
+        internal sealed class PtyPair : IDisposable
         {
             private readonly string folder = Path.Combine(Path.GetTempPath(), "wic-" + Guid.NewGuid().ToString("N"));
             private readonly Process socat;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using OpenNETCF.IoC;
 using SimpleFileDB;
@@ -14,6 +15,7 @@ using UI.Infrastructure.GUI;
 using UI.Infrastructure.IoC;
 using UI.Model;
 using UI.Services;
+using Xunit;
 
 namespace Tests
 {
@@ -25,14 +27,36 @@ namespace Tests
     {
         protected FormContainer container;
         private readonly Queue<KeyValuePair<Func<bool>, Action>> answers = new Queue<KeyValuePair<Func<bool>, Action>>();
-        private readonly Timer answerer = new Timer { Interval = 50 };
+        private readonly System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer { Interval = 50 };
+        private readonly SynchronizationContext context = SynchronizationContext.Current;
+        private DateTime waited = DateTime.Now;
+        private bool stuck;
 
+        /// <summary>
+        /// Answers the forms as they open; 15 s without the awaited one it gives up, closing
+        /// the forms and the Enter lock, so that the test fails instead of hanging.
+        /// </summary>
         protected ProgramDriver()
         {
             answerer.Tick += delegate
             {
+                bool waiting = answers.Count > 0 || Application.OpenForms.Cast<Form>().Any(f => f.Modal) || (container != null && Texts(container).Any(t => t.StartsWith("Press [ENT]")));
                 if (answers.Count > 0 && answers.Peek().Key())
+                {
+                    waited = DateTime.Now;
                     answers.Dequeue().Value();
+                }
+                else if (!waiting)
+                    waited = DateTime.Now;
+                else if (stuck || DateTime.Now - waited > TimeSpan.FromSeconds(15))
+                {
+                    stuck = true;
+                    answers.Clear();
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                        form.DialogResult = DialogResult.Cancel;
+                    TerminalData.Remove();
+                    Press(Keys.Enter);
+                }
             };
             answerer.Start();
         }
@@ -49,6 +73,8 @@ namespace Tests
 
         protected FormStack Run()
         {
+            // Application.Run would install it: the scanner's barcodes come back through it.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             container = Program.Start();
             container.Show();
             Application.DoEvents();
@@ -70,6 +96,9 @@ namespace Tests
         protected static void Type(Form form, string keys)
         {
             MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            // As activation does: the first control that takes the focus gets it.
+            if (form.ActiveControl == null)
+                form.SelectNextControl(form, true, true, true, true);
             foreach (char key in keys)
             {
                 Control target = form;
@@ -113,11 +142,6 @@ namespace Tests
             });
         }
 
-        protected int Unanswered
-        {
-            get { return answers.Count; }
-        }
-
         protected static string[] Texts(Control control)
         {
             return new[] { control.Text }.Concat(control.Controls.Cast<Control>().SelectMany(Texts)).ToArray();
@@ -134,18 +158,22 @@ namespace Tests
             foreach (Form notification in Notifications())
                 notification.Close();
             container.Dispose();
+            SynchronizationContext.SetSynchronizationContext(context);
+            Assert.False(stuck, "a form or the Enter lock waited in vain");
+            Assert.Equal(0, answers.Count);
         }
     }
 
     /// <summary>
     /// A terminal as a synchronization leaves it, for BIN 610001 of the sample cards: lane 12,
     /// cashier 1001 (password 42), three items with their approved-product list (milk and cereal
-    /// by UPC, bananas as cash value, price keyed), the card service's settings; the SAM in its
+    /// by UPC, bananas as cash value by PLU 4011, price keyed), the card service's settings; the SAM in its
     /// slot. Messages show 0 ms instead of 2 s.
     /// </summary>
     public static class TerminalData
     {
-        public const string Milk = "012345678905", Cereal = "070847000471", Bananas = "000000040112";
+        public const string Milk = "012345678905";
+        public static readonly string[] Descriptions = { "BANANAS", "WHOLE MILK 1 GAL", "CORN FLAKES 12 OZ" };
         public static readonly string Root = FindRoot(Path.GetDirectoryName(typeof(TerminalData).Assembly.Location));
         public static readonly string Reader = Path.Combine(FileSystemHelper.DataPath, "Reader");
         public static readonly string Card = Path.Combine(Reader, "slot0", "card.xml"), Removed = Path.Combine(FileSystemHelper.DataPath, "removed.xml");
@@ -178,9 +206,9 @@ namespace Tests
             repository.AppendWICAuthority(new WICAuthority { BIN = "610001", MerchantID = "M610" });
             repository.BulkAppendItem(new[]
             {
-                new Item { ItemNumber = 4011, Description = "BANANAS", RequirePriceEntry = true },
-                new Item { ItemNumber = 1234567890, Description = "WHOLE MILK 1 GAL", Price = 3.49m },
-                new Item { ItemNumber = 7084700047, Description = "CORN FLAKES 12 OZ", Price = 4.29m }
+                new Item { ItemNumber = 4011, Description = Descriptions[0], RequirePriceEntry = true },
+                new Item { ItemNumber = 1234567890, Description = Descriptions[1], Price = 3.49m },
+                new Item { ItemNumber = 7084700047, Description = Descriptions[2], Price = 4.29m }
             });
             FileStore<APLRecord> apl = new FileStore<APLRecord>(FileSystemHelper.GetAPLFileName("610001", false));
             apl.Open();
@@ -193,9 +221,13 @@ namespace Tests
             repository.SaveOrUpdateTerminalTimeStamp(new TerminalTimestamp { Timestamp = DateTime.Now.AddDays(-1) });
 
             string data = Path.Combine(Root, "008_RentaRa", "data");
-            File.WriteAllText(Path.Combine(FileSystemHelper.RepositoryPath, "wspi.xml"), File.ReadAllText(Path.Combine(data, "wspi.xml")).Replace("\"2000\"", "\"0\""));
-            foreach (string file in new[] { "terminalphrases.xml", "hcl.xsd" })
-                File.Copy(Path.Combine(data, file), Path.Combine(FileSystemHelper.RepositoryPath, file));
+            string wspi = File.ReadAllText(Path.Combine(data, "wspi.xml")).Replace("\"2000\"", "\"0\"");
+            // In training, the sample card's last digit, 9, makes it a training card.
+            if (mode == "Training")
+                wspi = wspi.Replace("\"TrainingCardPosition\" Value=\"7\"", "\"TrainingCardPosition\" Value=\"16\"");
+            File.WriteAllText(Path.Combine(FileSystemHelper.RepositoryPath, "wspi.xml"), wspi);
+            File.Copy(Path.Combine(data, "terminalphrases.xml"), Path.Combine(FileSystemHelper.RepositoryPath, "terminalphrases.xml"));
+            File.Copy(Path.Combine(data, "hcl.xsd"), Path.Combine(FileSystemHelper.DataPath, "hcl.xsd"));
             Environment.SetEnvironmentVariable("WIC_READER_FOLDER", Reader);
             Directory.CreateDirectory(Path.Combine(Reader, "slot0"));
             Directory.CreateDirectory(Path.Combine(Reader, "slot1"));
@@ -203,10 +235,12 @@ namespace Tests
             return userSettings;
         }
 
-        public static void Insert(string sample = "participant.xml", Func<string, string> change = null)
+        /// <summary>
+        /// A copy of the sample participant's card, as the card writes to it.
+        /// </summary>
+        public static void Insert()
         {
-            string card = File.ReadAllText(Path.Combine(Root, "stubs", "cards", sample));
-            File.WriteAllText(Card, change == null ? card : change(card));
+            File.Copy(Path.Combine(Root, "stubs", "cards", "participant.xml"), Card, true);
         }
 
         public static void Remove()
