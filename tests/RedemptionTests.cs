@@ -209,21 +209,24 @@ namespace Tests
         }
 
         [Fact]
-        public void ACashValueItemBeyondItsDollarsIsSplitWithOtherTender()
+        public void ACashValueItemBeyondItsDollarsIsSplitWithOtherTenderAndTheEmptiedCardShowsZeros()
         {
             SignIn();
             NewTransaction();
+            Key("01234567890", "4\r");
+            Key("07084700047", "3\r");
             EnterItem("4011", "1000\r\r");
             Answer("Split Tender", "\r");
             Press(Keys.Enter);
-            Assert.Equal("BANANAS 1 Ea. 10.00 10.00", Lines((TransactionView)stack.Current).Single());
+            Assert.Equal("BANANAS 1 Ea. 10.00 10.00", Lines((TransactionView)stack.Current).Last());
             Confirm("\r", "\r");
-            Assert.Equal("190000000000", Benefits().Substring(12, 12));
-            Assert.Equal(10m, Transactions().Single().TransactionAmount);
+            Assert.Equal("020101000000" + "190000000000" + "050100000000", Benefits());
+            Assert.Equal(36.83m, Transactions().Single().TransactionAmount);
             string cashier = Receipt("Cashier Receipt");
             Assert.Contains("BANANAS                   8.00 W", cashier);
             Assert.Contains("BANANAS                   2.00 F", cashier);
             Assert.Contains("     OTHER TENDER         2.00", cashier);
+            Assert.Contains("  0.00 OZ     BREAKFAST CEREAL", Receipt("WIC Ending Balance"));
         }
 
         [Fact]

@@ -623,6 +623,7 @@ namespace UI.Features.Redemption
                         }
                     case WSPI_RETURN_CODE.ENTIRE_UTILIZATION_DEBITED:
                     case WSPI_RETURN_CODE.PARTIAL_UTILIZATION_DEBITED:
+                    case WSPI_RETURN_CODE.WSPI_ZERO_BENEFITS:
                     // BIN errors are treated like success here, so the balance returned by the
                     // read is printed without a failure note.
                     case WSPI_RETURN_CODE.BAD_BIN:
