@@ -161,6 +161,12 @@ namespace Tests
             Answer("Print Receipt", "y");
             Press(Keys.F1);
             Assert.IsType<TransactionView>(stack.Current);
+            for (int i = 0; i < 10 && !container.ContainsFocus; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            Assert.True(container.ContainsFocus, "the keys went back to the main window");
             string receipt = Receipt("WIC Beginning Balance");
             Assert.Contains("  4.00 GAL    WHOLE MILK", receipt);
             Assert.Contains("  8.00 $      FRUITS AND VEGETAB", receipt);
