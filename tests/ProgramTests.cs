@@ -1,17 +1,12 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using OpenNETCF.IoC;
-using UI;
 using UI.Features;
 using UI.Features.MessageBox;
-using UI.Helpers;
 using UI.Infrastructure.GUI;
 using UI.Infrastructure.IoC;
 using UI.Model;
-using UI.Services;
 using Xunit;
 
 namespace Tests
