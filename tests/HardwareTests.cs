@@ -22,7 +22,7 @@ namespace Tests
         /// or the stand-in device (stubs/devices) that standIn names with its arguments, which run in
         /// the pair's folder.
         /// </summary>
-        private sealed class PtyPair : IDisposable
+        internal sealed class PtyPair : IDisposable
         {
             private readonly string folder = Path.Combine(Path.GetTempPath(), "wic-" + Guid.NewGuid().ToString("N"));
             private readonly Process socat;

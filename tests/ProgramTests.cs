@@ -1,13 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using OpenNETCF.IoC;
-using UI;
 using UI.Features;
 using UI.Features.MessageBox;
-using UI.Helpers;
 using UI.Infrastructure.GUI;
 using UI.Infrastructure.IoC;
 using UI.Model;
@@ -17,55 +14,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The program as Main joins it, on a terminal data folder (\FileBox\MWICData) made anew for
-    /// each test, with keys sent to the main window.
+    /// The main window and its menu.
     /// </summary>
-    [Collection("Terminal data folder")]
-    public class ProgramTests : IDisposable
+    public class ProgramTests : ProgramDriver
     {
-        private FormContainer container;
-
-        internal FormStack Start(TerminalSettings settings, bool upgraded)
-        {
-            if (Directory.Exists(FileSystemHelper.DataPath))
-                Directory.Delete(FileSystemHelper.DataPath, true);
-            Directory.CreateDirectory(FileSystemHelper.RepositoryPath);
-            UserSettingsService userSettings = new UserSettingsService();
-            userSettings.ControlSettings.Upgraded = upgraded;
-            userSettings.ControlSettings.Save();
-            if (settings != null)
-                new RepositoryService(userSettings).SetTerminalSettings(settings);
-
-            container = Program.Start();
-            container.Show();
-            Application.DoEvents();
-            return RootWorkItem.Items.Get<FormStack>(ItemNames.ViewStack);
-        }
-
-        internal void Press(Keys key, Form form = null)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(form ?? container, new object[] { new KeyEventArgs(key) });
-            Application.DoEvents();
-        }
-
-        internal static string[] Texts(Control control)
-        {
-            return new[] { control.Text }.Concat(control.Controls.Cast<Control>().SelectMany(Texts)).ToArray();
-        }
-
-        internal static Form[] Notifications()
-        {
-            return Application.OpenForms.OfType<NotificationView>().ToArray();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form notification in Notifications())
-                notification.Close();
-            container.Dispose();
-        }
-
         [Fact]
         public void MainMenuShowsWithHeaderModeBannerTilesAndStaleSyncWarningOnce()
         {

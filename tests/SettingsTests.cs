@@ -19,16 +19,9 @@ namespace Tests
     /// The settings menu (F1 on the main menu) as the program joins it: preferences, the SAM slot
     /// and the terminal date, with keys sent to the main window and to the date form.
     /// </summary>
-    [Collection("Terminal data folder")]
-    public class SettingsTests : IDisposable
+    public class SettingsTests : ProgramDriver
     {
-        private readonly ProgramTests program = new ProgramTests();
         private int dateForms;
-
-        public void Dispose()
-        {
-            program.Dispose();
-        }
 
         private static T Find<T>(Control view, string name) where T : Control
         {
@@ -51,7 +44,7 @@ namespace Tests
                         form.Controls.OfType<MonthCalendar>().Single().SetDate(date.Value);
                         form.Controls.OfType<DateTimePicker>().Single().Value = date.Value;
                     }
-                    program.Press(key, form);
+                    Type(form, key == Keys.Enter ? "\r" : "\x1b");
                 }
             };
             timer.Start();
@@ -67,7 +60,7 @@ namespace Tests
         [Fact]
         public void PreferencesLoadSaveOnEnterAreReadBackAfterRestartAndEscapeChangesNothing()
         {
-            FormStack stack = program.Start(null, false);
+            FormStack stack = Start(null, false);
             Press(Keys.F1, Keys.D1);
             PreferencesView view = Assert.IsType<PreferencesView>(stack.Current);
             Assert.True(Find<RadioButton>(view, "radioButtonDT2").Checked && Find<RadioButton>(view, "radioButtonTT2").Checked);
@@ -80,7 +73,7 @@ namespace Tests
             Find<CheckBox>(view, "checkBox3").Checked = true;
             Press(Keys.Enter);
             Assert.IsType<MenuView>(stack.Current);
-            Assert.Contains("Changes successfully applied!", ProgramTests.Texts(ProgramTests.Notifications().Single()));
+            Assert.Contains("Changes successfully applied!", Texts(Notifications().Single()));
             Assert.True(LogManager.GetLogger("Tests").IsDebugEnabled);
             PreferencesSettings saved = new UserSettingsService().PreferencesSettings;
             Assert.Equal(new object[] { 4000, 120000, true, true, false }, new object[] { saved.NotificationTime, saved.Timeout, saved.PrintBeginningBalance, saved.TraceActive, saved.AutoWifi });
@@ -101,7 +94,7 @@ namespace Tests
         [Fact]
         public void SmartCardSlotRewritesOnlyTheReaderNameAndSavesTheSlotAnErrorKeepsBoth()
         {
-            FormStack stack = program.Start(null, false);
+            FormStack stack = Start(null, false);
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "WICTerminal.slnx")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
@@ -113,13 +106,13 @@ namespace Tests
             Assert.True(Find<RadioButton>(view, "radioButton1").Checked);
             Press(Keys.D2, Keys.Enter);
             Assert.IsType<MenuView>(stack.Current);
-            Assert.Contains("Changes successfully applied!", ProgramTests.Texts(ProgramTests.Notifications().Single()));
+            Assert.Contains("Changes successfully applied!", Texts(Notifications().Single()));
             Assert.Equal(2, new UserSettingsService().SAMSettings.Slot);
             string[] before = KeyValues(Path.Combine(root, "008_RentaRa", "data", "wspi.xml")), after = KeyValues(wspi);
             Assert.Equal(before.Select(k => k.Replace("ReaderName=ICC Terminal #: 1", "ReaderName=ICC Terminal #: 2")), after);
             Assert.Contains("ReaderName=ICC Terminal #: 2", after);
 
-            while (ProgramTests.Notifications().Any())
+            while (Notifications().Any())
                 Application.DoEvents();
             Assert.True(stack.Current.FindForm().ContainsFocus);
             File.WriteAllText(wspi, "<WSPI>");
@@ -127,7 +120,7 @@ namespace Tests
             Assert.True(Find<RadioButton>(stack.Current, "radioButton2").Checked);
             Press(Keys.D1, Keys.Enter);
             Assert.IsType<SmartCardSettingsView>(stack.Current);
-            Assert.Contains("Apply Settings Error", ProgramTests.Texts(ProgramTests.Notifications().Single()));
+            Assert.Contains("Apply Settings Error", Texts(Notifications().Single()));
             Assert.Equal(2, new UserSettingsService().SAMSettings.Slot);
             Assert.Equal("<WSPI>", File.ReadAllText(wspi));
         }
@@ -142,7 +135,7 @@ namespace Tests
         [Fact]
         public void F2OnTheSettingsMenuStoresTheEnteredDateAndCancelStoresNothing()
         {
-            FormStack stack = program.Start(null, false);
+            FormStack stack = Start(null, false);
             Press(Keys.F1);
             using (AnswerDateForm(Keys.Escape))
                 Press(Keys.F2);
@@ -160,7 +153,7 @@ namespace Tests
         [Fact]
         public void ValidateTerminalDateAsksWithoutTimestampOrWhenTheClockIsBehindTheLastLogin()
         {
-            program.Start(null, false);
+            Start(null, false);
             TerminalDateTimeService service = RootWorkItem.Services.Get<TerminalDateTimeService>();
             using (AnswerDateForm(Keys.Escape))
                 Assert.False(service.ValidateTerminalDate());
@@ -193,7 +186,7 @@ namespace Tests
         private void Press(params Keys[] keys)
         {
             foreach (Keys key in keys)
-                program.Press(key);
+                base.Press(key);
         }
     }
 }
