@@ -29,8 +29,7 @@ namespace UI.Features.MessageBox
             Controls.Add(messageLabel);
             Controls.Add(titleLabel);
             timer.Interval = RootWorkItem.Services.Get<UserSettingsService>().PreferencesSettings.NotificationTime;
-            // Closing leaves the keys nowhere until the main window takes them back.
-            timer.Tick += delegate { Form owner = Owner; Close(); if (owner != null) owner.Focus(); };
+            timer.Tick += delegate { Close(); };
         }
 
         public static void ShowInfo(string title, string message)
