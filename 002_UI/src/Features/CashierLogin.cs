@@ -5,6 +5,7 @@ using OpenNETCF.IoC;
 using UI.Features.MessageBox;
 using UI.Features.POS;
 using UI.Infrastructure.GUI;
+using UI.Infrastructure.IoC;
 using UI.Model;
 using UI.Services;
 using UI.Services.TerminalTime;
@@ -82,7 +83,8 @@ namespace UI.Features
             CloseView();
             if (ToMode == Mode.Redemption)
                 Open(new Redemption.MainView());
-            // Mode.Balance: the balance inquiry screen opens here the same way.
+            else
+                Open(RootWorkItem.SmartParts.AddNew<BalanceInquiry.MainView>(ViewNames.BalanceInquiry));
         }
 
         /// <summary>

@@ -61,6 +61,7 @@ namespace UI.Services
             NotificationTime = 2000;
             Timeout = 60000;
             MaxItems = 99;
+            TerminalID = RENVIMEX.Core.GetDeviceID(false, true);
         }
 
         /// <summary>

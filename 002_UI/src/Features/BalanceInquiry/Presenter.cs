@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using RentaRa.WSPI;
 using UI.Features.POS;
 using UI.Helpers;
 using UI.Features.MessageBox;
+using UI.Model;
 
 namespace UI.Features.BalanceInquiry
 {
@@ -11,6 +13,22 @@ namespace UI.Features.BalanceInquiry
     /// </summary>
     public class Presenter : AbstractPOSPresenter
     {
+        /// <summary>
+        /// The balance read is shown to the cashier, units and benefit, until the receipt prints.
+        /// </summary>
+        public override bool StartInteraction()
+        {
+            if (!base.StartInteraction())
+                return false;
+            ShowInfoMessage("WIC Benefit Balance", string.Join(Environment.NewLine, _currentTransaction.Items.Select(i =>
+            {
+                BENRecord ben = _repository.SearchBENRecord(new BENRecord { CatSubcatCode = i.CategoryCode + i.SubCategoryCode }, _currentTransaction.WICAuthority);
+                return ben == null ? i.Units.ToString("0.00") + " " + i.CategoryCode + "-" + i.SubCategoryCode
+                    : i.Units.ToString("0.00") + " " + ben.BenefitUnit.Trim() + " " + ben.SubcategoryDescription.Trim();
+            }).ToArray()));
+            return true;
+        }
+
         public void PrintReceipt()
         {
             // The flag is set only after a successful balance read, so the transaction and
