@@ -149,7 +149,7 @@ namespace Tests
 
             // The sale went up and its file was rotated into the backups.
             string received = File.ReadAllText(backOffice.Received);
-            Assert.Contains("site 1001, terminal : 1 transaction(s)", received);
+            Assert.Contains("site 1001, terminal " + RENVIMEX.Core.GetDeviceID(false, true) + ": 1 transaction(s)", received);
             Assert.Contains("<TraceAuditNumber>12000001</TraceAuditNumber>", received);
             Assert.Contains("<ItemDescription>BANANAS</ItemDescription>", received);
             Assert.DoesNotContain("UPCLength", received);
