@@ -23,8 +23,7 @@ namespace UI.Features.BalanceInquiry
             ShowInfoMessage("WIC Benefit Balance", string.Join(Environment.NewLine, _currentTransaction.Items.Select(i =>
             {
                 BENRecord ben = _repository.SearchBENRecord(new BENRecord { CatSubcatCode = i.CategoryCode + i.SubCategoryCode }, _currentTransaction.WICAuthority);
-                return ben == null ? i.Units.ToString("0.00") + " " + i.CategoryCode + "-" + i.SubCategoryCode
-                    : i.Units.ToString("0.00") + " " + ben.BenefitUnit.Trim() + " " + ben.SubcategoryDescription.Trim();
+                return i.Units.ToString("0.00") + " " + (ben == null ? "unknown item" : ben.BenefitUnit.Trim() + " " + ben.SubcategoryDescription.Trim());
             }).ToArray()));
             return true;
         }
