@@ -6,6 +6,7 @@ using OpenNETCFbyWELBEZO.Runtime.InteropServices;
 using OpenNETCFbyWELBEZO.Win32;
 using OpenNETCFbyWELBEZO.IO;
 
+using Microsoft.WindowsCE.Forms;
 using OpenNETCFbyWELBEZO.Diagnostics;
 
 //Kernel Api 소스코드 변환

@@ -2,6 +2,7 @@ namespace RENVIMEX
 {
     using System;
     using System.Runtime.CompilerServices;
+    using Microsoft.WindowsCE.Forms;
     using OpenNETCFbyWELBEZO.IO.Serial;
     using System.Windows.Forms;
 
