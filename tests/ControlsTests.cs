@@ -39,6 +39,29 @@ namespace Tests
         }
 
         [Fact]
+        public void DecimalEntryStopsAtItsMaximumAndReadsTheSameInACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var box = new KeyedBox { NumberOfDecimalPlaces = 2, MaxValue = 50 })
+                {
+                    box.Type("1250");
+                    Assert.Equal("12.50", box.Text);
+                    box.Type("0");
+                    Assert.Equal("12.50", box.Text);
+                    Assert.Equal(12.50m, box.DecimalValue);
+                    Assert.Equal(12, box.IntValue);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void WholeNumberEntryStopsAtItsPlacesAndItsMaximum()
         {
             using (var box = new KeyedBox { NumberOfWholePlaces = 3, MaxValue = 500 })
@@ -60,6 +83,9 @@ namespace Tests
                 box.SelectionStart = 2;
                 Assert.True(box.Type("\b"));
                 Assert.Equal("5", box.Text);
+                box.SelectionStart = 0;
+                box.Type("1");
+                Assert.Equal("15", box.Text);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Linq;
 
@@ -37,7 +38,7 @@ namespace CustomControls
                 if (string.IsNullOrEmpty(Text))
                     return 0;
                 else
-                    return decimal.Parse(Text);
+                    return decimal.Parse(Text, CultureInfo.InvariantCulture);
             }
         }
 
@@ -78,12 +79,22 @@ namespace CustomControls
                 if (char.IsDigit(e.KeyChar))
                 {
                     int newDigit = e.KeyChar - '0';
+                    // A digit that would overflow the accumulator is refused.
+                    if (stmIntegerValue > (int.MaxValue - newDigit) / 10)
+                    {
+                        e.Handled = true;
+                        return;
+                    }
                     // The accumulator is not reset from Text. Edits made any other way, such as a
                     // selection or a paste, are not reflected here.
                     stmIntegerValue = (stmIntegerValue * 10) + newDigit;
                     string format = "{0:F" + NumberOfDecimalPlaces + "}";
                     decimal formattedValue = (decimal)(stmIntegerValue / Math.Pow(10, NumberOfDecimalPlaces));
-                    Text = string.Format(format, formattedValue);
+                    // A digit that takes the value above MaxValue is refused.
+                    if (this.MaxValue != null && formattedValue > this.MaxValue.Value)
+                        stmIntegerValue = stmIntegerValue / 10;
+                    else
+                        Text = string.Format(CultureInfo.InvariantCulture, format, formattedValue);
                 }
 
                 if (e.KeyChar == 8)    //Backspace key
@@ -93,7 +104,7 @@ namespace CustomControls
                     stmIntegerValue = stmIntegerValue / 10;
                     string format = "{0:F" + NumberOfDecimalPlaces + "}";
                     decimal formattedValue = (decimal)(stmIntegerValue / Math.Pow(10, NumberOfDecimalPlaces));
-                    Text = string.Format(format, formattedValue);
+                    Text = string.Format(CultureInfo.InvariantCulture, format, formattedValue);
                 }
 
                 // Text is set directly, so the key itself is always suppressed.
@@ -200,8 +211,9 @@ namespace CustomControls
                         // are ignored.
                         if (this.NumberOfWholePlaces == this.Text.Length)
                             return;
-                        this.Text = this.Text + e.KeyChar.ToString();
-                        this.SelectionStart = this.Text.Length;
+                        int backupSelectionStart1 = this.SelectionStart;
+                        this.Text = this.Text.Insert(this.SelectionStart, e.KeyChar.ToString());
+                        this.SelectionStart = backupSelectionStart1 + 1;
                         return;
                     }
 
@@ -312,7 +324,7 @@ namespace CustomControls
                     if (this.NumberOfDecimalPlaces == 0)
                         this.Text = decimal.ToInt32(backupOfDecimalValue).ToString();
                     else
-                        this.Text = backupOfDecimalValue.ToString();
+                        this.Text = backupOfDecimalValue.ToString(CultureInfo.InvariantCulture);
                     this.SelectionStart = backupSelectionStart;
                     this.SelectionLength = backupSelectionLength;
                 }
