@@ -83,6 +83,33 @@ namespace Tests
         }
 
         [Fact]
+        public void NegativeNumbersKeepTheRecordWidthAndReadBackInACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var store = Store("A1"))
+                {
+                    store.Append(new Product { Code = "B2", Price = -12.5m });
+                    Assert.Equal(1.25m, store.Read(0).Price);
+                    Assert.Equal(-12.5m, store.Read(1).Price);
+                }
+                using (var lines = new FileStore<Line>(path + ".lines"))
+                {
+                    lines.Open(true);
+                    lines.Append(new Line { Quantity = -3, Upc = "1111" });
+                    Assert.Equal(-3, lines.Read(0).Quantity);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path + ".lines");
+            }
+        }
+
+        [Fact]
         public void BinarySearchFindsEveryStoredKeyAndMissesAnAbsentOne()
         {
             string[] codes = { "A1", "B2", "C3", "D4", "E5" };

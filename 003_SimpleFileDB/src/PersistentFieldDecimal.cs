@@ -10,8 +10,8 @@ namespace SimpleFileDB {
     public override string Serialize(Object fieldValue) {
       if (fieldValue != null) {
         // Twenty digits, a point and two decimals make 23 characters, e.g. 12.5 gives
-        // 00000000000000000012.50.
-        return ((decimal)fieldValue).ToString("00000000000000000000.00", CultureInfo.InvariantCulture);
+        // 00000000000000000012.50; a negative amount keeps 23 with its sign, -0000000000000000012.50.
+        return ((decimal)fieldValue).ToString("00000000000000000000.00;-0000000000000000000.00", CultureInfo.InvariantCulture);
       }
       return " ".PadLeft(FieldLenght);
     }
@@ -21,9 +21,9 @@ namespace SimpleFileDB {
 		{
 			return null;
 		}
-      // Only digits and a decimal point are accepted; a sign or surrounding blanks make Parse
-      // throw.
-      return decimal.Parse(fieldValue, NumberStyles.AllowDecimalPoint);
+      // Only a leading sign, digits and a decimal point are accepted; surrounding blanks make
+      // Parse throw.
+      return decimal.Parse(fieldValue, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
     }
 
     public override int FieldLenght {

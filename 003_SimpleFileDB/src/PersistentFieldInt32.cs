@@ -7,8 +7,8 @@ namespace SimpleFileDB {
     }
 
     public override string Serialize(Object fieldValue) {
-      // Zero-padded to ten digits, e.g. 42 gives 0000000042.
-      return ((Int32)fieldValue).ToString("0000000000");
+      // Zero-padded to ten characters, e.g. 42 gives 0000000042 and -42 gives -000000042.
+      return ((Int32)fieldValue).ToString("0000000000;-000000000");
     }
 
     public override Object Deserialize(String fieldValue) {
