@@ -329,6 +329,11 @@ namespace Tests
             packages.ElementAt(2).FirstRedeemDate = new DateTime(2019, 12, 31);
             packages.ElementAt(2).Update();
             Assert.Equal("FFFF", Hex(CardData(CardFile, "1207", 3).Take(2)));
+
+            // A card that refuses to read the reference date fails; no fixed date stands in for it.
+            Insert(change: card => card.Replace("<File Id=\"1202\" Read=\"3\"", "<File Id=\"1202\" Read=\"11\""));
+            reader = OpenReader();
+            Assert.ThrowsAny<WICReaderException>(() => reader.ReferenceDate);
         }
 
         [Fact]

@@ -174,6 +174,7 @@ namespace WICReaderCE
             logger.Debug("Finalizing authentication provider");
 
             this.auth.Terminate();
+            this.auth = null;
           }
         }
       }
@@ -731,10 +732,10 @@ namespace WICReaderCE
             {
               this.referenceDate = DateTime.ParseExact(this.ReadStringField(3, "REF_DATE"), "yyyyMMdd", CultureInfo.InvariantCulture);
             }
-            catch
+            catch (FormatException)
             {
               // An unparsable date falls back to 2000-01-01, so the getter still returns a usable
-              // base date.
+              // base date. A card error is not caught here.
               this.referenceDate = new DateTime(2000, 1, 1);
             }
           }
