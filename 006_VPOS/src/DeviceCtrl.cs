@@ -542,6 +542,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(DeviceCtrl.IOCTL_HAL_CDMA_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void CDMAPowerOff()
         {
@@ -551,6 +552,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(DeviceCtrl.IOCTL_HAL_CDMA_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         /// <summary>
         /// This status form reads the reply through a native block that is pre-zeroed before the
@@ -566,7 +568,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_CDMA_POWER, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -583,6 +588,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_HOLD_CDMA_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void CDMAPowerHoldDisable()
         {
@@ -591,6 +597,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_HOLD_CDMA_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static bool CDMAPowerHoldStatus()
         {
@@ -601,7 +608,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_HOLD_CDMA_POWER, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -618,6 +628,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_BT_POWER_SEL, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void BluetoothPowerOff()
         {
@@ -626,6 +637,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_BT_POWER_SEL, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static bool BluetoothPowerStatus()
         {
@@ -636,7 +648,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_BT_POWER_SEL, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -648,6 +663,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_GPS_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void GPSPowerOff()
         {
@@ -656,6 +672,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_GPS_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static bool GPSPowerStatus()
         {
@@ -666,7 +683,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_GPS_POWER, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -678,6 +698,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_WLAN_ON, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void WiFiPowerOff()
         {
@@ -686,6 +707,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_WLAN_ON, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static bool WiFiPowerStatus()
         {
@@ -696,7 +718,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_WLAN_ON, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -708,6 +733,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_RFID_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void RFIDPowerOff()
         {
@@ -716,6 +742,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_RFID_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static bool RFIDPowerStatus()
         {
@@ -726,7 +753,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_RFID_POWER, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -738,6 +768,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_SCANNER_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void SCANPowerOff()
         {
@@ -746,6 +777,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_SCANNER_POWER, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static bool SCANPowerStatus()
         {
@@ -756,7 +788,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_SCANNER_POWER, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -773,6 +808,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_LCD_SD, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void LCDShutdownOff()
         {
@@ -781,6 +817,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_LCD_SD, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static bool LCDShutdownStatus()
         {
@@ -791,7 +828,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_LCD_SD, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -803,6 +843,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_PWRBUTTON_SLEEP, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void PWRSleepDisable()
         {
@@ -811,6 +852,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_PWRBUTTON_SLEEP, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static bool PWRSleepStatus()
         {
@@ -821,7 +863,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_PWRBUTTON_SLEEP, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(1))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(1))
                 return true;
             else
                 return false;
@@ -838,6 +883,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_FF_UART_SEL, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void FFUARTGPSRFID()
         {
@@ -846,6 +892,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_FF_UART_SEL, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         /// <summary>
         /// The raw byte from the driver is returned as is. A failed call returns the pre-zeroed 0,
@@ -860,7 +907,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_FF_UART_SEL, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            return MarshalEx.ReadInt32(lpSel1, 0);
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            return nReply;
         }
         /// <summary>
         /// STD_UART routing uses selector 1 for the scanner path and 0 for the external port.
@@ -873,6 +923,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 1);
             KernelIoControl(IOCTL_HAL_STD_UART_SEL, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         public static void STDUARTExternal()
         {
@@ -881,6 +932,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel, 0, 0);
             KernelIoControl(IOCTL_HAL_STD_UART_SEL, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         /// <summary>
         /// This returns the raw routing value. It is 0 both for the external routing and when the
@@ -895,7 +947,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_STD_UART_SEL, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            return MarshalEx.ReadInt32(lpSel1, 0);
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            return nReply;
         }
         /// <summary>
         /// Only levels 0 to 3 are sent. Anything outside that range returns without any call and
@@ -910,6 +965,7 @@ namespace VPOS
             lpSel = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteUInt32(lpSel, 0, (uint)Bright);
             KernelIoControl(IOCTL_HAL_LCD_BL, lpSel, 1, IntPtr.Zero, 0, ref nBytesReturned);
+            MarshalEx.FreeHGlobal(lpSel);
         }
         /// <summary>
         /// This returns the raw level byte from the driver. A failed call reads as 0, which is also
@@ -924,7 +980,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_LCD_BL, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            return MarshalEx.ReadInt32(lpSel1, 0);
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            return nReply;
         }
         /// <summary>
         /// This prints the raw fields one per line with no labels. Anything parsing the output
@@ -971,7 +1030,10 @@ namespace VPOS
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0);
             KernelIoControl(IOCTL_HAL_SDCARD_DETECT, lpSel, 1, lpSel1, 1, ref nBytesReturned);
-            if (MarshalEx.ReadInt32(lpSel1, 0).Equals(0))
+            int nReply = MarshalEx.ReadInt32(lpSel1, 0);
+            MarshalEx.FreeHGlobal(lpSel);
+            MarshalEx.FreeHGlobal(lpSel1);
+            if (nReply.Equals(0))
                 return true;
             else
                 return false;
