@@ -1311,7 +1311,7 @@ namespace RentaRa.WSPI
             }
             catch (WICVerifySecretCodeException ex)
             {
-                // Any other VerifyResult falls through and is reported as OK.
+                // Any other VerifyResult is passed on to the caller, which reports an unknown error.
                 if (ex.VerifyResult == VerifySecretCodeResult.INVALID)
                 {                    
                     // 0x63C0 means zero retries remain, so the result is treated as a lock and the
@@ -1328,6 +1328,7 @@ namespace RentaRa.WSPI
                 {
                     return WSPI_RETURN_CODE.WSPI_PIN_LOCKED;
                 }
+                throw;
             }            
 
             return WSPI_RETURN_CODE.WSPI_OK;
