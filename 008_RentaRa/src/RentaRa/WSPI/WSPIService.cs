@@ -1582,7 +1582,7 @@ namespace RentaRa.WSPI
             // thrown.
             wicAuthenticationMethod = WSPISettings.Instance.WICKeysAuthenticationBuilder.Build(pin);
             wicAuthenticationMethod.Initialize();                        
-            Session.Instance.Reconnect(this.CardTerminal.Connect(), wicAuthenticationMethod);        
+            Session.Instance.Reconnect(card = this.CardTerminal.Connect(), wicAuthenticationMethod);        
         }
 
     }
