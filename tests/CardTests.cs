@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -295,6 +296,24 @@ namespace Tests
             Assert.Equal("00000001", Hex(CardData(CardFile, "1209", 0)));
             byte[] signKey = SimulatedSam.Hex(CardElement(CardFile, "Key", "Ref", "12").Value);
             Assert.Equal(Hex(SimulatedSam.TripleDes(signKey, signature.Take(8).ToArray(), true).Skip(4)), Hex(signature.Skip(8)));
+        }
+
+        [Fact]
+        public void TheSignaturesCrcIsTheSameWhereTheDecimalSeparatorIsAComma()
+        {
+            Insert();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                byte[] crc = BitConverter.GetBytes(System.IO.Hashing.Crc32.HashToUInt32(Encoding.ASCII.GetBytes("0210100150")));
+                Array.Reverse(crc);
+                Assert.Equal(Hex(crc), Hex(Debit(new WICItemStructure("02", "101", 1.5m)).Take(4)));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -88,7 +88,7 @@ namespace RentaRa.WSPI
             foreach (Item item in this.items.Values)
             {
                 utilizationString.Append(item.ItemCode);
-                utilizationString.Append(item.Units.ToString("000.00").Replace(".", ""));
+                utilizationString.Append(item.Units.ToString("000.00", System.Globalization.CultureInfo.InvariantCulture).Replace(".", ""));
             }
             return utilizationString.ToString();
         }
