@@ -32,8 +32,9 @@ namespace RentaRa.WSPI
         }
 
         /// <summary>
-        /// Returns true when the MRC is one of 3000, 3001, 3003, 3700, 3702, 3703 or 3704 and one
-        /// of the date checks applies. Only calendar dates are compared; time of day is ignored.
+        /// Returns true when the MRC is one of 3000, 3001, 3003, 3700, 3702, 3703 or 3704, and for
+        /// any MRC when the card was authorized on or before the effective date and today is past
+        /// it. Only calendar dates are compared; time of day is ignored.
         /// </summary>
         public Boolean LockCard(DateTime authorizationDate)
         {

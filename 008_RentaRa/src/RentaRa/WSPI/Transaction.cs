@@ -178,7 +178,7 @@ namespace RentaRa.WSPI
 
             foreach (FoodPackageBenefit benefit in foodPackageRecord.Benefits)
             {
-                // Empty benefit slots carry codes "00" and "00" and are left out of the balance
+                // Empty benefit slots carry codes "00" and "000" and are left out of the balance
                 // table.
                 if (!String.Format("{0}{1}", benefit.CategoryCode, 
                     benefit.SubcategoryCode).Equals("00000"))
