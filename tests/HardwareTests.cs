@@ -293,9 +293,11 @@ namespace Tests
         [Fact]
         public void Md5OfKnownInputGivesKnownDigest()
         {
-            byte[] digest = new MD5CryptoServiceProvider().ComputeHash(Encoding.ASCII.GetBytes("abc"));
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            byte[] digest = md5.ComputeHash(Encoding.ASCII.GetBytes("abc"));
 
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", BitConverter.ToString(digest).Replace("-", ""));
+            Assert.Equal(digest, md5.Hash);
         }
 
         [Fact]

@@ -29,6 +29,7 @@ namespace OpenNETCFbyWELBEZO.Security.Cryptography
             // An MD5 digest is 16 bytes, matching HashSize of 128 bits. Any other length from the
             // native call is rejected.
             if (result.Length != 16) throw (new System.Exception("Md5 hash value is not 128 bits"));
+            hash = result;
             return result;
         }
 		
