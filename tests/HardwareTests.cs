@@ -329,6 +329,30 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void GridKeepsItsDividersAndRowHeight()
+        {
+            using (ListGrid grid = new ListGrid())
+            using (Bitmap picture = new Bitmap(240, 40))
+            {
+                grid.Size = picture.Size;
+                grid.LineColor = Color.Red;
+                foreach (int width in new[] { 60, 60, 80 })
+                    grid.ColumnItems.Add(new ColumnItem(width));
+                grid.RowItems.Add("MILK");
+
+                // The divider after the second column stands at its right edge though the row has no cell there.
+                grid.DrawToBitmap(picture, new Rectangle(Point.Empty, picture.Size));
+                Assert.True(HasRedPixel(picture, new Rectangle(122, 2, 1, grid.ItemHeight - 4)), "divider after column 2 not drawn");
+
+                grid.WrapText = true;
+                grid.ImageList = null;
+                int height = grid.ItemHeight;
+                grid.ImageList = null;
+                Assert.Equal(height, grid.ItemHeight);
+            }
+        }
+
         private static bool HasRedPixel(Bitmap picture, Rectangle area)
         {
             for (int x = area.Left; x < area.Right; x++)

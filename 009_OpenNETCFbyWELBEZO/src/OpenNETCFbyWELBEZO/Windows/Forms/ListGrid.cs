@@ -450,6 +450,11 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         }
                     }
                 }
+                else
+                {
+                    // A column without a cell still moves the next columns and its divider along.
+                    tmpX += i > 0 ? ColumnItems[i - 1].Width : DRAW_OFFSET;
+                }
 
                 // A column divider is drawn after every column but the last, at the column's right
                 // edge (width + tmpX). It spans from y 0 to the row bottom.
@@ -547,7 +552,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
             {
                 if (this.wrapText)
                 {
-                    height = 2 * Math.Max((int)cgfx.MeasureString("A", this.Font).Height, this.ItemHeight);
+                    height = Math.Max(2 * (int)cgfx.MeasureString("A", this.Font).Height, this.ItemHeight);
                 }
                 else
                 {
