@@ -292,7 +292,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         stringFont = cellItem.Font;
                     }
 
-                    if (columnItems[i].ForeColor != Color.Empty)
+                    if (columnItems[i].ForeColor != Color.Empty && cellItem.ForeColor == Color.Empty)
                     {
                         textBrush = new SolidBrush(columnItems[i].ForeColor);
                     }
@@ -346,6 +346,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
 
                             if (image != null)
                             {
+                                this.imageAttr.Dispose();
                                 this.imageAttr = new System.Drawing.Imaging.ImageAttributes();
                                 // The colour of the image's top-left pixel becomes the transparent
                                 // colour key.
@@ -456,6 +457,11 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                     tmpX += i > 0 ? ColumnItems[i - 1].Width : DRAW_OFFSET;
                 }
 
+                if (textBrush != brushDefaultForeColor)
+                {
+                    textBrush.Dispose();
+                }
+
                 // A column divider is drawn after every column but the last, at the column's right
                 // edge (width + tmpX). It spans from y 0 to the row bottom.
                 if (showLines && i != columnItems.Count - 1)
@@ -468,6 +474,8 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         e.Bounds.Bottom);
                 }
             }
+
+            brushDefaultForeColor.Dispose();
 
             // Draw the underline only if requested
             if (showLines)
@@ -535,9 +543,11 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
 
         private Color BackgroundImageColor(Image image)
         {
-            Bitmap bitMap = new Bitmap(image);
-            Color col = bitMap.GetPixel(0, 0);
-            return col;
+            using (Bitmap bitMap = new Bitmap(image))
+            {
+                Color col = bitMap.GetPixel(0, 0);
+                return col;
+            }
         }
 
         /// <summary>
