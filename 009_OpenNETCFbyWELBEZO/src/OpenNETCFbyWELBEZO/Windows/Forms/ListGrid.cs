@@ -284,6 +284,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
             {
                 CellItem cellItem = rowItem.CellItems[i];
                 textBrush = brushDefaultForeColor;
+                stringFont = rowItem.Font;
                 
                 if (cellItem != null)
                 {
@@ -393,8 +394,8 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         SizeF awaitingSize = e.Graphics.MeasureString(cellItem.Text, stringFont);
 
                         // A cell taller than ItemHeight changes the row's font to ItemHeight - 5
-                        // points in the same style. This pass keeps drawing with stringFont, so
-                        // the new font shows up on later draws.
+                        // points in the same style. This cell keeps drawing with stringFont, so
+                        // the new font shows up on the next cells and later draws.
                         if (awaitingSize.Height > this.ItemHeight)
                         {
                             rowItem.Font = new Font(stringFont.Name, this.ItemHeight - 5, rowItem.Font.Style);
