@@ -293,9 +293,11 @@ namespace Tests
         [Fact]
         public void Md5OfKnownInputGivesKnownDigest()
         {
-            byte[] digest = new MD5CryptoServiceProvider().ComputeHash(Encoding.ASCII.GetBytes("abc"));
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            byte[] digest = md5.ComputeHash(Encoding.ASCII.GetBytes("abc"));
 
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", BitConverter.ToString(digest).Replace("-", ""));
+            Assert.Equal(digest, md5.Hash);
         }
 
         [Fact]
@@ -324,6 +326,30 @@ namespace Tests
                         Assert.True(HasRedPixel(picture, new Rectangle(column * 100, row * grid.ItemHeight, 100, grid.ItemHeight)), "cell " + row + "," + column + " not drawn");
 
                 Assert.Equal("BREAD", grid.RowItems.Add("BREAD").CellItems[0].Text);
+            }
+        }
+
+        [Fact]
+        public void GridKeepsItsDividersAndRowHeight()
+        {
+            using (ListGrid grid = new ListGrid())
+            using (Bitmap picture = new Bitmap(240, 40))
+            {
+                grid.Size = picture.Size;
+                grid.LineColor = Color.Red;
+                foreach (int width in new[] { 60, 60, 80 })
+                    grid.ColumnItems.Add(new ColumnItem(width));
+                grid.RowItems.Add("MILK");
+
+                // The divider after the second column stands at its right edge though the row has no cell there.
+                grid.DrawToBitmap(picture, new Rectangle(Point.Empty, picture.Size));
+                Assert.True(HasRedPixel(picture, new Rectangle(122, 2, 1, grid.ItemHeight - 4)), "divider after column 2 not drawn");
+
+                grid.WrapText = true;
+                grid.ImageList = null;
+                int height = grid.ItemHeight;
+                grid.ImageList = null;
+                Assert.Equal(height, grid.ItemHeight);
             }
         }
 

@@ -284,6 +284,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
             {
                 CellItem cellItem = rowItem.CellItems[i];
                 textBrush = brushDefaultForeColor;
+                stringFont = rowItem.Font;
                 
                 if (cellItem != null)
                 {
@@ -292,7 +293,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         stringFont = cellItem.Font;
                     }
 
-                    if (columnItems[i].ForeColor != Color.Empty)
+                    if (columnItems[i].ForeColor != Color.Empty && cellItem.ForeColor == Color.Empty)
                     {
                         textBrush = new SolidBrush(columnItems[i].ForeColor);
                     }
@@ -346,6 +347,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
 
                             if (image != null)
                             {
+                                this.imageAttr.Dispose();
                                 this.imageAttr = new System.Drawing.Imaging.ImageAttributes();
                                 // The colour of the image's top-left pixel becomes the transparent
                                 // colour key.
@@ -392,8 +394,8 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         SizeF awaitingSize = e.Graphics.MeasureString(cellItem.Text, stringFont);
 
                         // A cell taller than ItemHeight changes the row's font to ItemHeight - 5
-                        // points in the same style. This pass keeps drawing with stringFont, so
-                        // the new font shows up on later draws.
+                        // points in the same style. This cell keeps drawing with stringFont, so
+                        // the new font shows up on the next cells and later draws.
                         if (awaitingSize.Height > this.ItemHeight)
                         {
                             rowItem.Font = new Font(stringFont.Name, this.ItemHeight - 5, rowItem.Font.Style);
@@ -450,6 +452,16 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         }
                     }
                 }
+                else
+                {
+                    // A column without a cell still moves the next columns and its divider along.
+                    tmpX += i > 0 ? ColumnItems[i - 1].Width : DRAW_OFFSET;
+                }
+
+                if (textBrush != brushDefaultForeColor)
+                {
+                    textBrush.Dispose();
+                }
 
                 // A column divider is drawn after every column but the last, at the column's right
                 // edge (width + tmpX). It spans from y 0 to the row bottom.
@@ -463,6 +475,8 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         e.Bounds.Bottom);
                 }
             }
+
+            brushDefaultForeColor.Dispose();
 
             // Draw the underline only if requested
             if (showLines)
@@ -530,9 +544,11 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
 
         private Color BackgroundImageColor(Image image)
         {
-            Bitmap bitMap = new Bitmap(image);
-            Color col = bitMap.GetPixel(0, 0);
-            return col;
+            using (Bitmap bitMap = new Bitmap(image))
+            {
+                Color col = bitMap.GetPixel(0, 0);
+                return col;
+            }
         }
 
         /// <summary>
@@ -547,7 +563,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
             {
                 if (this.wrapText)
                 {
-                    height = 2 * Math.Max((int)cgfx.MeasureString("A", this.Font).Height, this.ItemHeight);
+                    height = Math.Max(2 * (int)cgfx.MeasureString("A", this.Font).Height, this.ItemHeight);
                 }
                 else
                 {
