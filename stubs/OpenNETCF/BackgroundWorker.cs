@@ -24,48 +24,35 @@ namespace OpenNETCF.ComponentModel
     {
     }
 
-    /// <summary>
-    /// The work runs on a System.ComponentModel.BackgroundWorker of its own each time, and
-    /// RunWorkerCompleted comes back on the caller's thread. IsBusy ends with the work, without
-    /// waiting for the caller's thread: a caller may wait for it on that thread.
-    /// </summary>
     public class BackgroundWorker
     {
-        private volatile bool busy;
+        readonly System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker();
 
         public event DoWorkEventHandler DoWork;
 
         public event RunWorkerCompletedEventHandler RunWorkerCompleted;
 
+        public BackgroundWorker()
+        {
+            worker.DoWork += (sender, e) =>
+            {
+                if (DoWork != null)
+                    DoWork(this, new DoWorkEventArgs(e.Argument));
+            };
+            worker.RunWorkerCompleted += (sender, e) =>
+            {
+                if (RunWorkerCompleted != null)
+                    RunWorkerCompleted(this, new RunWorkerCompletedEventArgs());
+            };
+        }
+
         public bool IsBusy
         {
-            get { return busy; }
+            get { return worker.IsBusy; }
         }
 
         public void RunWorkerAsync(object argument)
         {
-            if (busy)
-                throw new InvalidOperationException("The worker is busy.");
-            busy = true;
-            System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker();
-            worker.DoWork += (sender, e) =>
-            {
-                try
-                {
-                    if (DoWork != null)
-                        DoWork(this, new DoWorkEventArgs(e.Argument));
-                }
-                finally
-                {
-                    busy = false;
-                }
-            };
-            worker.RunWorkerCompleted += (sender, e) =>
-            {
-                worker.Dispose();
-                if (RunWorkerCompleted != null)
-                    RunWorkerCompleted(this, new RunWorkerCompletedEventArgs());
-            };
             worker.RunWorkerAsync(argument);
         }
     }

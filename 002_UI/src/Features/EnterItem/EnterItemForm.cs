@@ -12,6 +12,7 @@ namespace UI.Features.EnterItem
     private BackgroundWorker _backgroundWorker;
     private SearchItemService.SearchItemResult itemResult;
     private SearchItemService searchItemService;
+    private bool searchAgain;
 
     private DateTime transactionDate;
     private String bin;
@@ -40,6 +41,14 @@ namespace UI.Features.EnterItem
 
     private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
+      // Keys typed while this search ran are searched now, and that search shows its result.
+      if (searchAgain)
+      {
+        searchAgain = false;
+        _backgroundWorker.RunWorkerAsync(quantityTextBox.Text);
+        return;
+      }
+
       // A null result clears the description instead of showing stale text.
       if (itemResult == null)
       {
@@ -70,11 +79,12 @@ namespace UI.Features.EnterItem
 
     private void quantityTextBox_TextChanged_1(object sender, EventArgs e)
     {
-      // A BackgroundWorker cannot run two jobs at once, so each keystroke waits in 100 ms steps
-      // for the previous search to finish.
-      while (_backgroundWorker.IsBusy)
+      // A BackgroundWorker cannot run two jobs at once, and its completion comes back on this
+      // thread: a keystroke during a search leaves the new text to that completion.
+      if (_backgroundWorker.IsBusy)
       {
-        System.Threading.Thread.Sleep(100);
+        searchAgain = true;
+        return;
       }
       _backgroundWorker.RunWorkerAsync(quantityTextBox.Text);
     }
