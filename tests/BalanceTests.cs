@@ -6,6 +6,7 @@ using OpenNETCF.IoC;
 using RentaRa.WSPI;
 using UI.Features;
 using UI.Features.BalanceInquiry;
+using UI.Helpers;
 using UI.Infrastructure.GUI;
 using UI.Model;
 using UI.Services;
@@ -78,6 +79,32 @@ namespace Tests
             Assert.False(File.Exists(TerminalData.Card));
             Assert.Null(RootWorkItem.Services.Get<SecurityService>().Cashier);
             Assert.Equal(receipt, File.ReadAllText(Printer));
+        }
+
+        [Fact]
+        public void ACardOfAnAuthorityTheTerminalDoesNotKnowIsReleasedAndTheNextCardIsRead()
+        {
+            string authorities = FileSystemHelper.GetWICAuthoritiesFileName(false);
+            File.Delete(authorities);
+            new RepositoryService(new UserSettingsService()).AppendWICAuthority(new WICAuthority { BIN = "610002", MerchantID = "M610" });
+            stack = Run();
+            Press(Keys.D2);
+            Type(container, "1001\r42\r");
+            MainView view = Assert.IsType<MainView>(stack.Current);
+
+            TerminalData.Insert();
+            EnterAndRemoveCard();
+            Press(Keys.F1);
+            Assert.Equal("WIC Authority cannot be found. 6100010000012349", view.Presenter.LastErrorMessage);
+            Assert.False(File.Exists(TerminalData.Card));
+            Assert.True(Shows("F1_New_Trx") && !Shows("F1_WIC_Receipt"));
+
+            File.Delete(authorities);
+            new RepositoryService(new UserSettingsService()).AppendWICAuthority(new WICAuthority { BIN = "610001", MerchantID = "M610" });
+            TerminalData.Insert();
+            Answer("PIN", "1234\r");
+            Press(Keys.F1);
+            Assert.True(Shows("F1_WIC_Receipt"));
         }
 
         [Fact]

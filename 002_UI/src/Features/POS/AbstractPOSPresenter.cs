@@ -346,9 +346,14 @@ namespace UI.Features.POS
 
             if (result == WSPI_RETURN_CODE.CORRECTLY_EXECUTED)
             {
-                // A connected card with no known authority throws rather than returning false.
+                // A connected card with no known authority is refused as a failed authentication
+                // is: the reason is the last error, and the card is released.
                 if ((wicAuthority == null) || wicAuthority.IsEmpty)
-                    throw new Exception(string.Format("WIC Authority cannot be found. {0}", pan));
+                {
+                    LastErrorMessage = string.Format("WIC Authority cannot be found. {0}", pan);
+                    DisconnectCard();
+                    return false;
+                }
 
                 // Create a transaction
                 _currentTransaction = CreateTransaction(pan, wicAuthority);
