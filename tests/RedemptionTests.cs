@@ -289,6 +289,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AScreenWhoseCardSessionFailedShowsNeitherF1NorF2()
+        {
+            TerminalData.Seed();
+            File.Delete(Path.Combine(TerminalData.Reader, "slot1", "sam.xml"));
+            stack = Run();
+            view = new MainView();
+            view.Initialize();
+            view.ShowOnStack();
+            Assert.False(view.Presenter.Initialized);
+            Assert.False(view.Controls.Find("F1_New_Trx", true).Single().Visible);
+            Assert.False(view.Controls.Find("F2_LError", true).Single().Visible);
+        }
+
+        [Fact]
         public void AnIdleRedemptionScreenClosesAfterTheTimeout()
         {
             SignIn(preferences: p => p.Timeout = 1000);

@@ -104,8 +104,9 @@ namespace UI.Features.Redemption
                 this.workspace2.Show((ISmartPart)ledPanel);
                 _activated = true;
             }
-            newTransactionOption.Enabled = true;
-            lastErrorOption.Enabled = true;
+            // A presenter that did not initialize keeps F1 and F2 off, as Initialize left them.
+            newTransactionOption.Enabled = Presenter == null || Presenter.Initialized;
+            lastErrorOption.Enabled = Presenter == null || Presenter.Initialized;
             RootWorkItem.Items.Get<FormContainer>(ViewNames.FormContainer).Refresh();
             
            
