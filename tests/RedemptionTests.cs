@@ -215,6 +215,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AThirteenDigitEanKeyedWithItsCheckDigitIsFound()
+        {
+            SignIn();
+            NewTransaction();
+            Key("0012345678905", "\r");
+            Assert.Equal(new[] { "WHOLE MILK 1 GAL 1 Ea. 3.49 3.49" }, Lines((TransactionView)stack.Current));
+        }
+
+        [Fact]
         public void ACashValueItemBeyondItsDollarsIsSplitWithOtherTenderAndTheEmptiedCardShowsZeros()
         {
             SignIn();

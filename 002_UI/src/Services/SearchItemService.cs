@@ -38,12 +38,13 @@ namespace UI.Services {
 
                 // Only typed codes get a check digit, and the code itself stays unpadded; padding
                 // applies only to the digit calculation. A typed 12-digit code passes unchanged,
-                // and a 13-digit one becomes 14 characters.
+                // and so does a 13-digit EAN that ends in its check digit; any other 13-digit one
+                // becomes 14 characters.
                 if (!scannedItem && upcplu.Length <= 11) {
 
                     upcplu = upcplu + BarcodeHelper.UPCA_CheckDigit(upcplu.PadLeft(11, '0'));
 
-                } else if (!scannedItem && upcplu.Length == 13) {
+                } else if (!scannedItem && upcplu.Length == 13 && BarcodeHelper.EAN13_CheckDigit(upcplu.Substring(0, 12)) != upcplu[12] - '0') {
 
                     upcplu = upcplu + BarcodeHelper.EAN13_CheckDigit(upcplu.PadLeft(13, '0'));
                 }
