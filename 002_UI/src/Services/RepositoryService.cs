@@ -676,6 +676,7 @@ namespace UI.Services
             catch (Exception e)
             {
                 trxLogger.Error(e);
+                throw e;
             }
             finally
             {
