@@ -99,11 +99,12 @@ namespace UI.Features.EnterItem
 
       try
       {
-        // Any search exception is swallowed, and itemResult keeps its previous value.
         this.itemResult = this.searchItemService.SearchItem(bin, upcplu, this.transactionDate, false);
       }
       catch
       {
+        // A failed search leaves no result, so Enter cannot accept an earlier code's item.
+        itemResult = null;
       }
     }
 
