@@ -107,6 +107,39 @@ namespace Tests
             Assert.IsType<MainMenuView>(stack.Current);
         }
 
+        /// <summary>
+        /// A screen that sets its keys twice, the second time as the first.
+        /// </summary>
+        private class KeysSetTwiceView : NavigableViewBase
+        {
+            public int Prints;
+
+            public KeysSetTwiceView()
+            {
+                SetNatigationKeys(NavigationKey.EscBack, NavigationKey.F1Print);
+                SetNatigationKeys(NavigationKey.EscBack, NavigationKey.F1Print);
+            }
+
+            public void OnF1_Print()
+            {
+                Prints++;
+            }
+        }
+
+        [Fact]
+        public void KeysSetAgainReplaceTheEarlierButtonsAndAPressActsOnce()
+        {
+            FormStack stack = Start(null, false);
+            KeysSetTwiceView view = new KeysSetTwiceView();
+            stack.Push(view);
+
+            Assert.Single(view.Controls.Find("F1_Print", true));
+            Assert.Single(view.Controls.Find("ESC_Back", true));
+            Assert.Single(view.Controls.Find("pictureBox2", true));
+            Press(Keys.F1);
+            Assert.Equal(1, view.Prints);
+        }
+
         [Fact]
         public void Key3SynchronizesWithTheBackOfficeAndTheSaleJobsNoLongerWait()
         {

@@ -12,6 +12,12 @@ namespace UI.Infrastructure.GUI
 {
     public partial class NavigableViewBase : ViewBase
     {
+        /// <summary>
+        /// The wiring of the last SetNatigationKeys call; the handlers of an earlier call do
+        /// nothing.
+        /// </summary>
+        private object keysWiring;
+
         public NavigableViewBase()
         {
             InitializeComponent();
@@ -44,8 +50,9 @@ namespace UI.Infrastructure.GUI
         protected void SetNatigationKeys(params NavigationKey[] keys)
         {
             // 設定済み
-            for (int i = this.panel1.Controls.Count - 1; 1 < i; i--)
-                this.panel1.Controls.RemoveAt(i);
+            for (int i = this.panel1.Controls.Count - 1; 0 <= i; i--)
+                if (this.panel1.Controls[i] != this.pictureBox2)
+                    this.panel1.Controls.RemoveAt(i);
             int position = 0;
             foreach (var key in keys)
             {
@@ -58,8 +65,9 @@ namespace UI.Infrastructure.GUI
                 position = position + key.PictureBox.Width;
             }
             // Each call wires the whole view again. The Pressed and DoubleClick handlers are
-            // appended and never removed here.
-            WirePictureBoxExClick(this);
+            // appended and never removed here, so those of an earlier call check that their
+            // wiring is still the view's before they act.
+            WirePictureBoxExClick(this, keysWiring = new object());
         }
 
         /// <summary>
@@ -67,7 +75,7 @@ namespace UI.Infrastructure.GUI
         /// PictureBoxEx.DoubleClickイベントにメソッドを結びつける。
         /// </summary>
         /// <param name="control"></param>
-        static void WirePictureBoxExClick(ViewBase control)
+        static void WirePictureBoxExClick(NavigableViewBase control, object wiring)
         {
             var controlType = control.GetType();
             // Only public parameterless methods qualify, and the two leading characters are
@@ -88,7 +96,8 @@ namespace UI.Infrastructure.GUI
             {
                 // This binds the method as an Action, which needs a parameterless method with a
                 // void return. A matching method with any other return type throws here.
-                var action = Delegate.CreateDelegate(typeof(Action), control, actionAndControl.method);
+                var method = (Action)Delegate.CreateDelegate(typeof(Action), control, actionAndControl.method);
+                Action action = () => { if (control.keysWiring == wiring) method(); };
                 // メソッドをActionキャストして追加
                 actionAndControl.matchingControl.DoubleClick += (sender, args) => control.Invoke(action);
 
