@@ -717,8 +717,8 @@ namespace UI.Helpers
         {
             PrintLine('=');
             PrintCentered(title);
-            // The 24-hour HH combined with tt prints times like "14:05 PM".
-            PrintString(transactionDate.ToString("MM/dd/yyyy HH:mm tt"));
+            // The 12-hour hh with tt prints times like "02:05 PM".
+            PrintString(transactionDate.ToString("MM/dd/yyyy hh:mm tt"));
             if (!string.IsNullOrEmpty(PAN))
                 PrintPAN(PAN);
             PrintLine(' ');

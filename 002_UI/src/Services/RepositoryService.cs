@@ -777,10 +777,9 @@ namespace UI.Services
                     }
                     else
                     {
-                        // The start test uses >= here, so a record starting today counts as
-                        // outside the window. The lookup in SearchAPLRecord counts the same record
-                        // as valid.
-                        if ((a.StartDate != null && a.StartDate.Value >= WindowsCE.DateTime.Now.Date) || (a.EndDate != null && a.EndDate.Value < WindowsCE.DateTime.Now.Date))
+                        // Both bounds are inclusive, as in the item lookup: a record starting
+                        // today is inside the window.
+                        if ((a.StartDate != null && a.StartDate.Value > WindowsCE.DateTime.Now.Date) || (a.EndDate != null && a.EndDate.Value < WindowsCE.DateTime.Now.Date))
                         {
                             setter = false;
                         }

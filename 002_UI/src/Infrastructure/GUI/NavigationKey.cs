@@ -222,13 +222,12 @@ namespace UI.Infrastructure.GUI
 
         /// <summary>
         /// ESC is shown as F3, matching the image choice. "F1_WIC_Receipt" becomes "[F1] WIC
-        /// Receipt": the first Replace turns every underscore into "] ", so the second Replace
-        /// finds none left.
+        /// Receipt": the first underscore closes the key, the others become spaces.
         /// </summary>
         private static string BuildLabel(string label)
         {
             label = label.Replace("ESC", "F3");
-            return string.Format("[{0}", label.Replace("_", "] ")).Replace("_", " ");
+            return string.Format("[{0}] {1}", label.Substring(0, label.IndexOf("_")), label.Substring(label.IndexOf("_") + 1).Replace("_", " "));
         }
         /// <summary>
         /// Only these five prefixes are accepted; any other throws, so a new key name must start

@@ -104,9 +104,9 @@ namespace UI.Services.TerminalTime
 
         private DateTime? EnterDateTime()
         {
-            SetDateTimeForm setDateTimeForm= new SetDateTimeForm();
-            if (setDateTimeForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                return setDateTimeForm.SelectedDate;
+            using (SetDateTimeForm setDateTimeForm= new SetDateTimeForm())
+                if (setDateTimeForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    return setDateTimeForm.SelectedDate;
             return null;
         }
 
