@@ -215,6 +215,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AThirteenDigitEanKeyedWithItsCheckDigitIsFound()
+        {
+            SignIn();
+            NewTransaction();
+            Key("0012345678905", "\r");
+            Assert.Equal(new[] { "WHOLE MILK 1 GAL 1 Ea. 3.49 3.49" }, Lines((TransactionView)stack.Current));
+        }
+
+        [Fact]
         public void ACashValueItemBeyondItsDollarsIsSplitWithOtherTenderAndTheEmptiedCardShowsZeros()
         {
             SignIn();
@@ -286,6 +295,20 @@ namespace Tests
             Press(Keys.Escape);
             Assert.IsType<MainMenuView>(stack.Current);
             Assert.Null(RootWorkItem.Services.Get<SecurityService>().Cashier);
+        }
+
+        [Fact]
+        public void AScreenWhoseCardSessionFailedShowsNeitherF1NorF2()
+        {
+            TerminalData.Seed();
+            File.Delete(Path.Combine(TerminalData.Reader, "slot1", "sam.xml"));
+            stack = Run();
+            view = new MainView();
+            view.Initialize();
+            view.ShowOnStack();
+            Assert.False(view.Presenter.Initialized);
+            Assert.False(view.Controls.Find("F1_New_Trx", true).Single().Visible);
+            Assert.False(view.Controls.Find("F2_LError", true).Single().Visible);
         }
 
         [Fact]
