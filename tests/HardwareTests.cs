@@ -122,6 +122,19 @@ namespace Tests
                 Assert.Equal(track2, BasePort.ASCIIGetBytes(swiped.Track2));
                 Assert.Null(swiped.Track1);
 
+                // A print reply and the start of a track in one read, the rest of the track in the next.
+                printer.Print("EGGS", "N");
+                commit = Task.Run(() => printer.PrintCommit(false));
+                line.Receive(11);
+                tracks.Reset();
+                line.Send(0x02, 0x38, 0x00, 0x00, 0x38, 0x03, 0x02, 0x35, 0x05, 0x00);
+                Thread.Sleep(200);
+                line.Send(track2.Skip(4).ToArray());
+                Assert.True(commit.Wait(5000), "the print reply was lost");
+                Assert.Equal(0, commit.Result.ErrorCode);
+                Assert.True(tracks.WaitOne(5000), "no swipe reported");
+                Assert.Equal(track2, BasePort.ASCIIGetBytes(swiped.Track2));
+
                 printer.PowerOff();
                 Assert.False(printer.IsOpen);
                 Assert.False(printer.IsPowerStatus());

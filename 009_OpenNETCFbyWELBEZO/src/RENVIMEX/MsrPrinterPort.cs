@@ -1506,66 +1506,65 @@ namespace RENVIMEX
 			// first ETX (0x03).
 			while(index < Buffer.Length)
 			{
-				// A start marker is searched for only when no frame is open. The if-chain checks
-				// marker types in a fixed order, not by position, so an earlier-checked type later
-				// in the buffer wins over a later-checked type that appears sooner.
+				// A start marker is searched for only when no frame is open, and only up to the
+				// first ETX, so the marker found is the one of the frame that ends there.
+				EndIndex = Buffer.IndexOf((char)0x3, index);
+				string Head = (EndIndex == -1) ? Buffer : Buffer.Substring(0, EndIndex + 1);
 				if((byte)(m_StartedTOF) == (byte)(TOFList.FRAME_NO_VALUE))
 				{
-					if(Buffer.IndexOf(TOF_MSR1, index) != -1)
+					if(Head.IndexOf(TOF_MSR1, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_MSR1, index);
+						StartIndex = Head.IndexOf(TOF_MSR1, index);
 						m_StartedTOF = TOFList.FRAME_MSR1_DATA;
 					}
-					else if(Buffer.IndexOf(TOF_MSR2, index) != -1)
+					else if(Head.IndexOf(TOF_MSR2, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_MSR2, index);
+						StartIndex = Head.IndexOf(TOF_MSR2, index);
 						m_StartedTOF = TOFList.FRAME_MSR2_DATA;
 					}
-					else if(Buffer.IndexOf(TOF_MSR3, index) != -1)
+					else if(Head.IndexOf(TOF_MSR3, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_MSR3, index);
+						StartIndex = Head.IndexOf(TOF_MSR3, index);
 						m_StartedTOF = TOFList.FRAME_MSR3_DATA;
 					}
-					else if(Buffer.IndexOf(TOF_MSR4, index) != -1)
+					else if(Head.IndexOf(TOF_MSR4, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_MSR4, index);
+						StartIndex = Head.IndexOf(TOF_MSR4, index);
 						m_StartedTOF = TOFList.FRAME_JIS2_DATA;
 					}
-					else if(Buffer.IndexOf(TOF_PRINTER_DATA_ACK, index) != -1)
+					else if(Head.IndexOf(TOF_PRINTER_DATA_ACK, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINTER_DATA_ACK, index);
+						StartIndex = Head.IndexOf(TOF_PRINTER_DATA_ACK, index);
 						m_StartedTOF = TOFList.FRAME_PRINTER_DATA_ACK;
 					}
-					else if(Buffer.IndexOf(TOF_PRINTER_DATA_NACK, index) != -1)
+					else if(Head.IndexOf(TOF_PRINTER_DATA_NACK, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINTER_DATA_NACK, index);
+						StartIndex = Head.IndexOf(TOF_PRINTER_DATA_NACK, index);
 						m_StartedTOF = TOFList.FRAME_PRINTER_DATA_NACK;
 					}
-					else if(Buffer.IndexOf(TOF_PRINTER_PRINT_ACK, index) != -1)
+					else if(Head.IndexOf(TOF_PRINTER_PRINT_ACK, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINTER_PRINT_ACK, index);
+						StartIndex = Head.IndexOf(TOF_PRINTER_PRINT_ACK, index);
 						m_StartedTOF = TOFList.FRAME_PRINTER_PRINT_ACK;
 					}
-					else if(Buffer.IndexOf(TOF_PRINTER_PRINT_NACK, index) != -1)
+					else if(Head.IndexOf(TOF_PRINTER_PRINT_NACK, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINTER_PRINT_NACK, index);
+						StartIndex = Head.IndexOf(TOF_PRINTER_PRINT_NACK, index);
 						m_StartedTOF = TOFList.FRAME_PRINTER_PRINT_NACK;
 					}
-					else if(Buffer.IndexOf(TOF_PRINT_STATUS, index) != -1)
+					else if(Head.IndexOf(TOF_PRINT_STATUS, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINT_STATUS, index);
+						StartIndex = Head.IndexOf(TOF_PRINT_STATUS, index);
 						m_StartedTOF = TOFList.FRAME_RESPONSE_PRINTER_STATUS;
 					}
 				}
-				EndIndex = Buffer.IndexOf((char)0x3, index);
 				if(EndIndex != -1)
 				{
-					// With no start found in this chunk, the text up to the ETX continues a frame
-					// begun in an earlier chunk. The slice is taken from position 0 rather than
-					// from index.
+					// With no start found for this frame, the text up to the ETX continues a frame
+					// begun in an earlier chunk.
 					if(StartIndex == -1)
 					{
-						m_ReceivedData += Buffer.Substring(0, EndIndex + 1);
+						m_ReceivedData += Buffer.Substring(index, EndIndex - index + 1);
 					}
 					else
 					{
@@ -1576,13 +1575,14 @@ namespace RENVIMEX
 					m_ReceivedData = string.Empty;
 
 					m_StartedTOF = TOFList.FRAME_NO_VALUE;
+					StartIndex = -1;
 					index = EndIndex + 1;
 				}
 				else
 				{
-					// When there is no ETX, the whole chunk is appended, not only the part from
-					// index onward, and reading stops until more data arrives.
-					m_ReceivedData += Buffer;
+					// When there is no ETX, the rest of the chunk from the frame's start is kept,
+					// and reading stops until more data arrives.
+					m_ReceivedData += Buffer.Substring(StartIndex == -1 ? index : StartIndex);
 					index = Buffer.Length;
 				}
 			}
