@@ -135,6 +135,13 @@ namespace Tests
                 Assert.True(tracks.WaitOne(5000), "no swipe reported");
                 Assert.Equal(track2, BasePort.ASCIIGetBytes(swiped.Track2));
 
+                // The alive probe that the printer refuses.
+                Task<bool> alive = Task.Run(() => printer.GetAlive(true));
+                Assert.Equal(new byte[] { 0x02, 0x32, 0x03, 0x00, 0x1D, 0x54, 0x07, 0x7F, 0x03 }, line.Receive(9));
+                Assert.Equal(new byte[] { 0x02, 0x32, 0x04, 0x00, 0x1D, 0x4C, 0x00, 0x00, 0x67, 0x03 }, line.Receive(10));
+                line.Send(0x02, 0x34, 0x01, 0x00, 0x09, 0x3C, 0x03);
+                Assert.False(alive.Result);
+
                 printer.PowerOff();
                 Assert.False(printer.IsOpen);
                 Assert.False(printer.IsPowerStatus());

@@ -1430,13 +1430,13 @@ namespace RENVIMEX
             try
             {
                 // The probe powers on and opens the port, sends GS 'L' 0 0, and powers off again.
-                // Only an exception marks the device as not alive; a NACK or timeout does not.
+                // The device is alive only when the printer acknowledges the probe; a NACK, a
+                // timeout or an exception marks it as not alive.
                 CardReady(true, false);
 
                 buf = new byte[]{0x1d, 0x4C, 0x00, 0x00};
                 Print(buf);
-                PrintCommit(false);
-                m_GetAlive = true;
+                m_GetAlive = PrintCommit(false).ErrorCode == 0;
                 PowerOff();
             }
             catch(Exception e)
