@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using OpenNETCFbyWELBEZO.Security.Cryptography;
 using OpenNETCFbyWELBEZO.Windows.Forms;
 using RENVIMEX;
@@ -172,6 +173,21 @@ namespace Tests
                 Assert.True(tracks.WaitOne(5000), "no swipe reported");
                 Assert.Equal("%B4111111111111111^DOE/JANE^2512101?", swiped.Track1.Substring(4, swiped.Track1.Length - 6));
                 Assert.Equal(";4111111111111111=2512101?", swiped.Track2.Substring(4, swiped.Track2.Length - 6));
+                printer.PowerOff();
+            }
+        }
+
+        [Fact]
+        public void SwipeClosesTheCardReadyBox()
+        {
+            using (PtyPair line = new PtyPair("COM5"))
+            {
+                MsrPrinterPort printer = new MsrPrinterPort();
+                Task<bool> ready = Task.Run(() => printer.CardReady(true, true));
+                line.Receive(9);
+                Assert.True(SpinWait.SpinUntil(() => Application.OpenForms.OfType<InfoForm>().Any(form => form.Visible), 5000), "no box shown");
+                line.Send(0x02, 0x35, 0x05, 0x00, 0x3B, 0x31, 0x32, 0x3D, 0x3F, 0xB5, 0x03);
+                Assert.True(ready.Wait(5000), "the swipe left the box open");
                 printer.PowerOff();
             }
         }

@@ -414,6 +414,8 @@ namespace RENVIMEX
 						}
 
 						m_InfoForm.InfoFormImage(1, "swipe a card now", true);
+						// The swipe closes the box only while this flag is set; SetTrack leaves it.
+						m_bShowMessageBox = true;
 						m_InfoForm.ShowDialog();						
 						SetTrack(0);
 					}
