@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -257,6 +258,47 @@ namespace Tests
                 Assert.True(results.TryTake(out result, 5000) && result == ATCommandResultTypeList.UC864_CMGS);
                 gsm.PowerOff();
             }
+        }
+
+        [Fact]
+        public void DisposingOrCollectingAnOlderPortLeavesTheNewerOpen()
+        {
+            using (new PtyPair("COM8"))
+            using (new PtyPair("COM1"))
+            using (new PtyPair("COM7"))
+            using (new PtyPair("COM5"))
+            {
+                ExtPinPadPort pinPad = new ExtPinPadPort();
+                CdmaPort cdma = new CdmaPort();
+                ModemDMPort gsm = new ModemDMPort();
+                MsrPrinterPort printer = new MsrPrinterPort();
+                LeaveOnePortOfEach();
+                BasePort[] newer = { new ExtPinPadPort(), new CdmaPort(), new ModemDMPort(), new MsrPrinterPort() };
+                foreach (BasePort port in newer)
+                    Assert.True(port.Open());
+
+                pinPad.Dispose();
+                cdma.Dispose();
+                gsm.Dispose();
+                printer.Dispose();
+                Assert.Equal(new[] { true, true, true, true }, newer.Select(port => port.IsOpen));
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Assert.Equal(new[] { true, true, true, true }, newer.Select(port => port.IsOpen));
+                foreach (BasePort port in newer)
+                    port.Close();
+            }
+        }
+
+        /// <summary>
+        /// Port objects that nothing refers to once this returns, for the collector to finalize.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void LeaveOnePortOfEach()
+        {
+            new ExtPinPadPort();
+            new CdmaPort();
+            new ModemDMPort();
         }
 
         [Fact]

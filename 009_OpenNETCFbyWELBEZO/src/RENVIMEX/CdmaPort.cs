@@ -33,7 +33,7 @@ namespace RENVIMEX
                 }
 
                 // The slot is static, so every CdmaPort constructed overwrites it; Dispose and the
-                // finalizer then act on the latest one, not necessarily on this object.
+                // finalizer clear it only while it still holds their own object.
                 ms_oInstance = value;
             }
         }
@@ -43,14 +43,14 @@ namespace RENVIMEX
         /// </summary>
         public void Dispose()
         {
-            // Dispose closes and clears the shared static instance rather than this object, so
-            // disposing any CdmaPort also shuts the one other code is using.
-            if (ms_oInstance != null)
-            {
-                ms_oInstance.Close();
-            }
+            // Dispose closes this object's port; the shared static instance is cleared only when it
+            // is this object, so a newer CdmaPort in use stays open.
+            Close();
 
-            ms_oInstance = null;
+            if (ms_oInstance == this)
+            {
+                ms_oInstance = null;
+            }
         }
 
         /// <summary>
@@ -58,14 +58,14 @@ namespace RENVIMEX
         /// </summary>
         ~CdmaPort()
         {
-            // The finalizer works on the static slot too; a collected older instance can close the
-            // port of a newer, live one.
-            if (ms_oInstance != null)
-            {
-                ms_oInstance.Close();
-            }
+            // The finalizer closes this object's port only; a collected older instance leaves the
+            // port of a newer, live one open.
+            Close();
 
-            ms_oInstance = null;
+            if (ms_oInstance == this)
+            {
+                ms_oInstance = null;
+            }
         }
 
         /// <summary>

@@ -26,20 +26,20 @@ namespace RENVIMEX
 
         public void Dispose()   //Dispose - 자원의 해제를 위한.
         {
-            // This clears the shared static instance, which may be a different object from the one
-            // being disposed.
-            if (ms_oInstance != null)
-                ms_oInstance.Close();
-            ms_oInstance = null;
+            // This closes the object being disposed; the shared static instance is cleared only
+            // when it is this object.
+            Close();
+            if (ms_oInstance == this)
+                ms_oInstance = null;
         }
 
         ~ExtPinPadPort()         //Finalize(소멸자) - GC가 대상객체를 처분할때 호출됨.
         {
-            // The finalizer closes the shared static instance, not necessarily this object, so
-            // collecting an old instance can close the current port.
-            if (ms_oInstance != null)
-                ms_oInstance.Close();
-            ms_oInstance = null;
+            // The finalizer closes this object only, so collecting an old instance leaves the
+            // current port open.
+            Close();
+            if (ms_oInstance == this)
+                ms_oInstance = null;
         }
 
         #endregion ==================================================================================

@@ -15,8 +15,8 @@ namespace RENVIMEX
 
         /// <summary>
         /// Only the most recently constructed port is registered here; each two-argument
-        /// construction closes the previously registered port if it is open, and Dispose and the
-        /// finalizer act on whatever is registered.
+        /// construction closes the previously registered port if it is open. Dispose and the
+        /// finalizer close their own port and clear the registration only when it is theirs.
         /// </summary>
         private static ModemDMPort ms_oInstance;
 
@@ -89,14 +89,14 @@ namespace RENVIMEX
 
         public void Dispose()
         {
-            if (ms_oInstance != null) ms_oInstance.Close();
-            ms_oInstance = null;
+            Close();
+            if (ms_oInstance == this) ms_oInstance = null;
         }
 
         ~ModemDMPort()
         {
-            if (ms_oInstance != null) ms_oInstance.Close();
-            ms_oInstance = null;
+            Close();
+            if (ms_oInstance == this) ms_oInstance = null;
         }
 
         public event ModemDmEventHandler ModemDmEvent

@@ -105,20 +105,22 @@ namespace RENVIMEX
 		/// </summary>
 		public void Dispose()
 		{
-			// This disposes the static instance, which may differ from this object. It also
-			// assumes m_InfoForm is not null.
-			if (ms_oInstance != null)
+			// This disposes this object; the static instance is cleared only when it is this one,
+			// so a newer printer keeps its port. A port that never showed a box has no form.
+			if (m_Port != null)
 			{
-				 ms_oInstance.Close();
-				 ms_oInstance.m_Port.Dispose();
-				 ms_oInstance.m_Port = null;
-				 ms_oInstance.m_InfoForm.Dispose();
+				 Close();
+				 m_Port.Dispose();
+				 m_Port = null;
+				 if (m_InfoForm != null)
+					 m_InfoForm.Dispose();
 				 
 				 GC.Collect();
 				 GC.SuppressFinalize(this);
 			}
 
-			ms_oInstance = null;
+			if (ms_oInstance == this)
+				ms_oInstance = null;
 		}
 
 
@@ -127,7 +129,8 @@ namespace RENVIMEX
 		/// </summary>
 		~MsrPrinterPort()
 		{
-			ms_oInstance = null;
+			if (ms_oInstance == this)
+				ms_oInstance = null;
 		}
 
 		#region Events
