@@ -261,6 +261,22 @@ namespace Tests
         }
 
         [Fact]
+        public void DialUpBoxClosesOnceConnectedAndLaterDialsGoWithoutIt()
+        {
+            CdmaPort cdma = new CdmaPort();
+            ModemDMPort gsm = new ModemDMPort();
+            foreach (Func<bool, bool, bool> connect in new Func<bool, bool, bool>[] { cdma.ConnectISP, gsm.ConnectISP })
+            {
+                bool connected = false;
+                Thread dialing = new Thread(() => connected = connect(true, true));
+                dialing.Start();
+                Assert.True(dialing.Join(10000), "the box did not close");
+                Assert.True(connected);
+                Assert.True(Within(() => connect(false, false)));
+            }
+        }
+
+        [Fact]
         public void DisposingOrCollectingAnOlderPortLeavesTheNewerOpen()
         {
             using (new PtyPair("COM8"))

@@ -730,14 +730,16 @@ namespace RENVIMEX
         {
             if (ShowMessageBox)
             {
-                // With the dialog shown, the dial runs on a worker thread while ShowDialog blocks
-                // this thread; RasCon closes the dialog through Invoke when done.
+                // With the dialog shown, the dial runs on a worker thread, started once the dialog
+                // is up, while ShowDialog blocks this thread; RasCon closes the dialog through
+                // Invoke when done. The closed dialog is let go, so later dials do not touch it.
                 Thread RasThread = new Thread(new ThreadStart(this.RasCon));
-                RasThread.Start();
 
                 m_InfoForm = new InfoForm(this, "접속중", AutoClose);
+                m_InfoForm.Shown += delegate { RasThread.Start(); };
 
                 m_InfoForm.ShowDialog();
+                m_InfoForm = null;
             }
             else
             {

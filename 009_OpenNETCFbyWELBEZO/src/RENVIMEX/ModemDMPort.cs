@@ -311,13 +311,15 @@ namespace RENVIMEX
         {
             if (ShowMessageBox)
             {
-                // RasCon runs on a worker thread while the modal InfoForm blocks this thread.
-                // RasCon closes the form through Invoke, so ShowDialog returns after the attempt
-                // and m_RasResponse holds its result.
+                // RasCon runs on a worker thread, started once the modal InfoForm is up, while the
+                // form blocks this thread. RasCon closes the form through Invoke, so ShowDialog
+                // returns after the attempt and m_RasResponse holds its result. The closed form is
+                // let go, so later dials do not touch it.
                 System.Threading.Thread thRasCon = new System.Threading.Thread(new System.Threading.ThreadStart(RasCon));
-                thRasCon.Start();
                 m_InfoForm = new InfoForm(this, "접속중", AutoClose);
+                m_InfoForm.Shown += delegate { thRasCon.Start(); };
                 m_InfoForm.ShowDialog();
+                m_InfoForm = null;
             }
             else
             {
