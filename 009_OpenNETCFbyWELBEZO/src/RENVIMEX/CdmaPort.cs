@@ -813,21 +813,20 @@ namespace RENVIMEX
 
             for (int i = 0; i < nTry; i++)
             {
-                // A zero handle means nothing to hang up and returns false at once, including on
-                // the retry after a failed attempt.
+                // A zero handle means nothing to hang up and returns false at once.
                 if (this.m_RasConn == IntPtr.Zero)
                 {
                     return false;
                 }
 
                 int nReturn = Core.RasDisconnect(ref this.m_RasConn);
-                // The handle is cleared even when the hang-up fails, so later tries stop at the
-                // zero check and the loop never retries for real.
-                this.m_RasConn = IntPtr.Zero;
 
 
                 if (nReturn == 0)
                 {
+                    // The handle is cleared once the hang-up succeeds; after a failure it stays for
+                    // the next try.
+                    this.m_RasConn = IntPtr.Zero;
                     // This only sets the unused flag; IsConnected reads still query RAS.
                     IsConnected = false;
                     return true;

@@ -376,11 +376,11 @@ namespace RENVIMEX
                 if (m_RasConn == IntPtr.Zero) return false;
 
                 int ret = Core.RasDisconnect(ref m_RasConn);
-                // The handle is cleared after the first call whatever the result, so after a
-                // failed hang-up the next pass returns false at the check above.
-                m_RasConn = IntPtr.Zero;
+                // The handle is cleared only once the hang-up succeeds, so a failed one is tried
+                // again on the next pass.
                 if (ret == 0)
                 {
+                    m_RasConn = IntPtr.Zero;
                     this.IsConnected = false;
                     return true;
                 }
