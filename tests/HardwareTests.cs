@@ -256,6 +256,7 @@ namespace Tests
                 Assert.True(results.TryTake(out result, 5000) && result == ATCommandResultTypeList.MC55_CMGS);
                 gsm.Write("BALANCE LOW\x1a");
                 Assert.True(results.TryTake(out result, 5000) && result == ATCommandResultTypeList.UC864_CMGS);
+                Assert.True(gsm.GetAlive(true));
                 gsm.PowerOff();
             }
         }

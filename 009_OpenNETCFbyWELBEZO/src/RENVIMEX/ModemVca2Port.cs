@@ -192,25 +192,29 @@ namespace RENVIMEX
 			try
 			{
 				m_ReceivedData += BasePort.EncoderGetString(Read());
-				m_ResultType = IsATCommand(m_ReceivedData);
+				ATCommandResultTypeList result = IsATCommand(m_ReceivedData);
 
 				// UNKNOWN and MU103_WARNVOL never raise the event, and they leave the buffer as it
-				// is. With no listener attached, the buffer and m_ResultType also stay set. In
-				// that case WaitForResult can see the result.
-				if(ModemVca2Event != null && m_ResultType != ATCommandResultTypeList.UNKNOWN && m_ResultType != ATCommandResultTypeList.MU103_WARNVOL)
+				// is. With no listener attached, the buffer also stays set.
+				if(ModemVca2Event != null && result != ATCommandResultTypeList.UNKNOWN && result != ATCommandResultTypeList.MU103_WARNVOL)
 				{
-					ModemVca2Event(this, new CdmaEventArgs(m_ResultType, m_ReceivedData));
+					ModemVca2Event(this, new CdmaEventArgs(result, m_ReceivedData));
 
 					// DIAL_READY keeps the buffer so the later OK or ERROR for the same dial can
 					// be matched together with its "ATD" echo.
-					if(m_ResultType == ATCommandResultTypeList.DIAL_READY)
+					if(result == ATCommandResultTypeList.DIAL_READY)
 					{
-						m_ResultType = ATCommandResultTypeList.UNKNOWN;
 						return;
 					}
 
 					m_ReceivedData = string.Empty;
-					m_ResultType = ATCommandResultTypeList.UNKNOWN;
+				}
+
+				// A recognised result is set once the listeners have run and stays until
+				// WaitForResult takes it or the next command is written.
+				if(result != ATCommandResultTypeList.UNKNOWN)
+				{
+					m_ResultType = result;
 				}
 			}
 			catch(System.Exception)
@@ -682,10 +686,12 @@ namespace RENVIMEX
 
 		/// <summary>
 		/// Text is turned into bytes by BasePort.EncoderGetBytes. Replies are decoded by the
-		/// matching EncoderGetString in m_Port_DataReceived.
+		/// matching EncoderGetString in m_Port_DataReceived. A result still untaken is dropped, so
+		/// a wait after this write ends on its reply.
 		/// </summary>
 		public override bool Write(string InData)
 		{
+			m_ResultType = ATCommandResultTypeList.UNKNOWN;
 			return Write(BasePort.EncoderGetBytes(InData));
 		}
 	}
