@@ -262,6 +262,25 @@ namespace Tests
         }
 
         [Fact]
+        public void GsmMessageReadWithDataInItsTextIsNoCallAnswer()
+        {
+            using (PtyPair line = new PtyPair("VCA2"))
+            {
+                ModemVca2Port gsm = new ModemVca2Port();
+                BlockingCollection<ATCommandResultTypeList> results = new BlockingCollection<ATCommandResultTypeList>();
+                gsm.ModemVca2Event += (sender, e) => results.Add(e.ATCommandResult);
+                gsm.Open();
+                gsm.Write("AT+CMGR=1\r");
+                line.Receive(10);
+                line.Send(Encoding.ASCII.GetBytes("AT+CMGR=1\r\r\n+CMGR: \"REC READ\",\"0105550100\"\r\nSEND DATA\r\n\r\nOK\r\n"));
+                ATCommandResultTypeList result;
+                Assert.True(results.TryTake(out result, 5000));
+                Assert.Equal(ATCommandResultTypeList.MC55_CMGR, result);
+                gsm.Close();
+            }
+        }
+
+        [Fact]
         public void DialUpBoxClosesOnceConnectedAndLaterDialsGoWithoutIt()
         {
             CdmaPort cdma = new CdmaPort();
