@@ -389,6 +389,17 @@ namespace Tests
         }
 
         [Fact]
+        public void UartSelectAndWlanPowerReadBack()
+        {
+            Assert.True(Core.SmartCardSelect());
+            Assert.Equal(2, Core.STDUARTStatus());
+
+            Assert.True(Core.JanusWLANPowerOn());
+            for (int check = 0; check < 100; check++)
+                Assert.True(Core.JanusWLANPowerStatus(), "WLAN status check " + check);
+        }
+
+        [Fact]
         public void DeviceCtrlReportsBatteryAndMemory()
         {
             bool charging = false;

@@ -506,10 +506,9 @@ namespace RENVIMEX
 
             lpSel1 = MarshalEx.AllocHGlobal(4);
             MarshalEx.WriteInt32(lpSel1, 0, 0xFF);
-            // The output size passed here is 0, unlike the other status reads. The result is
-            // whatever the driver leaves in StatusByte, and all zero if it writes nothing. The
-            // documented values are 0xFF unknown, 1 smart card, 8 external PIN pad.
-            KernelIoControl(IOCTL_HAL_STD_UART_SEL, lpSel1, 1, StatusByte, 0x0, ref dwDeviceData);
+            // The driver writes the select into StatusByte, one byte as for ExtPinPadSelectStatus.
+            // The documented values are 0xFF unknown, 1 smart card, 8 external PIN pad.
+            KernelIoControl(IOCTL_HAL_STD_UART_SEL, lpSel1, 1, StatusByte, 0x01, ref dwDeviceData);
 
             int result = BitConverter.ToInt32(StatusByte, 0);
 
@@ -1582,6 +1581,8 @@ namespace RENVIMEX
                 // means on.
                 if (BitConverter.ToInt32(outBuf, 0).Equals(0x1)) result = true;
 
+                // The device handle that JanusWLANInit opened is closed, as in power on and off.
+                OpenNETCFbyWELBEZO.Diagnostics.Process.CloseHandle(lpSel);
                 lpSel = MarshalEx.AllocHGlobal(4);
                 MarshalEx.FreeHGlobal(lpSel);
             }
