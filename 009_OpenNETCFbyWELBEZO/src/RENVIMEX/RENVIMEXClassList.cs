@@ -271,12 +271,11 @@ namespace RENVIMEX
         /// <param name="InData">수신내용</param>
         public SmartCardEventArgs(int InStatusCode, int InDataLen, byte[] InData, byte bsLen)
         {
-            // The bsLen argument is accepted but not stored, so the bsLen field keeps its default
-            // of 0.
             this.iStatusCode = InStatusCode;
             // The length is taken as given and is not checked against InData.Length.
             this.iDataLen = InDataLen;
             this.bsData = InData;            
+            this.bsLen = bsLen;
             
         }
 
@@ -687,10 +686,10 @@ namespace RENVIMEX
         /// <param name="InData">수신내용</param>
         public ExtPinPadEventArgs(int InStatusCode, int InDataLen, byte[] InData, byte bsLen)
         {
-            // The bsLen argument is not stored, so the field keeps its default of 0.
             this.iStatusCode = InStatusCode;
             this.iDataLen = InDataLen;
             this.bsData = InData;
+            this.bsLen = bsLen;
 
         }
 
