@@ -227,7 +227,8 @@ namespace RENVIMEX
 		/// <summary>
 		/// Matches are tried top to bottom and the first one wins, so order is part of the
 		/// contract. Specific replies must sit above broader ones. "CONNECT" comes before "ATA" and
-		/// "ATD"; "ATA" is the echo that opens the reply, not those letters in a message's text. The "ATD" with ERROR and OK cases come before bare "ATD". The plain "OK" and
+		/// "ATD"; "ATA" is the echo that opens the reply, not those letters in a message's text.
+		/// The "ATD" with ERROR and OK cases come before bare "ATD". The plain "OK" and
 		/// "ERROR" fallbacks come last. Any new command-plus-OK pattern must go above them, or it
 		/// will be reported as plain OK.
 		/// </summary>
