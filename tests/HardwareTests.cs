@@ -241,6 +241,7 @@ namespace Tests
                 modem.PowerOn();
                 modem.Open();
                 Assert.Equal("20,99", Within(() => modem.GetGSM_RSSI));
+                Assert.Equal(-73, Within(() => modem.AntennaLevel));
                 Assert.Equal("READY", Within(() => modem.GetGSM_CPIN));
                 modem.SetGSM_CPBW = "0105550100";
                 Assert.True(stored.WaitOne(5000), "the number was not stored");
