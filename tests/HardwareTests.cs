@@ -4,9 +4,11 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using OpenNETCFbyWELBEZO.Security.Cryptography;
 using OpenNETCFbyWELBEZO.Windows.Forms;
 using RENVIMEX;
@@ -122,6 +124,26 @@ namespace Tests
                 Assert.Equal(track2, BasePort.ASCIIGetBytes(swiped.Track2));
                 Assert.Null(swiped.Track1);
 
+                // A print reply and the start of a track in one read, the rest of the track in the next.
+                printer.Print("EGGS", "N");
+                commit = Task.Run(() => printer.PrintCommit(false));
+                line.Receive(11);
+                tracks.Reset();
+                line.Send(0x02, 0x38, 0x00, 0x00, 0x38, 0x03, 0x02, 0x35, 0x05, 0x00);
+                Thread.Sleep(200);
+                line.Send(track2.Skip(4).ToArray());
+                Assert.True(commit.Wait(5000), "the print reply was lost");
+                Assert.Equal(0, commit.Result.ErrorCode);
+                Assert.True(tracks.WaitOne(5000), "no swipe reported");
+                Assert.Equal(track2, BasePort.ASCIIGetBytes(swiped.Track2));
+
+                // The alive probe that the printer refuses.
+                Task<bool> alive = Task.Run(() => printer.GetAlive(true));
+                Assert.Equal(new byte[] { 0x02, 0x32, 0x03, 0x00, 0x1D, 0x54, 0x07, 0x7F, 0x03 }, line.Receive(9));
+                Assert.Equal(new byte[] { 0x02, 0x32, 0x04, 0x00, 0x1D, 0x4C, 0x00, 0x00, 0x67, 0x03 }, line.Receive(10));
+                line.Send(0x02, 0x34, 0x01, 0x00, 0x09, 0x3C, 0x03);
+                Assert.False(alive.Result);
+
                 printer.PowerOff();
                 Assert.False(printer.IsOpen);
                 Assert.False(printer.IsPowerStatus());
@@ -152,6 +174,21 @@ namespace Tests
                 Assert.True(tracks.WaitOne(5000), "no swipe reported");
                 Assert.Equal("%B4111111111111111^DOE/JANE^2512101?", swiped.Track1.Substring(4, swiped.Track1.Length - 6));
                 Assert.Equal(";4111111111111111=2512101?", swiped.Track2.Substring(4, swiped.Track2.Length - 6));
+                printer.PowerOff();
+            }
+        }
+
+        [Fact]
+        public void SwipeClosesTheCardReadyBox()
+        {
+            using (PtyPair line = new PtyPair("COM5"))
+            {
+                MsrPrinterPort printer = new MsrPrinterPort();
+                Task<bool> ready = Task.Run(() => printer.CardReady(true, true));
+                line.Receive(9);
+                Assert.True(SpinWait.SpinUntil(() => Application.OpenForms.OfType<InfoForm>().Any(form => form.Visible), 5000), "no box shown");
+                line.Send(0x02, 0x35, 0x05, 0x00, 0x3B, 0x31, 0x32, 0x3D, 0x3F, 0xB5, 0x03);
+                Assert.True(ready.Wait(5000), "the swipe left the box open");
                 printer.PowerOff();
             }
         }
@@ -204,6 +241,7 @@ namespace Tests
                 modem.PowerOn();
                 modem.Open();
                 Assert.Equal("20,99", Within(() => modem.GetGSM_RSSI));
+                Assert.Equal(-73, Within(() => modem.AntennaLevel));
                 Assert.Equal("READY", Within(() => modem.GetGSM_CPIN));
                 modem.SetGSM_CPBW = "0105550100";
                 Assert.True(stored.WaitOne(5000), "the number was not stored");
@@ -219,8 +257,85 @@ namespace Tests
                 Assert.True(results.TryTake(out result, 5000) && result == ATCommandResultTypeList.MC55_CMGS);
                 gsm.Write("BALANCE LOW\x1a");
                 Assert.True(results.TryTake(out result, 5000) && result == ATCommandResultTypeList.UC864_CMGS);
+                Assert.True(gsm.GetAlive(true));
                 gsm.PowerOff();
             }
+        }
+
+        [Fact]
+        public void GsmMessageReadWithDataInItsTextIsNoCallAnswer()
+        {
+            using (PtyPair line = new PtyPair("VCA2"))
+            {
+                ModemVca2Port gsm = new ModemVca2Port();
+                BlockingCollection<ATCommandResultTypeList> results = new BlockingCollection<ATCommandResultTypeList>();
+                gsm.ModemVca2Event += (sender, e) => results.Add(e.ATCommandResult);
+                gsm.Open();
+                gsm.Write("AT+CMGR=1\r");
+                line.Receive(10);
+                line.Send(Encoding.ASCII.GetBytes("AT+CMGR=1\r\r\n+CMGR: \"REC READ\",\"0105550100\"\r\nSEND DATA\r\n\r\nOK\r\n"));
+                ATCommandResultTypeList result;
+                Assert.True(results.TryTake(out result, 5000));
+                Assert.Equal(ATCommandResultTypeList.MC55_CMGR, result);
+                gsm.Close();
+            }
+        }
+
+        [Fact]
+        public void DialUpBoxClosesOnceConnectedAndLaterDialsGoWithoutIt()
+        {
+            CdmaPort cdma = new CdmaPort();
+            ModemDMPort gsm = new ModemDMPort();
+            foreach (Func<bool, bool, bool> connect in new Func<bool, bool, bool>[] { cdma.ConnectISP, gsm.ConnectISP })
+            {
+                bool connected = false;
+                Thread dialing = new Thread(() => connected = connect(true, true));
+                dialing.Start();
+                Assert.True(dialing.Join(10000), "the box did not close");
+                Assert.True(connected);
+                Assert.True(Within(() => connect(false, false)));
+            }
+        }
+
+        [Fact]
+        public void DisposingOrCollectingAnOlderPortLeavesTheNewerOpen()
+        {
+            using (new PtyPair("COM8"))
+            using (new PtyPair("COM1"))
+            using (new PtyPair("COM7"))
+            using (new PtyPair("COM5"))
+            {
+                ExtPinPadPort pinPad = new ExtPinPadPort();
+                CdmaPort cdma = new CdmaPort();
+                ModemDMPort gsm = new ModemDMPort();
+                MsrPrinterPort printer = new MsrPrinterPort();
+                LeaveOnePortOfEach();
+                BasePort[] newer = { new ExtPinPadPort(), new CdmaPort(), new ModemDMPort(), new MsrPrinterPort() };
+                foreach (BasePort port in newer)
+                    Assert.True(port.Open());
+
+                pinPad.Dispose();
+                cdma.Dispose();
+                gsm.Dispose();
+                printer.Dispose();
+                Assert.Equal(new[] { true, true, true, true }, newer.Select(port => port.IsOpen));
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Assert.Equal(new[] { true, true, true, true }, newer.Select(port => port.IsOpen));
+                foreach (BasePort port in newer)
+                    port.Close();
+            }
+        }
+
+        /// <summary>
+        /// Port objects that nothing refers to once this returns, for the collector to finalize.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void LeaveOnePortOfEach()
+        {
+            new ExtPinPadPort();
+            new CdmaPort();
+            new ModemDMPort();
         }
 
         [Fact]
@@ -272,6 +387,17 @@ namespace Tests
             Assert.True(Core.ScannerPowerStatus());
             Assert.True(Core.ScannerPowerOff());
             Assert.False(Core.ScannerPowerStatus());
+        }
+
+        [Fact]
+        public void UartSelectAndWlanPowerReadBack()
+        {
+            Assert.True(Core.SmartCardSelect());
+            Assert.Equal(2, Core.STDUARTStatus());
+
+            Assert.True(Core.JanusWLANPowerOn());
+            for (int check = 0; check < 100; check++)
+                Assert.True(Core.JanusWLANPowerStatus(), "WLAN status check " + check);
         }
 
         [Fact]

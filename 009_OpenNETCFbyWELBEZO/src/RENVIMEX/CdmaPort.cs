@@ -33,7 +33,7 @@ namespace RENVIMEX
                 }
 
                 // The slot is static, so every CdmaPort constructed overwrites it; Dispose and the
-                // finalizer then act on the latest one, not necessarily on this object.
+                // finalizer clear it only while it still holds their own object.
                 ms_oInstance = value;
             }
         }
@@ -43,14 +43,14 @@ namespace RENVIMEX
         /// </summary>
         public void Dispose()
         {
-            // Dispose closes and clears the shared static instance rather than this object, so
-            // disposing any CdmaPort also shuts the one other code is using.
-            if (ms_oInstance != null)
-            {
-                ms_oInstance.Close();
-            }
+            // Dispose closes this object's port; the shared static instance is cleared only when it
+            // is this object, so a newer CdmaPort in use stays open.
+            Close();
 
-            ms_oInstance = null;
+            if (ms_oInstance == this)
+            {
+                ms_oInstance = null;
+            }
         }
 
         /// <summary>
@@ -58,14 +58,14 @@ namespace RENVIMEX
         /// </summary>
         ~CdmaPort()
         {
-            // The finalizer works on the static slot too; a collected older instance can close the
-            // port of a newer, live one.
-            if (ms_oInstance != null)
-            {
-                ms_oInstance.Close();
-            }
+            // The finalizer closes this object's port only; a collected older instance leaves the
+            // port of a newer, live one open.
+            Close();
 
-            ms_oInstance = null;
+            if (ms_oInstance == this)
+            {
+                ms_oInstance = null;
+            }
         }
 
         /// <summary>
@@ -730,14 +730,16 @@ namespace RENVIMEX
         {
             if (ShowMessageBox)
             {
-                // With the dialog shown, the dial runs on a worker thread while ShowDialog blocks
-                // this thread; RasCon closes the dialog through Invoke when done.
+                // With the dialog shown, the dial runs on a worker thread, started once the dialog
+                // is up, while ShowDialog blocks this thread; RasCon closes the dialog through
+                // Invoke when done. The closed dialog is let go, so later dials do not touch it.
                 Thread RasThread = new Thread(new ThreadStart(this.RasCon));
-                RasThread.Start();
 
                 m_InfoForm = new InfoForm(this, "접속중", AutoClose);
+                m_InfoForm.Shown += delegate { RasThread.Start(); };
 
                 m_InfoForm.ShowDialog();
+                m_InfoForm = null;
             }
             else
             {
@@ -811,21 +813,20 @@ namespace RENVIMEX
 
             for (int i = 0; i < nTry; i++)
             {
-                // A zero handle means nothing to hang up and returns false at once, including on
-                // the retry after a failed attempt.
+                // A zero handle means nothing to hang up and returns false at once.
                 if (this.m_RasConn == IntPtr.Zero)
                 {
                     return false;
                 }
 
                 int nReturn = Core.RasDisconnect(ref this.m_RasConn);
-                // The handle is cleared even when the hang-up fails, so later tries stop at the
-                // zero check and the loop never retries for real.
-                this.m_RasConn = IntPtr.Zero;
 
 
                 if (nReturn == 0)
                 {
+                    // The handle is cleared once the hang-up succeeds; after a failure it stays for
+                    // the next try.
+                    this.m_RasConn = IntPtr.Zero;
                     // This only sets the unused flag; IsConnected reads still query RAS.
                     IsConnected = false;
                     return true;

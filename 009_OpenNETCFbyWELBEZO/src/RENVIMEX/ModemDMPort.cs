@@ -15,8 +15,8 @@ namespace RENVIMEX
 
         /// <summary>
         /// Only the most recently constructed port is registered here; each two-argument
-        /// construction closes the previously registered port if it is open, and Dispose and the
-        /// finalizer act on whatever is registered.
+        /// construction closes the previously registered port if it is open. Dispose and the
+        /// finalizer close their own port and clear the registration only when it is theirs.
         /// </summary>
         private static ModemDMPort ms_oInstance;
 
@@ -89,14 +89,14 @@ namespace RENVIMEX
 
         public void Dispose()
         {
-            if (ms_oInstance != null) ms_oInstance.Close();
-            ms_oInstance = null;
+            Close();
+            if (ms_oInstance == this) ms_oInstance = null;
         }
 
         ~ModemDMPort()
         {
-            if (ms_oInstance != null) ms_oInstance.Close();
-            ms_oInstance = null;
+            Close();
+            if (ms_oInstance == this) ms_oInstance = null;
         }
 
         public event ModemDmEventHandler ModemDmEvent
@@ -311,13 +311,15 @@ namespace RENVIMEX
         {
             if (ShowMessageBox)
             {
-                // RasCon runs on a worker thread while the modal InfoForm blocks this thread.
-                // RasCon closes the form through Invoke, so ShowDialog returns after the attempt
-                // and m_RasResponse holds its result.
+                // RasCon runs on a worker thread, started once the modal InfoForm is up, while the
+                // form blocks this thread. RasCon closes the form through Invoke, so ShowDialog
+                // returns after the attempt and m_RasResponse holds its result. The closed form is
+                // let go, so later dials do not touch it.
                 System.Threading.Thread thRasCon = new System.Threading.Thread(new System.Threading.ThreadStart(RasCon));
-                thRasCon.Start();
                 m_InfoForm = new InfoForm(this, "접속중", AutoClose);
+                m_InfoForm.Shown += delegate { thRasCon.Start(); };
                 m_InfoForm.ShowDialog();
+                m_InfoForm = null;
             }
             else
             {
@@ -374,11 +376,11 @@ namespace RENVIMEX
                 if (m_RasConn == IntPtr.Zero) return false;
 
                 int ret = Core.RasDisconnect(ref m_RasConn);
-                // The handle is cleared after the first call whatever the result, so after a
-                // failed hang-up the next pass returns false at the check above.
-                m_RasConn = IntPtr.Zero;
+                // The handle is cleared only once the hang-up succeeds, so a failed one is tried
+                // again on the next pass.
                 if (ret == 0)
                 {
+                    m_RasConn = IntPtr.Zero;
                     this.IsConnected = false;
                     return true;
                 }

@@ -192,25 +192,29 @@ namespace RENVIMEX
 			try
 			{
 				m_ReceivedData += BasePort.EncoderGetString(Read());
-				m_ResultType = IsATCommand(m_ReceivedData);
+				ATCommandResultTypeList result = IsATCommand(m_ReceivedData);
 
 				// UNKNOWN and MU103_WARNVOL never raise the event, and they leave the buffer as it
-				// is. With no listener attached, the buffer and m_ResultType also stay set. In
-				// that case WaitForResult can see the result.
-				if(ModemVca2Event != null && m_ResultType != ATCommandResultTypeList.UNKNOWN && m_ResultType != ATCommandResultTypeList.MU103_WARNVOL)
+				// is. With no listener attached, the buffer also stays set.
+				if(ModemVca2Event != null && result != ATCommandResultTypeList.UNKNOWN && result != ATCommandResultTypeList.MU103_WARNVOL)
 				{
-					ModemVca2Event(this, new CdmaEventArgs(m_ResultType, m_ReceivedData));
+					ModemVca2Event(this, new CdmaEventArgs(result, m_ReceivedData));
 
 					// DIAL_READY keeps the buffer so the later OK or ERROR for the same dial can
 					// be matched together with its "ATD" echo.
-					if(m_ResultType == ATCommandResultTypeList.DIAL_READY)
+					if(result == ATCommandResultTypeList.DIAL_READY)
 					{
-						m_ResultType = ATCommandResultTypeList.UNKNOWN;
 						return;
 					}
 
 					m_ReceivedData = string.Empty;
-					m_ResultType = ATCommandResultTypeList.UNKNOWN;
+				}
+
+				// A recognised result is set once the listeners have run and stays until
+				// WaitForResult takes it or the next command is written.
+				if(result != ATCommandResultTypeList.UNKNOWN)
+				{
+					m_ResultType = result;
 				}
 			}
 			catch(System.Exception)
@@ -223,7 +227,8 @@ namespace RENVIMEX
 		/// <summary>
 		/// Matches are tried top to bottom and the first one wins, so order is part of the
 		/// contract. Specific replies must sit above broader ones. "CONNECT" comes before "ATA" and
-		/// "ATD". The "ATD" with ERROR and OK cases come before bare "ATD". The plain "OK" and
+		/// "ATD"; "ATA" is the echo that opens the reply, not those letters in a message's text.
+		/// The "ATD" with ERROR and OK cases come before bare "ATD". The plain "OK" and
 		/// "ERROR" fallbacks come last. Any new command-plus-OK pattern must go above them, or it
 		/// will be reported as plain OK.
 		/// </summary>
@@ -281,7 +286,7 @@ namespace RENVIMEX
 				ReturnValue = ATCommandResultTypeList.SKT_ANSWERALERT;
 			}
 
-			else if(InEchoData.IndexOf("ATA") != -1)
+			else if(InEchoData.TrimStart().StartsWith("ATA"))
 			{
 				ReturnValue = ATCommandResultTypeList.MC55_ATA;
 			}
@@ -682,10 +687,12 @@ namespace RENVIMEX
 
 		/// <summary>
 		/// Text is turned into bytes by BasePort.EncoderGetBytes. Replies are decoded by the
-		/// matching EncoderGetString in m_Port_DataReceived.
+		/// matching EncoderGetString in m_Port_DataReceived. A result still untaken is dropped, so
+		/// a wait after this write ends on its reply.
 		/// </summary>
 		public override bool Write(string InData)
 		{
+			m_ResultType = ATCommandResultTypeList.UNKNOWN;
 			return Write(BasePort.EncoderGetBytes(InData));
 		}
 	}

@@ -105,20 +105,22 @@ namespace RENVIMEX
 		/// </summary>
 		public void Dispose()
 		{
-			// This disposes the static instance, which may differ from this object. It also
-			// assumes m_InfoForm is not null.
-			if (ms_oInstance != null)
+			// This disposes this object; the static instance is cleared only when it is this one,
+			// so a newer printer keeps its port. A port that never showed a box has no form.
+			if (m_Port != null)
 			{
-				 ms_oInstance.Close();
-				 ms_oInstance.m_Port.Dispose();
-				 ms_oInstance.m_Port = null;
-				 ms_oInstance.m_InfoForm.Dispose();
+				 Close();
+				 m_Port.Dispose();
+				 m_Port = null;
+				 if (m_InfoForm != null)
+					 m_InfoForm.Dispose();
 				 
 				 GC.Collect();
 				 GC.SuppressFinalize(this);
 			}
 
-			ms_oInstance = null;
+			if (ms_oInstance == this)
+				ms_oInstance = null;
 		}
 
 
@@ -127,7 +129,8 @@ namespace RENVIMEX
 		/// </summary>
 		~MsrPrinterPort()
 		{
-			ms_oInstance = null;
+			if (ms_oInstance == this)
+				ms_oInstance = null;
 		}
 
 		#region Events
@@ -414,6 +417,8 @@ namespace RENVIMEX
 						}
 
 						m_InfoForm.InfoFormImage(1, "swipe a card now", true);
+						// The swipe closes the box only while this flag is set; SetTrack leaves it.
+						m_bShowMessageBox = true;
 						m_InfoForm.ShowDialog();						
 						SetTrack(0);
 					}
@@ -1430,13 +1435,13 @@ namespace RENVIMEX
             try
             {
                 // The probe powers on and opens the port, sends GS 'L' 0 0, and powers off again.
-                // Only an exception marks the device as not alive; a NACK or timeout does not.
+                // The device is alive only when the printer acknowledges the probe; a NACK, a
+                // timeout or an exception marks it as not alive.
                 CardReady(true, false);
 
                 buf = new byte[]{0x1d, 0x4C, 0x00, 0x00};
                 Print(buf);
-                PrintCommit(false);
-                m_GetAlive = true;
+                m_GetAlive = PrintCommit(false).ErrorCode == 0;
                 PowerOff();
             }
             catch(Exception e)
@@ -1506,66 +1511,65 @@ namespace RENVIMEX
 			// first ETX (0x03).
 			while(index < Buffer.Length)
 			{
-				// A start marker is searched for only when no frame is open. The if-chain checks
-				// marker types in a fixed order, not by position, so an earlier-checked type later
-				// in the buffer wins over a later-checked type that appears sooner.
+				// A start marker is searched for only when no frame is open, and only up to the
+				// first ETX, so the marker found is the one of the frame that ends there.
+				EndIndex = Buffer.IndexOf((char)0x3, index);
+				string Head = (EndIndex == -1) ? Buffer : Buffer.Substring(0, EndIndex + 1);
 				if((byte)(m_StartedTOF) == (byte)(TOFList.FRAME_NO_VALUE))
 				{
-					if(Buffer.IndexOf(TOF_MSR1, index) != -1)
+					if(Head.IndexOf(TOF_MSR1, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_MSR1, index);
+						StartIndex = Head.IndexOf(TOF_MSR1, index);
 						m_StartedTOF = TOFList.FRAME_MSR1_DATA;
 					}
-					else if(Buffer.IndexOf(TOF_MSR2, index) != -1)
+					else if(Head.IndexOf(TOF_MSR2, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_MSR2, index);
+						StartIndex = Head.IndexOf(TOF_MSR2, index);
 						m_StartedTOF = TOFList.FRAME_MSR2_DATA;
 					}
-					else if(Buffer.IndexOf(TOF_MSR3, index) != -1)
+					else if(Head.IndexOf(TOF_MSR3, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_MSR3, index);
+						StartIndex = Head.IndexOf(TOF_MSR3, index);
 						m_StartedTOF = TOFList.FRAME_MSR3_DATA;
 					}
-					else if(Buffer.IndexOf(TOF_MSR4, index) != -1)
+					else if(Head.IndexOf(TOF_MSR4, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_MSR4, index);
+						StartIndex = Head.IndexOf(TOF_MSR4, index);
 						m_StartedTOF = TOFList.FRAME_JIS2_DATA;
 					}
-					else if(Buffer.IndexOf(TOF_PRINTER_DATA_ACK, index) != -1)
+					else if(Head.IndexOf(TOF_PRINTER_DATA_ACK, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINTER_DATA_ACK, index);
+						StartIndex = Head.IndexOf(TOF_PRINTER_DATA_ACK, index);
 						m_StartedTOF = TOFList.FRAME_PRINTER_DATA_ACK;
 					}
-					else if(Buffer.IndexOf(TOF_PRINTER_DATA_NACK, index) != -1)
+					else if(Head.IndexOf(TOF_PRINTER_DATA_NACK, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINTER_DATA_NACK, index);
+						StartIndex = Head.IndexOf(TOF_PRINTER_DATA_NACK, index);
 						m_StartedTOF = TOFList.FRAME_PRINTER_DATA_NACK;
 					}
-					else if(Buffer.IndexOf(TOF_PRINTER_PRINT_ACK, index) != -1)
+					else if(Head.IndexOf(TOF_PRINTER_PRINT_ACK, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINTER_PRINT_ACK, index);
+						StartIndex = Head.IndexOf(TOF_PRINTER_PRINT_ACK, index);
 						m_StartedTOF = TOFList.FRAME_PRINTER_PRINT_ACK;
 					}
-					else if(Buffer.IndexOf(TOF_PRINTER_PRINT_NACK, index) != -1)
+					else if(Head.IndexOf(TOF_PRINTER_PRINT_NACK, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINTER_PRINT_NACK, index);
+						StartIndex = Head.IndexOf(TOF_PRINTER_PRINT_NACK, index);
 						m_StartedTOF = TOFList.FRAME_PRINTER_PRINT_NACK;
 					}
-					else if(Buffer.IndexOf(TOF_PRINT_STATUS, index) != -1)
+					else if(Head.IndexOf(TOF_PRINT_STATUS, index) != -1)
 					{
-						StartIndex = Buffer.IndexOf(TOF_PRINT_STATUS, index);
+						StartIndex = Head.IndexOf(TOF_PRINT_STATUS, index);
 						m_StartedTOF = TOFList.FRAME_RESPONSE_PRINTER_STATUS;
 					}
 				}
-				EndIndex = Buffer.IndexOf((char)0x3, index);
 				if(EndIndex != -1)
 				{
-					// With no start found in this chunk, the text up to the ETX continues a frame
-					// begun in an earlier chunk. The slice is taken from position 0 rather than
-					// from index.
+					// With no start found for this frame, the text up to the ETX continues a frame
+					// begun in an earlier chunk.
 					if(StartIndex == -1)
 					{
-						m_ReceivedData += Buffer.Substring(0, EndIndex + 1);
+						m_ReceivedData += Buffer.Substring(index, EndIndex - index + 1);
 					}
 					else
 					{
@@ -1576,13 +1580,14 @@ namespace RENVIMEX
 					m_ReceivedData = string.Empty;
 
 					m_StartedTOF = TOFList.FRAME_NO_VALUE;
+					StartIndex = -1;
 					index = EndIndex + 1;
 				}
 				else
 				{
-					// When there is no ETX, the whole chunk is appended, not only the part from
-					// index onward, and reading stops until more data arrives.
-					m_ReceivedData += Buffer;
+					// When there is no ETX, the rest of the chunk from the frame's start is kept,
+					// and reading stops until more data arrives.
+					m_ReceivedData += Buffer.Substring(StartIndex == -1 ? index : StartIndex);
 					index = Buffer.Length;
 				}
 			}
