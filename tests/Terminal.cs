@@ -75,6 +75,11 @@ namespace Tests
         {
             // Application.Run would install it: the scanner's barcodes come back through it.
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // Mono's context posts through one control, made on the first thread that needed it;
+            // xunit may run this test on another thread, which alone pumps this test's windows.
+            Control marshal = new Control();
+            marshal.CreateControl();
+            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, marshal);
             container = Program.Start();
             container.Show();
             Application.DoEvents();
