@@ -105,8 +105,7 @@ namespace UI.Features.Redemption
                 _activated = true;
             }
             // A presenter that did not initialize keeps F1 and F2 off, as Initialize left them.
-            newTransactionOption.Enabled = Presenter == null || Presenter.Initialized;
-            lastErrorOption.Enabled = Presenter == null || Presenter.Initialized;
+            newTransactionOption.Enabled = lastErrorOption.Enabled = Presenter == null || Presenter.Initialized;
             RootWorkItem.Items.Get<FormContainer>(ViewNames.FormContainer).Refresh();
             
            
