@@ -57,7 +57,7 @@ namespace Tests
             root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "WICTerminal.slnx")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-            string data = Path.Combine(root, "008_RentaRa", "data");
+            string data = Path.Combine(root, "WSPI", "data");
 
             Environment.SetEnvironmentVariable("WIC_READER_FOLDER", Path.Combine(dir, "reader"));
             Directory.CreateDirectory(Slot(0));

@@ -99,7 +99,7 @@ namespace Tests
             while (!File.Exists(Path.Combine(root, "WICTerminal.slnx")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             string wspi = FileSystemHelper.GetWSPIFileName(false);
-            File.Copy(Path.Combine(root, "008_RentaRa", "data", "wspi.xml"), wspi);
+            File.Copy(Path.Combine(root, "WSPI", "data", "wspi.xml"), wspi);
 
             Press(Keys.F1, Keys.D2);
             SmartCardSettingsView view = Assert.IsType<SmartCardSettingsView>(stack.Current);
@@ -108,7 +108,7 @@ namespace Tests
             Assert.IsType<MenuView>(stack.Current);
             Assert.Contains("Changes successfully applied!", Texts(Notifications().Single()));
             Assert.Equal(2, new UserSettingsService().SAMSettings.Slot);
-            string[] before = KeyValues(Path.Combine(root, "008_RentaRa", "data", "wspi.xml")), after = KeyValues(wspi);
+            string[] before = KeyValues(Path.Combine(root, "WSPI", "data", "wspi.xml")), after = KeyValues(wspi);
             Assert.Equal(before.Select(k => k.Replace("ReaderName=ICC Terminal #: 1", "ReaderName=ICC Terminal #: 2")), after);
             Assert.Contains("ReaderName=ICC Terminal #: 2", after);
 

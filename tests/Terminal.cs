@@ -225,7 +225,7 @@ namespace Tests
             repository.BulkAppendTerminalMessages(new[] { new TerminalMessage { Code = "WSPI_ENTER_PIN_CANCELLED", Text = "PIN entry cancelled" } });
             repository.SaveOrUpdateTerminalTimeStamp(new TerminalTimestamp { Timestamp = DateTime.Now.AddDays(-1) });
 
-            string data = Path.Combine(Root, "008_RentaRa", "data");
+            string data = Path.Combine(Root, "WSPI", "data");
             string wspi = File.ReadAllText(Path.Combine(data, "wspi.xml")).Replace("\"2000\"", "\"0\"");
             // In training, the sample card's last digit, 9, makes it a training card.
             if (mode == "Training")
