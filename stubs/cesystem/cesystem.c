@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Windows CE system libraries of the terminal: coredll.dll, XPDAAPI.dll (the
  * maker's device API: dial-up, device id), ole32.dll (CoCreateGuid) and VPOS312.dll (the terminal's
- * real-time clock). They cannot be had on this machine, so 009_OpenNETCFbyWELBEZO and VPOS call
+ * real-time clock). They cannot be had on this machine, so OpenNETCFbyWELBEZO and VPOS call
  * this library instead: Mono maps the four names to libcesystem.so through the <dllmap> lines in
  * OpenNETCFbyWELBEZO.dll.config and VPOS.dll.config. Every function the two parts import answers
  * from plain device state kept in memory for the life of the process: a switch turned on reads back

@@ -2,7 +2,7 @@
 """Stand-in serial devices of the terminal: the receipt printer with its magnetic-stripe reader
 (COM5:), the CDMA and GSM modems (COM1:, COM7:, VCA2:) and the external PIN pad (COM8:). The real
 devices cannot be had on this machine; each stand-in sits at the device end of a socat pty pair
-whose other end the port of 009_OpenNETCFbyWELBEZO opens (WIC_<port>), and speaks the protocol the
+whose other end the port of OpenNETCFbyWELBEZO opens (WIC_<port>), and speaks the protocol the
 port's code shows (shared/gaps/hardware.md, section 5).
 
   devices.py printer DEVICE PRINTED_FILE [CARD_FILE [PAPER_LINES]]
