@@ -12,7 +12,7 @@ namespace CustomControls
         /// Holds the typed digits as one integer. The displayed value is this integer divided by
         /// 10^NumberOfDecimalPlaces.
         /// </summary>
-        private int stmIntegerValue;
+        private int integerValue;
 
         public NumericTextBox()
         {
@@ -80,19 +80,19 @@ namespace CustomControls
                 {
                     int newDigit = e.KeyChar - '0';
                     // A digit that would overflow the accumulator is refused.
-                    if (stmIntegerValue > (int.MaxValue - newDigit) / 10)
+                    if (integerValue > (int.MaxValue - newDigit) / 10)
                     {
                         e.Handled = true;
                         return;
                     }
                     // The accumulator is not reset from Text. Edits made any other way, such as a
                     // selection or a paste, are not reflected here.
-                    stmIntegerValue = (stmIntegerValue * 10) + newDigit;
+                    integerValue = (integerValue * 10) + newDigit;
                     string format = "{0:F" + NumberOfDecimalPlaces + "}";
-                    decimal formattedValue = (decimal)(stmIntegerValue / Math.Pow(10, NumberOfDecimalPlaces));
+                    decimal formattedValue = (decimal)(integerValue / Math.Pow(10, NumberOfDecimalPlaces));
                     // A digit that takes the value above MaxValue is refused.
                     if (this.MaxValue != null && formattedValue > this.MaxValue.Value)
-                        stmIntegerValue = stmIntegerValue / 10;
+                        integerValue = integerValue / 10;
                     else
                         Text = string.Format(CultureInfo.InvariantCulture, format, formattedValue);
                 }
@@ -101,9 +101,9 @@ namespace CustomControls
                 {
                     // Backspace drops the last digit typed. With 2 places, 125 becomes 12, which
                     // shows as "0.12".
-                    stmIntegerValue = stmIntegerValue / 10;
+                    integerValue = integerValue / 10;
                     string format = "{0:F" + NumberOfDecimalPlaces + "}";
-                    decimal formattedValue = (decimal)(stmIntegerValue / Math.Pow(10, NumberOfDecimalPlaces));
+                    decimal formattedValue = (decimal)(integerValue / Math.Pow(10, NumberOfDecimalPlaces));
                     Text = string.Format(CultureInfo.InvariantCulture, format, formattedValue);
                 }
 
