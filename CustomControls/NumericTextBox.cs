@@ -149,18 +149,18 @@ namespace CustomControls
 
                     if (this.SelectionStart == this.Text.Length && this.Text.Length > 0)
                     {
-                        int backupSelectionStart1 = this.SelectionStart;
+                        int selectionStart = this.SelectionStart;
                         // When the caret is at the end, only a prefix is kept. Otherwise, the text
                         // on both sides of the removed character is joined.
                         this.Text = this.Text.Substring(0, this.SelectionStart - 1);
-                        this.SelectionStart = backupSelectionStart1 - 1;
+                        this.SelectionStart = selectionStart - 1;
                         e.Handled = true;
                     }
                     else if (this.Text.Length > 0 && this.SelectionStart > 0)
                     {
-                        int backupSelectionStart1 = this.SelectionStart;
+                        int selectionStart = this.SelectionStart;
                         this.Text = this.Text.Substring(0, this.SelectionStart - 1) + this.Text.Substring(this.SelectionStart);
-                        this.SelectionStart = backupSelectionStart1 - 1;
+                        this.SelectionStart = selectionStart - 1;
                         e.Handled = true;
                     }
 
@@ -211,9 +211,9 @@ namespace CustomControls
                         // are ignored.
                         if (this.NumberOfWholePlaces == this.Text.Length)
                             return;
-                        int backupSelectionStart1 = this.SelectionStart;
+                        int selectionStart = this.SelectionStart;
                         this.Text = this.Text.Insert(this.SelectionStart, e.KeyChar.ToString());
-                        this.SelectionStart = backupSelectionStart1 + 1;
+                        this.SelectionStart = selectionStart + 1;
                         return;
                     }
 
@@ -235,10 +235,10 @@ namespace CustomControls
                         if (this.Text.IndexOf('.') == this.NumberOfWholePlaces)
                             return;
 
-                        int backupSelectionStart1 = this.SelectionStart;
+                        int selectionStart = this.SelectionStart;
                         this.Text = string.Format("{0}{1}{2}", this.Text.Substring(0, this.SelectionStart), e.KeyChar.ToString(),
                             this.Text.Substring(this.SelectionStart + 1));
-                        this.SelectionStart = backupSelectionStart1 + 1;
+                        this.SelectionStart = selectionStart + 1;
                     }
                     else if (this.Text.IndexOf('.') < this.SelectionStart)
                     {
@@ -247,12 +247,12 @@ namespace CustomControls
                         if (this.SelectionStart == this.Text.Length)
                             return;
 
-                        int backupSelectionStart1 = this.SelectionStart;
+                        int selectionStart = this.SelectionStart;
                         string newDecimalText = string.Format("{0}{1}{2}", this.Text.Substring(0, this.SelectionStart), e.KeyChar.ToString(),
                             this.Text.Substring(this.SelectionStart + 1));
 
                         this.Text = newDecimalText;
-                        this.SelectionStart = backupSelectionStart1 + 1;
+                        this.SelectionStart = selectionStart + 1;
                     }
                 }
                 else if (e.KeyChar == '.')
@@ -279,7 +279,7 @@ namespace CustomControls
                     {
                         if (this.SelectionStart == 0)
                             return;
-                        int backupSelectionStart1 = this.SelectionStart;
+                        int selectionStart = this.SelectionStart;
                         string newDecimalValue;
 
                         newDecimalValue = string.Format("{0}{1}", this.Text.Substring(0, this.SelectionStart - 1),
@@ -291,7 +291,7 @@ namespace CustomControls
                             newDecimalValue = "0" + newDecimalValue;
 
                         this.Text = newDecimalValue;
-                        this.SelectionStart = backupSelectionStart1 - 1;
+                        this.SelectionStart = selectionStart - 1;
                     }
                     else if (this.Text.IndexOf('.') + 1 == this.SelectionStart)
                     {
@@ -300,18 +300,18 @@ namespace CustomControls
                     }
                     else if (this.SelectionStart == this.Text.Length)
                     {
-                        int backupSelectionStart1 = this.SelectionStart;
+                        int selectionStart = this.SelectionStart;
                         // In the decimal part, backspace zeroes the digit instead of removing it,
                         // which keeps the number of decimal places fixed.
                         this.Text = string.Format("{0}0", this.Text.Substring(0, this.SelectionStart - 1));
-                        this.SelectionStart = backupSelectionStart1 - 1;
+                        this.SelectionStart = selectionStart - 1;
                     }
                     else
                     {
-                        int backupSelectionStart1 = this.SelectionStart;
+                        int selectionStart = this.SelectionStart;
                         this.Text = string.Format("{0}{1}0", this.Text.Substring(0, this.SelectionStart - 1),
                                 this.Text.Substring(this.SelectionStart));
-                        this.SelectionStart = backupSelectionStart1 - 1;
+                        this.SelectionStart = selectionStart - 1;
                     }
                 }
             }
