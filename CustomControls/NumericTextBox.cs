@@ -121,12 +121,12 @@ namespace CustomControls
             {
                 if (!char.IsDigit(e.KeyChar))
                 {
-                    if (e.KeyChar == '.' && (e.KeyChar == '.' && this.NumberOfDecimalPlaces > 0))
+                    if (e.KeyChar == '.' && this.NumberOfDecimalPlaces > 0)
                     {
                     }
                     else
                     {
-                        if (e.KeyChar == (char)8)
+                        if (e.KeyChar == 8)
                         {
                         }
                         else
@@ -248,10 +248,8 @@ namespace CustomControls
                             return;
 
                         int selectionStart = this.SelectionStart;
-                        string newDecimalText = string.Format("{0}{1}{2}", this.Text.Substring(0, this.SelectionStart), e.KeyChar.ToString(),
+                        this.Text = string.Format("{0}{1}{2}", this.Text.Substring(0, this.SelectionStart), e.KeyChar.ToString(),
                             this.Text.Substring(this.SelectionStart + 1));
-
-                        this.Text = newDecimalText;
                         this.SelectionStart = selectionStart + 1;
                     }
                 }
