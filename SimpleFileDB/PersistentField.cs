@@ -23,7 +23,7 @@ namespace SimpleFileDB
 		/// <summary>
 		/// Width in characters of the serialized field; the record size is the sum of these.
 		/// </summary>
-		public abstract int FieldLenght { get; }
+		public abstract int FieldLength { get; }
 
 	}
 }

@@ -16,7 +16,7 @@ namespace SimpleFileDB {
       return fieldValue.Equals(" TRUE")?true:false;
     }
 
-    public override int FieldLenght {
+    public override int FieldLength {
       get {
         return 5;
       }

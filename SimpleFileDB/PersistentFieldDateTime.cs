@@ -9,7 +9,7 @@ namespace SimpleFileDB {
 
     public override string Serialize(Object fieldValue) {
       if (fieldValue == null) {
-        return " ".PadLeft(FieldLenght);
+        return " ".PadLeft(FieldLength);
       }
       // Month, day, four-digit year, then 24-hour time; always 14 characters.
       return ((DateTime)fieldValue).ToString("MMddyyyyHHmmss");
@@ -24,7 +24,7 @@ namespace SimpleFileDB {
       return DateTime.ParseExact(fieldValue, "MMddyyyyHHmmss", CultureInfo.CurrentCulture, DateTimeStyles.None);
     }
 
-    public override int FieldLenght {
+    public override int FieldLength {
       get {
         return 14;
       }

@@ -13,7 +13,7 @@ namespace SimpleFileDB {
         // 00000000000000000012.50; a negative amount keeps 23 with its sign, -0000000000000000012.50.
         return ((decimal)fieldValue).ToString("00000000000000000000.00;-0000000000000000000.00", CultureInfo.InvariantCulture);
       }
-      return " ".PadLeft(FieldLenght);
+      return " ".PadLeft(FieldLength);
     }
 
     public override Object Deserialize(String fieldValue) {
@@ -26,7 +26,7 @@ namespace SimpleFileDB {
       return decimal.Parse(fieldValue, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
     }
 
-    public override int FieldLenght {
+    public override int FieldLength {
       get {
         return 23;
       }

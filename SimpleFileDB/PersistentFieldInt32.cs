@@ -15,7 +15,7 @@ namespace SimpleFileDB {
 		return Int32.Parse(fieldValue);
 	}
 
-    public override int FieldLenght {
+    public override int FieldLength {
       get {
         return 10;
       }

@@ -23,7 +23,7 @@ namespace SimpleFileDB {
 			return fieldValue.Trim();
 		}
 
-		public override int FieldLenght {
+		public override int FieldLength {
 			get {
 				return Size;
 			}

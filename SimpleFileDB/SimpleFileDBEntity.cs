@@ -46,7 +46,7 @@ namespace SimpleFileDB
 
 				recordSize = 0;
 
-				meta.ForEach(f => recordSize += f.FieldLenght);
+				meta.ForEach(f => recordSize += f.FieldLength);
 			}
 		}
 
@@ -94,9 +94,9 @@ namespace SimpleFileDB
 			{
 				GetType()
 					.GetProperty(field.Name)
-					.SetValue(this, field.Deserialize(linha.Substring(index, field.FieldLenght)), null);
+					.SetValue(this, field.Deserialize(linha.Substring(index, field.FieldLength)), null);
 
-				index += field.FieldLenght;
+				index += field.FieldLength;
 			}
 		}
 
