@@ -95,10 +95,10 @@ namespace SimpleFileDB {
         while (i < recordNumber) {
           fs.Read(buffer, 0, 2);
           // Skips master and details after the prefix, e.g. 60 + 3 * 20 bytes.
-          UInt16 q = BitConverter.ToUInt16(buffer, 0);
+          UInt16 detailCount = BitConverter.ToUInt16(buffer, 0);
 
           // Advance to next record
-          fs.Seek(recordSize + detailRecordSize * q, SeekOrigin.Current);
+          fs.Seek(recordSize + detailRecordSize * detailCount, SeekOrigin.Current);
 
           ++i;
         }
