@@ -15,8 +15,7 @@ namespace SimpleFileDB
 
     public FileStore(string path) : base(path)
     {
-      T entity = new T();
-      this.recordSize = entity.RecordSize;
+      this.recordSize = new T().RecordSize;
     }
 
     public long Count()
