@@ -521,13 +521,13 @@ namespace VPOS
         /// The first two outputs are physical memory totals in bytes. The third is
         /// GlobalMemoryStatus's memory load, which is a percentage from 0 to 100, not a byte count.
         /// </summary>
-        public void fs_vGetMemoryStatus(ref uint uiTotalBytes, ref uint uiAvailBytes, ref uint uiMemLoadBytes)
+        public void fs_vGetMemoryStatus(ref uint uiTotalBytes, ref uint uiAvailBytes, ref uint uiMemLoadPercent)
         {
             VPOS.MEMORYSTATUS MyMemStat = new VPOS.MEMORYSTATUS();
             GlobalMemoryStatus(MyMemStat);
             uiTotalBytes = MyMemStat.dwTotalPhys;
             uiAvailBytes = MyMemStat.dwAvailPhys;
-            uiMemLoadBytes = MyMemStat.dwMemoryLoad;
+            uiMemLoadPercent = MyMemStat.dwMemoryLoad;
         }
 
         /// <summary>
