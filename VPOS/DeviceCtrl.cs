@@ -454,7 +454,7 @@ namespace VPOS
         {
             string sCondDateVal;
             string sCreateFilePath = "\\Flash Disk\\DeviceLog\\";
-            string sCreateFile = @sCreateFilePath + "DevLog_" + m_sDateChke + ".txt";
+            string sCreateFile = sCreateFilePath + "DevLog_" + m_sDateChke + ".txt";
             
             m_dtToday = DateTime.Now;
             // The cutoff keeps the two previous days. A log named for two days back compares equal
@@ -474,7 +474,7 @@ namespace VPOS
 
                 for (int iPos = 0; iPos < files.Length; iPos++)
                 {
-                    strDateChk = files[iPos].ToString();
+                    strDateChk = files[iPos];
                     // The match is on the full path string. Any file containing "DevLog_" anywhere
                     // in the path takes part in pruning.
                     if (strDateChk.IndexOf("DevLog_") != -1)
@@ -491,7 +491,7 @@ namespace VPOS
                         // way as the dates. For example, a name dated on the 12th of a month
                         // compares below a cutoff of the 13th of the same month and is deleted.
                         if (Convert.ToInt32(strDateChk) < Convert.ToInt32(sCondDateVal))
-                            File.Delete(files[iPos].ToString());
+                            File.Delete(files[iPos]);
                     }
                 }
             }
