@@ -266,7 +266,7 @@ namespace VPOS
 
         public static IntPtr lpSel = new IntPtr();
         public static IntPtr lpSel1 = new IntPtr();
-        public static IntPtr IpPrtStatus = new IntPtr();
+        public static IntPtr lpPrtStatus = new IntPtr();
         public const int POWER_STATE_ON = 0x00010000;
         public const int POWER_STATE_SUSPEND = 0x00200000;
         public const int POWER_FORCE = 0x00001000;
