@@ -993,14 +993,14 @@ namespace VPOS
         {
             SYSTEM_POWER_STATUS_EX man = new SYSTEM_POWER_STATUS_EX();
             GetSystemPowerStatusEx(ref man, true);
-            Console.WriteLine((int)man.ACLineStatus);
-            Console.WriteLine((int)man.BackupBatteryFlag);
+            Console.WriteLine(man.ACLineStatus);
+            Console.WriteLine(man.BackupBatteryFlag);
             Console.WriteLine(man.BackupBatteryFullLifeTime);
-            Console.WriteLine((int)man.BackupBatteryLifePercent);
+            Console.WriteLine(man.BackupBatteryLifePercent);
             Console.WriteLine(man.BackupBatteryLifeTime);
-            Console.WriteLine((int)man.BatteryFlag);
+            Console.WriteLine(man.BatteryFlag);
             Console.WriteLine(man.BatteryFullLifeTime);
-            Console.WriteLine((int)man.BatteryLifePercent);
+            Console.WriteLine(man.BatteryLifePercent);
             Console.WriteLine(man.BatteryLifeTime);
         }
         /// <summary>
