@@ -761,7 +761,7 @@ namespace WICReaderCE
     /// <summary>
       /// Get the maximun date that can be represented with the tag ACF2{DAT2}.
       /// </summary>
-      public DateTime MaximunDate
+      public DateTime MaximumDate
       {
         get
         {
@@ -773,7 +773,7 @@ namespace WICReaderCE
     /// <summary>
       /// Get the minimun date that can be represented with the tag ACF2{DAT2}.
       /// </summary>
-      public DateTime MinimunDate
+      public DateTime MinimumDate
       {
           get
           {
