@@ -311,15 +311,15 @@ namespace WICReaderCE
 
       // This reads the cached value, or reads it from the card if not yet cached. It may change
       // the selection, which the next line overrides.
-      int offset = this.CTC;
+      int counter = this.CTC;
 
-      offset++;
+      counter++;
 
       this.SelectFile(FILEID.EF_CTC);
 
       // The card stores the counter big-endian, so the little-endian bytes are reversed. For
       // example, 5 becomes 00 00 00 05.
-      byte[] result = BitConverter.GetBytes(offset);
+      byte[] result = BitConverter.GetBytes(counter);
 
       if (BitConverter.IsLittleEndian)
       {
