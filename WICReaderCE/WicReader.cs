@@ -199,9 +199,7 @@ namespace WICReaderCE
       logger.Debug("SelectFile +");
       logger.Debug(string.Format("FILEID: {0}", fileID.ToString()));
 
-      File f = WICData.GetFile((ushort)fileID);
-
-      this.SelectFile(f);
+      this.SelectFile(WICData.GetFile((ushort)fileID));
 
       logger.Debug("SelectFile -");
     }
@@ -270,8 +268,7 @@ namespace WICReaderCE
       //Validate the authentcity of the WIC
       byte[] inputData = new byte[8];
 
-      RNGCryptoServiceProvider r = new RNGCryptoServiceProvider();
-      r.GetBytes(inputData);
+      new RNGCryptoServiceProvider().GetBytes(inputData);
 
       // Selection order matters: the DF first, then the EF the internal authenticate command runs
       // against.
@@ -1449,8 +1446,7 @@ namespace WICReaderCE
       // Skipping a repeat selection avoids resending the command and keeps verified rights intact.
       if (this.SelectedEF != null)
       {
-				ushort efSelected = this.SelectedEF.FileId;
-        if (efSelected.Equals(file.FileId))
+        if (this.SelectedEF.FileId.Equals(file.FileId))
         {
           //No es necesario seleccionar ningún fichero, el actual ya es el buscado. 
           return;
