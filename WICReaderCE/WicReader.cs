@@ -1561,9 +1561,9 @@ namespace WICReaderCE
           // Reading CSN may select other files and then restore them. That happens before VERIFY,
           // so verification runs on the restored selection.
           byte[] secretkey = this.GetDiversifiedKeyValue(file.ReadAccessCode.MK, this.CSN);
-          byte[] presecretkey = new byte[8];
+          byte[] presecretkey = new byte[SECRET_CODE_LEN];
           // Only the first 8 bytes of the diversified key are presented as the secret code.
-          Array.Copy(secretkey, presecretkey, 8);
+          Array.Copy(secretkey, presecretkey, SECRET_CODE_LEN);
 
           this.ExecuteCommand(this.wicCommandsProvider.Verify(file.ReadAccessCode.Code, presecretkey));
 
@@ -1596,8 +1596,8 @@ namespace WICReaderCE
           this.logger.Debug("GetDiversifiedKeyValue");
 
           byte[] secretkey = this.GetDiversifiedKeyValue(file.UpdateAccessCode.MK, this.CSN);
-          byte[] presecretkey = new byte[8];
-          Array.Copy(secretkey, presecretkey, 8);
+          byte[] presecretkey = new byte[SECRET_CODE_LEN];
+          Array.Copy(secretkey, presecretkey, SECRET_CODE_LEN);
 
           this.ExecuteCommand(this.wicCommandsProvider.Verify(file.UpdateAccessCode.Code, presecretkey));
 
