@@ -199,9 +199,7 @@ namespace WICReaderCE
       logger.Debug("SelectFile +");
       logger.Debug(string.Format("FILEID: {0}", fileID.ToString()));
 
-      File f = WICData.GetFile((ushort)fileID);
-
-      this.SelectFile(f);
+      this.SelectFile(WICData.GetFile((ushort)fileID));
 
       logger.Debug("SelectFile -");
     }
@@ -270,8 +268,7 @@ namespace WICReaderCE
       //Validate the authentcity of the WIC
       byte[] inputData = new byte[8];
 
-      RNGCryptoServiceProvider r = new RNGCryptoServiceProvider();
-      r.GetBytes(inputData);
+      new RNGCryptoServiceProvider().GetBytes(inputData);
 
       // Selection order matters: the DF first, then the EF the internal authenticate command runs
       // against.
@@ -311,15 +308,15 @@ namespace WICReaderCE
 
       // This reads the cached value, or reads it from the card if not yet cached. It may change
       // the selection, which the next line overrides.
-      int offset = this.CTC;
+      int counter = this.CTC;
 
-      offset++;
+      counter++;
 
       this.SelectFile(FILEID.EF_CTC);
 
       // The card stores the counter big-endian, so the little-endian bytes are reversed. For
       // example, 5 becomes 00 00 00 05.
-      byte[] result = BitConverter.GetBytes(offset);
+      byte[] result = BitConverter.GetBytes(counter);
 
       if (BitConverter.IsLittleEndian)
       {
@@ -761,7 +758,7 @@ namespace WICReaderCE
     /// <summary>
       /// Get the maximun date that can be represented with the tag ACF2{DAT2}.
       /// </summary>
-      public DateTime MaximunDate
+      public DateTime MaximumDate
       {
         get
         {
@@ -773,7 +770,7 @@ namespace WICReaderCE
     /// <summary>
       /// Get the minimun date that can be represented with the tag ACF2{DAT2}.
       /// </summary>
-      public DateTime MinimunDate
+      public DateTime MinimumDate
       {
           get
           {
@@ -1449,8 +1446,7 @@ namespace WICReaderCE
       // Skipping a repeat selection avoids resending the command and keeps verified rights intact.
       if (this.SelectedEF != null)
       {
-				ushort efSelected = this.SelectedEF.FileId;
-        if (efSelected.Equals(file.FileId))
+        if (this.SelectedEF.FileId.Equals(file.FileId))
         {
           //No es necesario seleccionar ningún fichero, el actual ya es el buscado. 
           return;
@@ -1565,9 +1561,9 @@ namespace WICReaderCE
           // Reading CSN may select other files and then restore them. That happens before VERIFY,
           // so verification runs on the restored selection.
           byte[] secretkey = this.GetDiversifiedKeyValue(file.ReadAccessCode.MK, this.CSN);
-          byte[] presecretkey = new byte[8];
+          byte[] presecretkey = new byte[SECRET_CODE_LEN];
           // Only the first 8 bytes of the diversified key are presented as the secret code.
-          Array.Copy(secretkey, presecretkey, 8);
+          Array.Copy(secretkey, presecretkey, SECRET_CODE_LEN);
 
           this.ExecuteCommand(this.wicCommandsProvider.Verify(file.ReadAccessCode.Code, presecretkey));
 
@@ -1600,8 +1596,8 @@ namespace WICReaderCE
           this.logger.Debug("GetDiversifiedKeyValue");
 
           byte[] secretkey = this.GetDiversifiedKeyValue(file.UpdateAccessCode.MK, this.CSN);
-          byte[] presecretkey = new byte[8];
-          Array.Copy(secretkey, presecretkey, 8);
+          byte[] presecretkey = new byte[SECRET_CODE_LEN];
+          Array.Copy(secretkey, presecretkey, SECRET_CODE_LEN);
 
           this.ExecuteCommand(this.wicCommandsProvider.Verify(file.UpdateAccessCode.Code, presecretkey));
 
