@@ -580,7 +580,7 @@ namespace RentaRa.WSPI
 			if (!permanent)
 			{
 				// A non-permanent message blocks the caller for MessageDisplayTime.
-				WriteDisplay(phrase, (ushort) Settings.WSPISettings.Instance.MessageDisplayTime);
+				WriteDisplay(phrase, Settings.WSPISettings.Instance.MessageDisplayTime);
 			}else{
 				WriteDisplay(phrase);
 			}
