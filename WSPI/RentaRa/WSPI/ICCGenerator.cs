@@ -30,8 +30,7 @@ namespace RentaRa.WSPI
         {
             get 
             {
-                int value = nextCTC;
-                byte[] bytes = BitConverter.GetBytes(value);
+                byte[] bytes = BitConverter.GetBytes(nextCTC);
                 // BitConverter gives the platform's byte order. Reversing it on a little-endian
                 // device yields big-endian, e.g. 258 becomes 00 00 01 02.
                 Array.Reverse(bytes);
@@ -59,8 +58,7 @@ namespace RentaRa.WSPI
                 CRC32 crc32 = new CRC32();
                 // Rebuilt on every read, so items added after an earlier read are included.
                 this.crc32 = new byte[4] {0x00, 0x00, 0x00, 0x00};
-                String utilizationString = this.GetUtilizationString();
-                Array.Copy(BitConverter.GetBytes(crc32.StringCRC(utilizationString)), this.crc32, 4);
+                Array.Copy(BitConverter.GetBytes(crc32.StringCRC(this.GetUtilizationString())), this.crc32, 4);
                 // Reversed like CTC, so the checksum is placed most significant byte first.
                 Array.Reverse(this.crc32);
                 return this.crc32;

@@ -896,19 +896,17 @@ namespace RentaRa.WSPI
                 // returned items.
                 if (!benefit.Code.Equals("00000")) 
                 {
-                    WICItemStructure wicItem = new WICItemStructure(benefit.CategoryCode, benefit.SubcategoryCode, benefit.Units);
-                    strctWICItems.Add(wicItem);
+                    strctWICItems.Add(new WICItemStructure(benefit.CategoryCode, benefit.SubcategoryCode, benefit.Units));
                 }
             }
 
             pucExpirationDate = foodPackageRecord.EndRedeemDate;
             pucFirstDateToSpendDate = foodPackageRecord.FirstRedeemDate;
             pucIssuingEntity = foodPackageRecord.IssuingSiteID.ToString();
-            DateTime issuingDateTime = foodPackageRecord.IssuingDate;
             // The issuing date and time are stored separately on the card and are combined here
             // into one timestamp. Example: a date of 2 March and a time of 10:30 give 2 March
             // 10:30.
-            pucIssuingDate = issuingDateTime.AddTicks(foodPackageRecord.IssuingTime.Ticks);
+            pucIssuingDate = foodPackageRecord.IssuingDate.AddTicks(foodPackageRecord.IssuingTime.Ticks);
 
             if (newTransaction)
             {
@@ -927,8 +925,7 @@ namespace RentaRa.WSPI
                 {
                     if (!benefit.Code.Equals("00000"))
                     {
-                        WICItemStructure wicItem = new WICItemStructure(benefit.CategoryCode, benefit.SubcategoryCode, benefit.Units);
-                        nextMonthBenefits.Items.Add(wicItem);
+                        nextMonthBenefits.Items.Add(new WICItemStructure(benefit.CategoryCode, benefit.SubcategoryCode, benefit.Units));
                     }
                 }
             }
