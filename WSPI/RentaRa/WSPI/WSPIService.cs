@@ -643,7 +643,7 @@ namespace RentaRa.WSPI
                 out pucFailureConditionMemo);
         }
 
-        private WSPI_RETURN_CODE wspiAuthenticateUser(AUTHENTICATION_TYPE ulTypeOfAuthentication, string pucAuthData, ulong ulAuthDataLength, TerminalHelper terminal, out STATUS_CHANGE_CODE pucFailureConditionMemo)
+        private WSPI_RETURN_CODE wspiAuthenticateUser(AUTHENTICATION_TYPE ulTypeOfAuthentication, string pucAuthData, ulong ulAuthDataLength, TerminalHelper terminalHelper, out STATUS_CHANGE_CODE pucFailureConditionMemo)
         {
             pucFailureConditionMemo = STATUS_CHANGE_CODE.OK;
             LastErrorMessage = null;
@@ -673,7 +673,7 @@ namespace RentaRa.WSPI
 
             // A PIN passed in directly must be exactly 4 characters long. With a terminal helper
             // the PIN is entered on the reader, so the length is not checked.
-            if (terminal == null && ulAuthDataLength != 4)
+            if (terminalHelper == null && ulAuthDataLength != 4)
             {
                 log.Debug("Invalid authDataLength");
                 return WSPI_RETURN_CODE.WSPI_BAD_PARAM;
@@ -704,7 +704,7 @@ namespace RentaRa.WSPI
             try
             {
                 log.Debug("validate pin.");
-                WSPI_RETURN_CODE pinResult = ValidatePin(pucAuthData, terminal);                
+                WSPI_RETURN_CODE pinResult = ValidatePin(pucAuthData, terminalHelper);                
                 // A lock result locks the card through Session.LockCard with the PIN failure code
                 // before the retry limit is checked.
                 if (pinResult == WSPI_RETURN_CODE.WSPI_PIN_LOCKED)
@@ -1259,11 +1259,11 @@ namespace RentaRa.WSPI
             return false;
         }
 
-        private WSPI_RETURN_CODE ValidatePin(string pucAuthData, TerminalHelper terminal)
+        private WSPI_RETURN_CODE ValidatePin(string pucAuthData, TerminalHelper terminalHelper)
         {
               log.Debug("Start +");
               
-            if (terminal != null)
+            if (terminalHelper != null)
             {
                 Session.Instance.WicReader.SelectFile(FILEID.CommonData);
 
@@ -1272,7 +1272,7 @@ namespace RentaRa.WSPI
                 // for the command. The byte cast wraps values of 256 seconds or more. For example,
                 // 30000 ms becomes 30.
                 byte[] directVerifyCommand = DirectVerifyCommandPINHelper.GetVerifyPinCommand(this.CardTerminal, (byte)(WSPISettings.Instance.TerminalTimeOut / 1000));
-                uint directVerifyPinResult =  terminal.DirectVerifyPin(card, directVerifyCommand);
+                uint directVerifyPinResult =  terminalHelper.DirectVerifyPin(card, directVerifyCommand);
                 log.Debug("DirectVerifyPin result" + directVerifyPinResult);
 
                 // 0x9000 is the ISO 7816 success status word. The other specific codes are mapped
