@@ -1215,12 +1215,12 @@ namespace RentaRa.WSPI
             byte[] irnFromAuthority = Utils.HexStringToByteArray(Session.Instance.WicAuthority.IRN);
 
             log.Debug("ValidateWICCard: Read preissuing data.");
-            byte[] card = Session.Instance.WicReader.GetPreissuingData();
+            byte[] preissuingData = Session.Instance.WicReader.GetPreissuingData();
 
             log.Debug("ValidateWICCard: Compare Issuer Reference Number.");
             // Bytes 5–8 of the preissuing data must equal the first four bytes of the issuer's
             // configured IRN hex string. A configured IRN shorter than four bytes throws here.
-            if (card[5] != irnFromAuthority[0] || card[6] != irnFromAuthority[1] || card[7] != irnFromAuthority[2] || card[8] != irnFromAuthority[3])
+            if (preissuingData[5] != irnFromAuthority[0] || preissuingData[6] != irnFromAuthority[1] || preissuingData[7] != irnFromAuthority[2] || preissuingData[8] != irnFromAuthority[3])
             {
                 return false;
             }
