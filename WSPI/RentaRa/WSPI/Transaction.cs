@@ -227,19 +227,19 @@ namespace RentaRa.WSPI
         }
 
         private void CopyRecord(FoodPackagesRecord foodPackagesRecord,
-            FoodPackagesRecord foodPackagesRecord_2)
+            FoodPackagesRecord target)
         {
-            foodPackagesRecord_2.EndRedeemDate = foodPackagesRecord.EndRedeemDate;
-            foodPackagesRecord_2.FirstRedeemDate = foodPackagesRecord.FirstRedeemDate;
-            foodPackagesRecord_2.IssuingDate = foodPackagesRecord.IssuingDate;
-            foodPackagesRecord_2.IssuingSiteID = foodPackagesRecord.IssuingSiteID;
-            foodPackagesRecord_2.IssuingTime = foodPackagesRecord.IssuingTime;
+            target.EndRedeemDate = foodPackagesRecord.EndRedeemDate;
+            target.FirstRedeemDate = foodPackagesRecord.FirstRedeemDate;
+            target.IssuingDate = foodPackagesRecord.IssuingDate;
+            target.IssuingSiteID = foodPackagesRecord.IssuingSiteID;
+            target.IssuingTime = foodPackagesRecord.IssuingTime;
             foreach (FoodPackageBenefit benefit in foodPackagesRecord.Benefits)
             {
 
                 // Benefits are matched by their one-based Index, so both records must hold the
                 // same number of slots.
-                FoodPackageBenefit tempRecBenefit = foodPackagesRecord_2.Benefits.ElementAt(benefit.Index - 1);
+                FoodPackageBenefit tempRecBenefit = target.Benefits.ElementAt(benefit.Index - 1);
                 tempRecBenefit.CategoryCode = benefit.CategoryCode;
                 tempRecBenefit.SubcategoryCode = benefit.SubcategoryCode;
                 tempRecBenefit.Units = benefit.Units;
