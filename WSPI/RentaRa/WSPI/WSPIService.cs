@@ -643,7 +643,7 @@ namespace RentaRa.WSPI
                 out pucFailureConditionMemo);
         }
 
-        private WSPI_RETURN_CODE wspiAuthenticateUser(AUTHENTICATION_TYPE ulTypeOfAuthentication, string pucAuthData, ulong ulAuthDataLength, TerminalHelper terminal, out STATUS_CHANGE_CODE pucFailureConditionMemo)
+        private WSPI_RETURN_CODE wspiAuthenticateUser(AUTHENTICATION_TYPE ulTypeOfAuthentication, string pucAuthData, ulong ulAuthDataLength, TerminalHelper terminalHelper, out STATUS_CHANGE_CODE pucFailureConditionMemo)
         {
             pucFailureConditionMemo = STATUS_CHANGE_CODE.OK;
             LastErrorMessage = null;
@@ -673,7 +673,7 @@ namespace RentaRa.WSPI
 
             // A PIN passed in directly must be exactly 4 characters long. With a terminal helper
             // the PIN is entered on the reader, so the length is not checked.
-            if (terminal == null && ulAuthDataLength != 4)
+            if (terminalHelper == null && ulAuthDataLength != 4)
             {
                 log.Debug("Invalid authDataLength");
                 return WSPI_RETURN_CODE.WSPI_BAD_PARAM;
@@ -704,7 +704,7 @@ namespace RentaRa.WSPI
             try
             {
                 log.Debug("validate pin.");
-                WSPI_RETURN_CODE pinResult = ValidatePin(pucAuthData, terminal);                
+                WSPI_RETURN_CODE pinResult = ValidatePin(pucAuthData, terminalHelper);                
                 // A lock result locks the card through Session.LockCard with the PIN failure code
                 // before the retry limit is checked.
                 if (pinResult == WSPI_RETURN_CODE.WSPI_PIN_LOCKED)
@@ -896,19 +896,17 @@ namespace RentaRa.WSPI
                 // returned items.
                 if (!benefit.Code.Equals("00000")) 
                 {
-                    WICItemStructure wicItem = new WICItemStructure(benefit.CategoryCode, benefit.SubcategoryCode, benefit.Units);
-                    strctWICItems.Add(wicItem);
+                    strctWICItems.Add(new WICItemStructure(benefit.CategoryCode, benefit.SubcategoryCode, benefit.Units));
                 }
             }
 
             pucExpirationDate = foodPackageRecord.EndRedeemDate;
             pucFirstDateToSpendDate = foodPackageRecord.FirstRedeemDate;
             pucIssuingEntity = foodPackageRecord.IssuingSiteID.ToString();
-            DateTime issuingDateTime = foodPackageRecord.IssuingDate;
             // The issuing date and time are stored separately on the card and are combined here
             // into one timestamp. Example: a date of 2 March and a time of 10:30 give 2 March
             // 10:30.
-            pucIssuingDate = issuingDateTime.AddTicks(foodPackageRecord.IssuingTime.Ticks);
+            pucIssuingDate = foodPackageRecord.IssuingDate.AddTicks(foodPackageRecord.IssuingTime.Ticks);
 
             if (newTransaction)
             {
@@ -927,8 +925,7 @@ namespace RentaRa.WSPI
                 {
                     if (!benefit.Code.Equals("00000"))
                     {
-                        WICItemStructure wicItem = new WICItemStructure(benefit.CategoryCode, benefit.SubcategoryCode, benefit.Units);
-                        nextMonthBenefits.Items.Add(wicItem);
+                        nextMonthBenefits.Items.Add(new WICItemStructure(benefit.CategoryCode, benefit.SubcategoryCode, benefit.Units));
                     }
                 }
             }
@@ -1218,12 +1215,12 @@ namespace RentaRa.WSPI
             byte[] irnFromAuthority = Utils.HexStringToByteArray(Session.Instance.WicAuthority.IRN);
 
             log.Debug("ValidateWICCard: Read preissuing data.");
-            byte[] card = Session.Instance.WicReader.GetPreissuingData();
+            byte[] preissuingData = Session.Instance.WicReader.GetPreissuingData();
 
             log.Debug("ValidateWICCard: Compare Issuer Reference Number.");
             // Bytes 5–8 of the preissuing data must equal the first four bytes of the issuer's
             // configured IRN hex string. A configured IRN shorter than four bytes throws here.
-            if (card[5] != irnFromAuthority[0] || card[6] != irnFromAuthority[1] || card[7] != irnFromAuthority[2] || card[8] != irnFromAuthority[3])
+            if (preissuingData[5] != irnFromAuthority[0] || preissuingData[6] != irnFromAuthority[1] || preissuingData[7] != irnFromAuthority[2] || preissuingData[8] != irnFromAuthority[3])
             {
                 return false;
             }
@@ -1262,11 +1259,11 @@ namespace RentaRa.WSPI
             return false;
         }
 
-        private WSPI_RETURN_CODE ValidatePin(string pucAuthData, TerminalHelper terminal)
+        private WSPI_RETURN_CODE ValidatePin(string pucAuthData, TerminalHelper terminalHelper)
         {
               log.Debug("Start +");
               
-            if (terminal != null)
+            if (terminalHelper != null)
             {
                 Session.Instance.WicReader.SelectFile(FILEID.CommonData);
 
@@ -1275,7 +1272,7 @@ namespace RentaRa.WSPI
                 // for the command. The byte cast wraps values of 256 seconds or more. For example,
                 // 30000 ms becomes 30.
                 byte[] directVerifyCommand = DirectVerifyCommandPINHelper.GetVerifyPinCommand(this.CardTerminal, (byte)(WSPISettings.Instance.TerminalTimeOut / 1000));
-                uint directVerifyPinResult =  terminal.DirectVerifyPin(card, directVerifyCommand);
+                uint directVerifyPinResult =  terminalHelper.DirectVerifyPin(card, directVerifyCommand);
                 log.Debug("DirectVerifyPin result" + directVerifyPinResult);
 
                 // 0x9000 is the ISO 7816 success status word. The other specific codes are mapped
