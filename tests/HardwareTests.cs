@@ -97,7 +97,7 @@ namespace Tests
                 MsrPrinterPort printer = new MsrPrinterPort();
                 MsrEventArgs swiped = null;
                 ManualResetEvent tracks = new ManualResetEvent(false);
-                printer.MsrDataReveived += (sender, e) => { swiped = e; tracks.Set(); };
+                printer.MsrDataReceived += (sender, e) => { swiped = e; tracks.Set(); };
 
                 Assert.True(printer.CardReady(false, false));
                 Assert.True(printer.IsPowerStatus());
@@ -159,7 +159,7 @@ namespace Tests
                 MsrPrinterPort printer = new MsrPrinterPort();
                 MsrEventArgs swiped = null;
                 ManualResetEvent tracks = new ManualResetEvent(false);
-                printer.MsrDataReveived += (sender, e) => { swiped = e; tracks.Set(); };
+                printer.MsrDataReceived += (sender, e) => { swiped = e; tracks.Set(); };
 
                 Assert.True(printer.CardReady(false, false));
                 printer.PrintInit();
@@ -345,7 +345,7 @@ namespace Tests
             {
                 ExtPinPadPort pinPad = new ExtPinPadPort();
                 BlockingCollection<byte[]> answers = new BlockingCollection<byte[]>();
-                pinPad.DataReveived += (sender, e) => answers.Add(e.bsData);
+                pinPad.DataReceived += (sender, e) => answers.Add(e.bsData);
 
                 Assert.True(pinPad.CardEnable(true, false));
                 Assert.True(pinPad.IsPowerStatus());

@@ -51,7 +51,7 @@ namespace RENVIMEX
         // 고객 이벤트 핸들러. 
 
         event    ExtPinPadEventHandler m_DataReceivedHandler;
-        public event ExtPinPadEventHandler DataReveived
+        public event ExtPinPadEventHandler DataReceived
         {
             add
             {

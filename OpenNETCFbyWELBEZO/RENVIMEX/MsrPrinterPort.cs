@@ -137,9 +137,9 @@ namespace RENVIMEX
 
 
 		/// <summary>
-		/// MsrDataReveived 이벤트를 처리한다.
+		/// MsrDataReceived 이벤트를 처리한다.
 		/// </summary>
-		public event MsrEventHandler MsrDataReveived;
+		public event MsrEventHandler MsrDataReceived;
 
 		/// <summary>
 		/// PrintCompleted 이벤트를 처리한다.
@@ -1750,10 +1750,10 @@ namespace RENVIMEX
 		
 		private void Timer4MsrDataCallBack(object o)
 		{
-			if (this.MsrDataReveived != null)
+			if (this.MsrDataReceived != null)
 			{
 				MsrEventArgs me = new MsrEventArgs(m_MsrEventData[0], m_MsrEventData[1], m_MsrEventData[2], m_MsrEventData[3]);
-				this.MsrDataReveived(this, me);
+				this.MsrDataReceived(this, me);
 			}
 			// Failures while updating the form from the timer thread are ignored, so the reset
 			// below always runs.

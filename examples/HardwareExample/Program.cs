@@ -28,7 +28,7 @@ namespace HardwareExample
             Console.WriteLine("Printer {0}: {1}, paper feed {2}", version, printed.ErrorDescription, printer.PrintPaperFeed() ? "done" : "failed");
 
             ManualResetEvent swiped = new ManualResetEvent(false);
-            printer.MsrDataReveived += (sender, e) =>
+            printer.MsrDataReceived += (sender, e) =>
             {
                 Console.WriteLine("Card swiped, track 2: {0}", e.Track2 == null ? "none" : e.Track2.Substring(4, e.Track2.Length - 6));
                 swiped.Set();
@@ -51,7 +51,7 @@ namespace HardwareExample
 
             ExtPinPadPort pinPad = new ExtPinPadPort();
             ManualResetEvent answered = new ManualResetEvent(false);
-            pinPad.DataReveived += (sender, e) =>
+            pinPad.DataReceived += (sender, e) =>
             {
                 Console.WriteLine("PIN pad answered: {0}", BitConverter.ToString(e.bsData));
                 answered.Set();
