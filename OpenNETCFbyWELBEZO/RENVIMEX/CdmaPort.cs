@@ -123,20 +123,20 @@ namespace RENVIMEX
                 // The reply is read straight from m_ReceivedData, which Write empties first.
                 Write("at$phonenum?\r");
 
-                string[] sRecivedStringArray = new string[10];
+                string[] sReceivedStringArray = new string[10];
 
                 // The loop waits for the whole reply, with no delay and no timeout; if it never
                 // arrives the loop spins forever on the caller's thread.
                 while (m_ResultType == ATCommandResultTypeList.UNKNOWN)
                 {
-                    sRecivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
+                    sReceivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
                 }
 
-                sRecivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
+                sReceivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
 
                 // The reply is expected as echo line, value line, then status; index 1 is the
                 // value. With fewer than two lines this throws IndexOutOfRangeException.
-                return sRecivedStringArray[1].ToString();
+                return sReceivedStringArray[1].ToString();
 
             }
         }
@@ -154,12 +154,12 @@ namespace RENVIMEX
                 // the modem never answers, this never returns.
                 this.WaitForResult();
 
-                string[] sRecivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
+                string[] sReceivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
                 m_ReceivedData = string.Empty;
 
                 // short.Parse throws FormatException if the second line is not a bare number, such
                 // as an error text.
-                return short.Parse(sRecivedStringArray[1]);
+                return short.Parse(sReceivedStringArray[1]);
             }
         }
 
@@ -186,10 +186,10 @@ namespace RENVIMEX
                 this.Write("at$ping?\r");
 
                 this.WaitForResult();
-                string[] sRecivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
+                string[] sReceivedStringArray = m_ReceivedData.Replace("\r", string.Empty).Split('\n');
                 m_ReceivedData = string.Empty;
                 // Only the first comma-separated field is taken; a line "3,..." gives 3.
-                return short.Parse(sRecivedStringArray[1].Split(',')[0]);
+                return short.Parse(sReceivedStringArray[1].Split(',')[0]);
             }
         }
 
