@@ -1981,12 +1981,12 @@ namespace RENVIMEX
         /// <summary>
         /// Device의 GUID를 가져온다.  
         /// </summary>
-        /// <param name="a_bSperator">
+        /// <param name="a_bSeparator">
         /// 형태의 토크 출력 유무.(true : 1027aeff-594f-46b4-ba9e-e54294f23bad, false : 1027aeff594f46b4ba9ee54294f23bad ) 
         /// </param>
         /// <param name="a_bToUpper">대문자, 소문자 출력 유무( true : Upper, false : Lower) </param>
         /// <returns>Guid.ToString()</returns>
-        public static string GetDeviceID(bool a_bSperator, bool a_bToUpper)
+        public static string GetDeviceID(bool a_bSeparator, bool a_bToUpper)
         {
             Guid buff = Guid.Empty;
 
@@ -1996,7 +1996,7 @@ namespace RENVIMEX
 
             string m_desString = buff.ToString();
 
-            if (a_bSperator == false)
+            if (a_bSeparator == false)
             {
                 m_desString = m_desString.Replace("-", string.Empty);
             }
