@@ -14,7 +14,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
     {
         private const int DRAW_OFFSET = 2;
 
-        DrawCellItem cm = null;
+        DrawCellItem drawCellItemHandler = null;
 
         private ImageList imageList;
 
@@ -32,8 +32,8 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
 
         public event DrawCellItem OnDrawCellItem
         {
-            add { cm += value; }
-            remove { cm -= value; }
+            add { drawCellItemHandler += value; }
+            remove { drawCellItemHandler -= value; }
         }
 
         public new RowItemCollection RowItems
@@ -325,9 +325,9 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                     // attached, nothing is drawn in that cell.
                     if (ColumnItems[i].OwnerDrawn | cellItem.OwnerDraw)
                     {
-                        if (cm != null)
+                        if (drawCellItemHandler != null)
                         {
-                            CellItemEventArgs cellItemEventHandler = new CellItemEventArgs(
+                            CellItemEventArgs cellItemEventArgs = new CellItemEventArgs(
                                 e.Graphics, new Rectangle(itemBounds.X, itemBounds.Y, itemBounds.Width, itemBounds.Height),
                                 new Rectangle(
                                     e.Bounds.X,
@@ -335,7 +335,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                                     e.Bounds.Width,
                                     e.Bounds.Height), i, e.Index);
 
-                            cm(this, cellItemEventHandler);
+                            drawCellItemHandler(this, cellItemEventArgs);
                         }
                     }
                     else if (rowItem.CellItems.Contains(i))
