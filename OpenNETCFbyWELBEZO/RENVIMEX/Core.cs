@@ -144,8 +144,8 @@ namespace RENVIMEX
             // Sends a virtual-key 0xDF (VK_OFF) press and then a release; flag 2 is KeyUp. Both
             // events are needed, because a press without a release can leave the key looking held
             // down.
-            keybd_event(0xdf, 0, 0, 0);
-            keybd_event(0xdf, 0, 2, 0);
+            keybd_event(VK_OFF, 0, 0, 0);
+            keybd_event(VK_OFF, 0, KeyUp, 0);
         }
 
         [DllImport("coredll.dll")]
