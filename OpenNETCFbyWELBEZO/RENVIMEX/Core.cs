@@ -1008,7 +1008,7 @@ namespace RENVIMEX
             MarshalEx.AllocHGlobal(16);
             Marshal.WriteInt32(lpSel, lpGuid_Ex.Data1);
             Marshal.WriteInt16(lpSel, 4, lpGuid_Ex.Data2);
-            Marshal.WriteInt16(lpSel, 6, (Int16)lpGuid_Ex.Data3);
+            Marshal.WriteInt16(lpSel, 6, lpGuid_Ex.Data3);
             Marshal.WriteByte(lpSel, 8, lpGuid_Ex.Data4_1);
             Marshal.WriteByte(lpSel, 9, lpGuid_Ex.Data4_2);
             Marshal.WriteByte(lpSel, 10, lpGuid_Ex.Data4_3);
