@@ -99,8 +99,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                 // and throws.
                 if (index + 1 > List.Count)
                     return null;
-                CellItem currCell = (CellItem)List[index];
-                return currCell;
+                return (CellItem)List[index];
             }
             set { List[index] = value; }
         } // end indexer

@@ -526,9 +526,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                 // Don't allow entire string to be removed, give at least a letter and the append string
                 if (newStr.Equals(stringText))
                 {
-                    int length1 = appendString.Length - 1;
-
-                    if (length1 != 0)
+                    if (appendString.Length - 1 != 0)
                     {
                         newStr = TruncateString(g, font, stringText, maxLength, appendString.Substring(0, appendString.Length - 1));
                     }
@@ -546,8 +544,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
         {
             using (Bitmap bitMap = new Bitmap(image))
             {
-                Color col = bitMap.GetPixel(0, 0);
-                return col;
+                return bitMap.GetPixel(0, 0);
             }
         }
 

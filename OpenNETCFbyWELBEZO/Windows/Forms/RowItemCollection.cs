@@ -105,8 +105,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
 				// index 3 gives null. A negative index still reaches List[index] and throws.
 				if ((index + 1) > List.Count)
 					return null;
-				RowItem tempStyle = (RowItem)List[index];
-				return tempStyle;
+				return (RowItem)List[index];
 
 			}
 			set
