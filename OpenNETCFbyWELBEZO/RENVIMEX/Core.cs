@@ -349,9 +349,7 @@ namespace RENVIMEX
         {
             // Power-off runs the staged sequence in ModemEmergencyPowerOff, which allocates and
             // frees its own buffer in lpSel.
-            bool result = false;
-            result = ModemEmergencyPowerOff();
-            return result;
+            return ModemEmergencyPowerOff();
         }
 
         /// <summary>

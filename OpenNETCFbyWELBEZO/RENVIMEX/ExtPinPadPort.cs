@@ -249,8 +249,7 @@ namespace RENVIMEX
             {
                 // The "ER:" prefix marks the message as a port-level error, unlike the hex status
                 // codes below.
-                ErrorEventArgs e = new ErrorEventArgs("ER:" + Description);
-                m_ErrorHandler(this, e);
+                m_ErrorHandler(this, new ErrorEventArgs("ER:" + Description));
             }
         }
 

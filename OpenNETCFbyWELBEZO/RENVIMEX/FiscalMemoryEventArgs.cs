@@ -59,8 +59,7 @@ namespace RENVIMEX
 
         public static string ByteArrayToHexString(byte[] btBytes, int iDataLength)
         {
-            string str = SystemUtil.ByteArrayToHexString(btBytes, iDataLength);
-            return str;
+            return SystemUtil.ByteArrayToHexString(btBytes, iDataLength);
         }
     }
 }

@@ -297,8 +297,7 @@ namespace RENVIMEX
                 int hour = int.Parse(CdmaTimeString.Substring(8, 2));
                 int minute = int.Parse(CdmaTimeString.Substring(10, 2));
                 int second = int.Parse(CdmaTimeString.Substring(12, 2));
-                DateTime cdmaTime = new DateTime(year, month, day, hour, minute, second);
-                return cdmaTime;
+                return new DateTime(year, month, day, hour, minute, second);
             }
         }
 

@@ -86,9 +86,7 @@ namespace RENVIMEX
 			int minute = int.Parse(InCdmaTimeString.Substring(10, 2));
 			int second = int.Parse(InCdmaTimeString.Substring(12, 2));
 
-			System.DateTime ChangeDate = new DateTime(iyear, imonth, day, hour, minute, second);
-
-			return ChangeDate;
+			return new DateTime(iyear, imonth, day, hour, minute, second);
 		}
 		#endregion Utility
 
