@@ -250,10 +250,8 @@ namespace RENVIMEX
 			set
 			{
 				m_PrinterDensity = value;
-				byte[] buf = null;
 				// ESC 'q' with the density byte is only queued. It goes out with the next commit.
-				buf = new byte[] {0x1b, 0x71, m_PrinterDensity};
-				Print(buf);
+				Print(new byte[] {0x1b, 0x71, m_PrinterDensity});
 			}
 		}
 
@@ -276,9 +274,7 @@ namespace RENVIMEX
 					m_PrinterCharSpacing = 0;
 				}
 
-				string buff = string.Empty;
-				buff = new string(new char[] {(char)0x1B,(char)0x20,(char)m_PrinterCharSpacing});
-				Print(buff);
+				Print(new string(new char[] {(char)0x1B,(char)0x20,(char)m_PrinterCharSpacing}));
 			}
 		}
 
@@ -299,9 +295,7 @@ namespace RENVIMEX
 					m_PrinterLineSpacing = 6;
 				}
 
-				string buff = string.Empty;
-				buff = new string(new char[] {(char)0x1B,(char)0x33,(char)m_PrinterLineSpacing});
-				Print(buff);
+				Print(new string(new char[] {(char)0x1B,(char)0x33,(char)m_PrinterLineSpacing}));
 			}
 		}
 
@@ -312,9 +306,7 @@ namespace RENVIMEX
 		/// </summary>
 		public void SetTrack(byte MsrTrackType)
 		{
-			byte[] buf = null;
-			buf = new byte[]{0x1d, 0x54, MsrTrackType};
-			Print(buf);
+			Print(new byte[]{0x1d, 0x54, MsrTrackType});
 			PrintCommit();
 		}
 
@@ -1287,9 +1279,7 @@ namespace RENVIMEX
 			// since the previous commit.
 			m_SendData.Clear();//Buffer Clear
 			
-			PrinterEventArgs poRet = new PrinterEventArgs(0);
-
-			return poRet;
+			return new PrinterEventArgs(0);
 		}
 
 		/// <summary>
@@ -1341,8 +1331,7 @@ namespace RENVIMEX
 
                 if (m_PrintResult == null)
                 {
-                    PrinterEventArgs pe = new PrinterEventArgs(255);
-                    return pe;
+                    return new PrinterEventArgs(255);
                 }
             
                 return m_PrintResult;
@@ -1377,8 +1366,7 @@ namespace RENVIMEX
                 else
                 {
                     // AutoClose == true
-                    PrinterEventArgs pe = new PrinterEventArgs(0);
-                    return pe;
+                    return new PrinterEventArgs(0);
                 }
             }
 		}
@@ -1430,8 +1418,6 @@ namespace RENVIMEX
                 }
             }
  
-            byte[] buf;
-
             try
             {
                 // The probe powers on and opens the port, sends GS 'L' 0 0, and powers off again.
@@ -1439,8 +1425,7 @@ namespace RENVIMEX
                 // timeout or an exception marks it as not alive.
                 CardReady(true, false);
 
-                buf = new byte[]{0x1d, 0x4C, 0x00, 0x00};
-                Print(buf);
+                Print(new byte[]{0x1d, 0x4C, 0x00, 0x00});
                 m_GetAlive = PrintCommit(false).ErrorCode == 0;
                 PowerOff();
             }
@@ -1458,10 +1443,7 @@ namespace RENVIMEX
 		/// PrintCommit()을 먼저 호출하면 안됨
 		public bool PrintCtrl(PrintCtrlList PrintCtrl)
 		{
-			byte[] buf;
-			buf = new byte[]{0x1b, (byte)PrintCtrl};
-
-			Print(buf);
+			Print(new byte[]{0x1b, (byte)PrintCtrl});
 			return true;
 		}
 
@@ -1480,8 +1462,7 @@ namespace RENVIMEX
 		{
 			if (this.OnError != null)
 			{
-				ErrorEventArgs oe = new ErrorEventArgs(Description);
-				this.OnError(this, oe);
+				this.OnError(this, new ErrorEventArgs(Description));
 			}
 		}
 
@@ -1490,9 +1471,7 @@ namespace RENVIMEX
 		/// </summary>
 		private void m_Port_DataReceived()
 		{
-			byte[] buffer = Read();
-
-			string Buffer = BasePort.ASCIIGetString(buffer);
+			string Buffer = BasePort.ASCIIGetString(Read());
 			string TOF_MSR1 = new string(new char[] {(char)0x02, (char)0x37});
 			string TOF_MSR2 = new string(new char[] {(char)0x02, (char)0x35});
 			string TOF_MSR3 = new string(new char[] {(char)0x02, (char)0x36});
@@ -1752,8 +1731,7 @@ namespace RENVIMEX
 		{
 			if (this.MsrDataReceived != null)
 			{
-				MsrEventArgs me = new MsrEventArgs(m_MsrEventData[0], m_MsrEventData[1], m_MsrEventData[2], m_MsrEventData[3]);
-				this.MsrDataReceived(this, me);
+				this.MsrDataReceived(this, new MsrEventArgs(m_MsrEventData[0], m_MsrEventData[1], m_MsrEventData[2], m_MsrEventData[3]));
 			}
 			// Failures while updating the form from the timer thread are ignored, so the reset
 			// below always runs.
