@@ -391,12 +391,12 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                             }
                         }
 
-                        SizeF awaitingSize = e.Graphics.MeasureString(cellItem.Text, stringFont);
+                        SizeF textSize = e.Graphics.MeasureString(cellItem.Text, stringFont);
 
                         // A cell taller than ItemHeight changes the row's font to ItemHeight - 5
                         // points in the same style. This cell keeps drawing with stringFont, so
                         // the new font shows up on the next cells and later draws.
-                        if (awaitingSize.Height > this.ItemHeight)
+                        if (textSize.Height > this.ItemHeight)
                         {
                             rowItem.Font = new Font(stringFont.Name, this.ItemHeight - 5, rowItem.Font.Style);
                         }
@@ -406,7 +406,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         // Truncation is tried when the cell width is below the measured text width
                         // plus the cell's left X. The last column may run to the control's right
                         // edge, and the other columns are limited to their own width.
-                        if (itemBounds.Width < (awaitingSize.Width + itemBounds.X))
+                        if (itemBounds.Width < (textSize.Width + itemBounds.X))
                         {
                             if (i == (columnItems.Count - 1))
                             {
@@ -442,7 +442,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                             }
 
                             Rectangle rect =  
-                                new Rectangle(itemBounds.X, itemBounds.Y + (itemBounds.Height - (int)awaitingSize.Height) / 2, iWidth, (int)awaitingSize.Height);
+                                new Rectangle(itemBounds.X, itemBounds.Y + (itemBounds.Height - (int)textSize.Height) / 2, iWidth, (int)textSize.Height);
 
                             e.Graphics.DrawString(
                               str, 
@@ -507,9 +507,9 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
             string newStr = stringText;
             int length;
 
-            SizeF awaitingSize = g.MeasureString(stringText, font);
+            SizeF textSize = g.MeasureString(stringText, font);
 
-            if (awaitingSize.Width > maxLength)
+            if (textSize.Width > maxLength)
             {
                 // The loop tries lengths from the full string down to 1, so the first fit it finds
                 // is the longest one.
