@@ -144,8 +144,8 @@ namespace RENVIMEX
             // Sends a virtual-key 0xDF (VK_OFF) press and then a release; flag 2 is KeyUp. Both
             // events are needed, because a press without a release can leave the key looking held
             // down.
-            keybd_event(0xdf, 0, 0, 0);
-            keybd_event(0xdf, 0, 2, 0);
+            keybd_event(VK_OFF, 0, 0, 0);
+            keybd_event(VK_OFF, 0, KeyUp, 0);
         }
 
         [DllImport("coredll.dll")]
@@ -349,9 +349,7 @@ namespace RENVIMEX
         {
             // Power-off runs the staged sequence in ModemEmergencyPowerOff, which allocates and
             // frees its own buffer in lpSel.
-            bool result = false;
-            result = ModemEmergencyPowerOff();
-            return result;
+            return ModemEmergencyPowerOff();
         }
 
         /// <summary>
@@ -1008,7 +1006,7 @@ namespace RENVIMEX
             MarshalEx.AllocHGlobal(16);
             Marshal.WriteInt32(lpSel, lpGuid_Ex.Data1);
             Marshal.WriteInt16(lpSel, 4, lpGuid_Ex.Data2);
-            Marshal.WriteInt16(lpSel, 6, (Int16)lpGuid_Ex.Data3);
+            Marshal.WriteInt16(lpSel, 6, lpGuid_Ex.Data3);
             Marshal.WriteByte(lpSel, 8, lpGuid_Ex.Data4_1);
             Marshal.WriteByte(lpSel, 9, lpGuid_Ex.Data4_2);
             Marshal.WriteByte(lpSel, 10, lpGuid_Ex.Data4_3);
@@ -1981,12 +1979,12 @@ namespace RENVIMEX
         /// <summary>
         /// Device의 GUID를 가져온다.  
         /// </summary>
-        /// <param name="a_bSperator">
+        /// <param name="a_bSeparator">
         /// 형태의 토크 출력 유무.(true : 1027aeff-594f-46b4-ba9e-e54294f23bad, false : 1027aeff594f46b4ba9ee54294f23bad ) 
         /// </param>
         /// <param name="a_bToUpper">대문자, 소문자 출력 유무( true : Upper, false : Lower) </param>
         /// <returns>Guid.ToString()</returns>
-        public static string GetDeviceID(bool a_bSperator, bool a_bToUpper)
+        public static string GetDeviceID(bool a_bSeparator, bool a_bToUpper)
         {
             Guid buff = Guid.Empty;
 
@@ -1996,7 +1994,7 @@ namespace RENVIMEX
 
             string m_desString = buff.ToString();
 
-            if (a_bSperator == false)
+            if (a_bSeparator == false)
             {
                 m_desString = m_desString.Replace("-", string.Empty);
             }

@@ -14,7 +14,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
     {
         private const int DRAW_OFFSET = 2;
 
-        DrawCellItem cm = null;
+        DrawCellItem drawCellItemHandler = null;
 
         private ImageList imageList;
 
@@ -32,8 +32,8 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
 
         public event DrawCellItem OnDrawCellItem
         {
-            add { cm += value; }
-            remove { cm -= value; }
+            add { drawCellItemHandler += value; }
+            remove { drawCellItemHandler -= value; }
         }
 
         public new RowItemCollection RowItems
@@ -325,9 +325,9 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                     // attached, nothing is drawn in that cell.
                     if (ColumnItems[i].OwnerDrawn | cellItem.OwnerDraw)
                     {
-                        if (cm != null)
+                        if (drawCellItemHandler != null)
                         {
-                            CellItemEventArgs cellItemEventHandler = new CellItemEventArgs(
+                            CellItemEventArgs cellItemEventArgs = new CellItemEventArgs(
                                 e.Graphics, new Rectangle(itemBounds.X, itemBounds.Y, itemBounds.Width, itemBounds.Height),
                                 new Rectangle(
                                     e.Bounds.X,
@@ -335,7 +335,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                                     e.Bounds.Width,
                                     e.Bounds.Height), i, e.Index);
 
-                            cm(this, cellItemEventHandler);
+                            drawCellItemHandler(this, cellItemEventArgs);
                         }
                     }
                     else if (rowItem.CellItems.Contains(i))
@@ -391,12 +391,12 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                             }
                         }
 
-                        SizeF awaitingSize = e.Graphics.MeasureString(cellItem.Text, stringFont);
+                        SizeF textSize = e.Graphics.MeasureString(cellItem.Text, stringFont);
 
                         // A cell taller than ItemHeight changes the row's font to ItemHeight - 5
                         // points in the same style. This cell keeps drawing with stringFont, so
                         // the new font shows up on the next cells and later draws.
-                        if (awaitingSize.Height > this.ItemHeight)
+                        if (textSize.Height > this.ItemHeight)
                         {
                             rowItem.Font = new Font(stringFont.Name, this.ItemHeight - 5, rowItem.Font.Style);
                         }
@@ -406,7 +406,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                         // Truncation is tried when the cell width is below the measured text width
                         // plus the cell's left X. The last column may run to the control's right
                         // edge, and the other columns are limited to their own width.
-                        if (itemBounds.Width < (awaitingSize.Width + itemBounds.X))
+                        if (itemBounds.Width < (textSize.Width + itemBounds.X))
                         {
                             if (i == (columnItems.Count - 1))
                             {
@@ -442,7 +442,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                             }
 
                             Rectangle rect =  
-                                new Rectangle(itemBounds.X, itemBounds.Y + (itemBounds.Height - (int)awaitingSize.Height) / 2, iWidth, (int)awaitingSize.Height);
+                                new Rectangle(itemBounds.X, itemBounds.Y + (itemBounds.Height - (int)textSize.Height) / 2, iWidth, (int)textSize.Height);
 
                             e.Graphics.DrawString(
                               str, 
@@ -507,9 +507,9 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
             string newStr = stringText;
             int length;
 
-            SizeF awaitingSize = g.MeasureString(stringText, font);
+            SizeF textSize = g.MeasureString(stringText, font);
 
-            if (awaitingSize.Width > maxLength)
+            if (textSize.Width > maxLength)
             {
                 // The loop tries lengths from the full string down to 1, so the first fit it finds
                 // is the longest one.
@@ -526,9 +526,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
                 // Don't allow entire string to be removed, give at least a letter and the append string
                 if (newStr.Equals(stringText))
                 {
-                    int length1 = appendString.Length - 1;
-
-                    if (length1 != 0)
+                    if (appendString.Length - 1 != 0)
                     {
                         newStr = TruncateString(g, font, stringText, maxLength, appendString.Substring(0, appendString.Length - 1));
                     }
@@ -546,8 +544,7 @@ namespace OpenNETCFbyWELBEZO.Windows.Forms
         {
             using (Bitmap bitMap = new Bitmap(image))
             {
-                Color col = bitMap.GetPixel(0, 0);
-                return col;
+                return bitMap.GetPixel(0, 0);
             }
         }
 
