@@ -47,7 +47,7 @@ namespace RENVIMEX
         /// <summary>
         /// Declared but never assigned or read by any method shown here.
         /// </summary>
-        public static IntPtr IpPrtStatus;
+        public static IntPtr lpPrtStatus;
 
         #region Kernel DLL Import
         [DllImport("Coredll.dll")]
