@@ -116,8 +116,8 @@ namespace Tests
 
             public KeysSetTwiceView()
             {
-                SetNatigationKeys(NavigationKey.EscBack, NavigationKey.F1Print);
-                SetNatigationKeys(NavigationKey.EscBack, NavigationKey.F1Print);
+                SetNavigationKeys(NavigationKey.EscBack, NavigationKey.F1Print);
+                SetNavigationKeys(NavigationKey.EscBack, NavigationKey.F1Print);
             }
 
             public void OnF1_Print()

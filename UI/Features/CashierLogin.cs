@@ -46,7 +46,7 @@ namespace UI.Features
             Controls.Add(new Label { Text = "Password:", Location = new Point(10, 143), Size = new Size(95, 20) });
             Controls.Add(cashierTextBox);
             Controls.Add(passwordTextBox);
-            SetNatigationKeys(NavigationKey.EscBack, NavigationKey.EntOK);
+            SetNavigationKeys(NavigationKey.EscBack, NavigationKey.EntOK);
         }
 
         public override void OnActivated()

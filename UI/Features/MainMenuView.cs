@@ -39,7 +39,7 @@ namespace UI.Features
       // - Exit this program
       // PURP KEY/F1:
       // - Settings/Programming mode
-      SetNatigationKeys(new NavigationKey[] {
+      SetNavigationKeys(new NavigationKey[] {
         NavigationKey.EscClose,
         NavigationKey.F1Settings});
 

@@ -41,7 +41,7 @@ namespace UI.Features.BalanceInquiry
             Controls.Add(participantWorkspace);
             Controls.Add(cashierWorkspace);
             TerminalModeWorkspace = terminalModeWorkspace;
-            SetNatigationKeys(closeOption, newTransactionOption, printReceiptOption, lastErrorOption);
+            SetNavigationKeys(closeOption, newTransactionOption, printReceiptOption, lastErrorOption);
             printReceiptOption.Enabled = false;
         }
 

@@ -26,7 +26,7 @@ namespace UI.Features.MessageBox
             Controls.Add(titleLabel);
             Controls.Add(iconBox);
             Controls.Add(messageLabel);
-            SetNatigationKeys(NavigationKey.F1Confirm, NavigationKey.F2Cancel);
+            SetNavigationKeys(NavigationKey.F1Confirm, NavigationKey.F2Cancel);
         }
 
         public static void ShowDialog(MessageIcon icon, ViewBase owner, object tag, string title, string message)

@@ -47,7 +47,7 @@ namespace UI.Features.Redemption
             closeOption = NavigationKey.EscClose;
             newTransactionOption = NavigationKey.NewTransaction;
             lastErrorOption = NavigationKey.F2LastError;
-            SetNatigationKeys(closeOption, newTransactionOption, lastErrorOption);
+            SetNavigationKeys(closeOption, newTransactionOption, lastErrorOption);
         }
 
         #region Event Handlers

@@ -73,7 +73,7 @@ namespace UI.Features.Redemption
 
             this.confirmService = confirmService;
 
-            SetNatigationKeys(NavigationKey.CancelTransaction,
+            SetNavigationKeys(NavigationKey.CancelTransaction,
                               NavigationKey.ConfirmTransaction,
                               NavigationKey.SelectItem,
                               NavigationKey.VoidItem

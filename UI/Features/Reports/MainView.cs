@@ -29,7 +29,7 @@ namespace UI.Features.Reports
             Controls.Add(new Label { Text = "Cashier #:", Location = new Point(10, 103), Size = new Size(95, 20) });
             Controls.Add(new Label { Text = "[ENT] Cashier transactions\n[F1] Terminal settings", Location = new Point(10, 140), Size = new Size(220, 40) });
             Controls.Add(cashierTextBox);
-            SetNatigationKeys(NavigationKey.EscBack, NavigationKey.EntOK, NavigationKey.F1Print);
+            SetNavigationKeys(NavigationKey.EscBack, NavigationKey.EntOK, NavigationKey.F1Print);
         }
 
         public override void OnActivated()

@@ -18,7 +18,7 @@ namespace UI.Features.Settings
             Label menuLabel = new Label { Text = "1  Preferences\n2  Smart Card", Location = new Point(20, 80), Size = new Size(200, 60) };
             Controls.Add(titleLabel);
             Controls.Add(menuLabel);
-            SetNatigationKeys(NavigationKey.EscBack, NavigationKey.F2SetDate);
+            SetNavigationKeys(NavigationKey.EscBack, NavigationKey.F2SetDate);
         }
 
         public void OnESC_Back()

@@ -25,7 +25,7 @@ namespace UI.Features.Settings
             // before OnActivated reads their Tag values.
             InitializeComponent();
 
-            this.SetNatigationKeys(NavigationKey.EscCancel, NavigationKey.EntOK);
+            this.SetNavigationKeys(NavigationKey.EscCancel, NavigationKey.EntOK);
         }
 
         public void OnESC_Cancel()

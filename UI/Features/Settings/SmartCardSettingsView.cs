@@ -27,7 +27,7 @@ namespace UI.Features.Settings
         {
             InitializeComponent();
             this.userSettings = userSettings;
-            SetNatigationKeys(NavigationKey.EscBack, NavigationKey.EntOK);
+            SetNavigationKeys(NavigationKey.EscBack, NavigationKey.EntOK);
         }
 
         #endregion Constructor

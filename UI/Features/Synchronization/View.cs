@@ -28,7 +28,7 @@ namespace UI.Features.Synchronization
             titleLabel.Font = new Font(titleLabel.Font, FontStyle.Bold);
             Controls.Add(titleLabel);
             Controls.Add(statusLabel);
-            SetNatigationKeys(back);
+            SetNavigationKeys(back);
             worker.DoWork += delegate
             {
                 try

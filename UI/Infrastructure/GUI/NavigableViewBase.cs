@@ -13,7 +13,7 @@ namespace UI.Infrastructure.GUI
     public partial class NavigableViewBase : ViewBase
     {
         /// <summary>
-        /// The wiring of the last SetNatigationKeys call; the handlers of an earlier call do
+        /// The wiring of the last SetNavigationKeys call; the handlers of an earlier call do
         /// nothing.
         /// </summary>
         private object keysWiring;
@@ -47,7 +47,7 @@ namespace UI.Infrastructure.GUI
         /// keysからナビゲーションキーをセットする。
         /// </summary>
         /// <param name="keys"></param>
-        protected void SetNatigationKeys(params NavigationKey[] keys)
+        protected void SetNavigationKeys(params NavigationKey[] keys)
         {
             // 設定済み
             for (int i = this.panel1.Controls.Count - 1; 0 <= i; i--)
