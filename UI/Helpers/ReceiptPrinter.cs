@@ -106,7 +106,7 @@ namespace UI.Helpers
             try
             {
                 PrintHeader(terminalSettings);
-                ReceiptPrinter.PrintTittle("WIC Beginning Balance", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle("WIC Beginning Balance", transactionDate, PAN);
                 StartPrint();
                 this.PrintLines(wicAuthority, items, new DateTime?(endDateToSpend));
                 StartPrint();
@@ -143,7 +143,7 @@ namespace UI.Helpers
             try
             {
                 PrintHeader(terminalSettings);
-                ReceiptPrinter.PrintTittle("WIC Ending Balance", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle("WIC Ending Balance", transactionDate, PAN);
                 StartPrint();
                 // When an error message is given, it replaces the balance lines, but the footer
                 // and trailer still print.
@@ -180,7 +180,7 @@ namespace UI.Helpers
             {
                 PrintHeader(terminalSettings);
                 StartPrint();
-                ReceiptPrinter.PrintTittle("WIC Utilization Receipt", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle("WIC Utilization Receipt", transactionDate, PAN);
                 StartPrint();
                 this.PrintUtilizationLines(wicAuthority, items, trxitems, new DateTime?(endDateToSpend));
                 StartPrint();
@@ -211,7 +211,7 @@ namespace UI.Helpers
                 PrintHeader(terminalSettings);
                 // The balance receipt has no transaction, so it uses the device clock and the
                 // footer overload without trans or trace numbers.
-                ReceiptPrinter.PrintTittle("WIC Benefit Balance", WindowsCE.DateTime.Now, PAN);
+                ReceiptPrinter.PrintTitle("WIC Benefit Balance", WindowsCE.DateTime.Now, PAN);
                 StartPrint();
                 this.PrintLines(wicAuthority, items, new DateTime?(endDateToSpend));
                 StartPrint();
@@ -240,7 +240,7 @@ namespace UI.Helpers
             {
                 PrintHeader(ts);
                 StartPrint();
-                PrintTittle(CASHIER_RECEIPT, transactionDate);
+                PrintTitle(CASHIER_RECEIPT, transactionDate);
                 PrintTransactionLines(foodBasket.TransactionItems);
                 StartPrint();
                 PrintTotals(foodBasket, surcharge);
@@ -708,12 +708,12 @@ namespace UI.Helpers
             return output.ToArray();
         }
 
-        private static void PrintTittle(String title, DateTime transactionDate)
+        private static void PrintTitle(String title, DateTime transactionDate)
         {
-            PrintTittle(title, transactionDate, null);
+            PrintTitle(title, transactionDate, null);
         }
 
-        private static void PrintTittle(String title, DateTime transactionDate, String PAN)
+        private static void PrintTitle(String title, DateTime transactionDate, String PAN)
         {
             PrintLine('=');
             PrintCentered(title);
