@@ -580,7 +580,7 @@ namespace UI.Features.Redemption
                     }
                     else
                     {
-                        printAgain = !confirmReceiptService.ReceiptSuccessfullePrinted();
+                        printAgain = !confirmReceiptService.ReceiptSuccessfullyPrinted();
                     }
                 }
             }
@@ -678,7 +678,7 @@ namespace UI.Features.Redemption
                     }
                     else
                     {
-                        printAgain = !confirmReceiptService.ReceiptSuccessfullePrinted();
+                        printAgain = !confirmReceiptService.ReceiptSuccessfullyPrinted();
                     }
                 }
             }
@@ -744,7 +744,7 @@ namespace UI.Features.Redemption
                     }
                     else
                     {
-                        printAgain = !confirmReceiptService.ReceiptSuccessfullePrinted();
+                        printAgain = !confirmReceiptService.ReceiptSuccessfullyPrinted();
                     }
                 }
             }
@@ -778,7 +778,7 @@ namespace UI.Features.Redemption
                     }
                     else
                     {
-                        printAgain = !confirmReceiptService.ReceiptSuccessfullePrinted();
+                        printAgain = !confirmReceiptService.ReceiptSuccessfullyPrinted();
                     }                  
                 }
             }
@@ -806,7 +806,7 @@ namespace UI.Features.Redemption
                 }
                 finally
                 {
-                    printAgain = !confirmReceiptService.ReceiptSuccessfullePrinted();
+                    printAgain = !confirmReceiptService.ReceiptSuccessfullyPrinted();
                     System.Threading.Thread.Sleep(300);
                     // The pause and DoEvents let the UI repaint between attempts.
                     Application.DoEvents();

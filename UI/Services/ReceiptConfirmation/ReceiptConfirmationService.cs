@@ -8,7 +8,7 @@ namespace UI.Services.ReceiptConfirmation
     /// </summary>
     public class ReceiptConfirmationService
     {
-        public bool ReceiptSuccessfullePrinted()
+        public bool ReceiptSuccessfullyPrinted()
         {
             DialogResult result = MessageBox.Show("Receipt successfully printed?", "Print Receipt", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
             return result == DialogResult.Yes;
