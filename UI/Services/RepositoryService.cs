@@ -595,7 +595,7 @@ namespace UI.Services
         /// <summary>
         /// Reads the same transaction file with the Previous record layout.
         /// </summary>
-        public IEnumerable<Previous.Transaction> ReadOldFomartTransactions()
+        public IEnumerable<Previous.Transaction> ReadOldFormatTransactions()
         {
             var store = new ComplexEntityFileStore<Previous.Transaction, Previous.TransactionDetail>(TransactionsFileName);
             try

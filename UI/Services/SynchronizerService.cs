@@ -133,7 +133,7 @@ namespace UI.Services
             try
             {
                 TransactionData[] sales = userSettings.ControlSettings.Upgraded
-                    ? repository.ReadOldFomartTransactions().Select(t => ToData(t)).ToArray()
+                    ? repository.ReadOldFormatTransactions().Select(t => ToData(t)).ToArray()
                     : repository.ReadTransactions().Select(t => ToData(t)).ToArray();
                 Checked(service.SendTransactions(new SendTransactionRequest { TerminalData = terminal, SiteId = settings.SiteId, SiteIdSpecified = true, Transactions = sales }));
                 repository.DeleteTransactions();
