@@ -35,7 +35,7 @@ namespace UI.Infrastructure.IoC
 
         public static string MessageBox = "view:MessageBox";
 
-        public static string SytemErrorView = "view:SytemErrorView";
+        public static string SystemErrorView = "view:SystemErrorView";
 
         public static string BalanceInquiry = "view:BalanceInquiry";
 
