@@ -20,7 +20,7 @@ namespace UI.Features.EnterItem
       this.itemDescriptionLabel = new System.Windows.Forms.Label();
       this.optionsLabel = new System.Windows.Forms.Label();
       this.pictureBox1 = new System.Windows.Forms.PictureBox();
-      this.quantityTextBox = new CustomControls.NumericTextBox();
+      this.upcpluTextBox = new CustomControls.NumericTextBox();
       this.SuspendLayout();
       // 
       // label1
@@ -53,21 +53,21 @@ namespace UI.Features.EnterItem
       this.pictureBox1.Name = "pictureBox1";
       this.pictureBox1.Size = new System.Drawing.Size(205, 205);
       // 
-      // quantityTextBox
+      // upcpluTextBox
       // 
-      this.quantityTextBox.BackColor = System.Drawing.Color.White;
-      this.quantityTextBox.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Bold);
-      this.quantityTextBox.ForeColor = System.Drawing.Color.Black;
-      this.quantityTextBox.Location = new System.Drawing.Point(20, 80);
-      this.quantityTextBox.MaxLength = 17;
-      this.quantityTextBox.Multiline = true;
-      this.quantityTextBox.Name = "quantityTextBox";
-      this.quantityTextBox.NumberOfDecimalPlaces = 0;
-      this.quantityTextBox.NumberOfWholePlaces = 17;
-      this.quantityTextBox.Size = new System.Drawing.Size(167, 22);
-      this.quantityTextBox.TabIndex = 11;
-      this.quantityTextBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-      this.quantityTextBox.TextChanged += new System.EventHandler(this.quantityTextBox_TextChanged_1);
+      this.upcpluTextBox.BackColor = System.Drawing.Color.White;
+      this.upcpluTextBox.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Bold);
+      this.upcpluTextBox.ForeColor = System.Drawing.Color.Black;
+      this.upcpluTextBox.Location = new System.Drawing.Point(20, 80);
+      this.upcpluTextBox.MaxLength = 17;
+      this.upcpluTextBox.Multiline = true;
+      this.upcpluTextBox.Name = "upcpluTextBox";
+      this.upcpluTextBox.NumberOfDecimalPlaces = 0;
+      this.upcpluTextBox.NumberOfWholePlaces = 17;
+      this.upcpluTextBox.Size = new System.Drawing.Size(167, 22);
+      this.upcpluTextBox.TabIndex = 11;
+      this.upcpluTextBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+      this.upcpluTextBox.TextChanged += new System.EventHandler(this.upcpluTextBox_TextChanged);
       // 
       // EnterItemForm
       // 
@@ -80,7 +80,7 @@ namespace UI.Features.EnterItem
       this.Controls.Add(this.optionsLabel);
       this.Controls.Add(this.itemDescriptionLabel);
       this.Controls.Add(this.label1);
-      this.Controls.Add(this.quantityTextBox);
+      this.Controls.Add(this.upcpluTextBox);
       this.Controls.Add(this.pictureBox1);
       this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
       this.KeyPreview = true;
@@ -94,7 +94,7 @@ namespace UI.Features.EnterItem
       this.ResumeLayout(false);
     }
 
-    private CustomControls.NumericTextBox quantityTextBox;
+    private CustomControls.NumericTextBox upcpluTextBox;
     private System.Windows.Forms.Label label1;
     private System.Windows.Forms.Label itemDescriptionLabel;
     private System.Windows.Forms.Label optionsLabel;

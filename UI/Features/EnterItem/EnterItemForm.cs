@@ -45,7 +45,7 @@ namespace UI.Features.EnterItem
       if (searchAgain)
       {
         searchAgain = false;
-        _backgroundWorker.RunWorkerAsync(quantityTextBox.Text);
+        _backgroundWorker.RunWorkerAsync(upcpluTextBox.Text);
         return;
       }
 
@@ -77,7 +77,7 @@ namespace UI.Features.EnterItem
       this.SearchItem((String)e.Argument);
     }
 
-    private void quantityTextBox_TextChanged_1(object sender, EventArgs e)
+    private void upcpluTextBox_TextChanged(object sender, EventArgs e)
     {
       // A BackgroundWorker cannot run two jobs at once, and its completion comes back on this
       // thread: a keystroke during a search leaves the new text to that completion.
@@ -86,7 +86,7 @@ namespace UI.Features.EnterItem
         searchAgain = true;
         return;
       }
-      _backgroundWorker.RunWorkerAsync(quantityTextBox.Text);
+      _backgroundWorker.RunWorkerAsync(upcpluTextBox.Text);
     }
 
     private void SearchItem(String upcplu)
