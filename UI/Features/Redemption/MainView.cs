@@ -96,12 +96,12 @@ namespace UI.Features.Redemption
             {
                 ISmartPart ledPanel = RootWorkItem.SmartParts[ViewNames.ParticipantLed];
                 ((SmartPartParticipantLed)ledPanel).Clear();
-                this.workspace1.Show((ISmartPart)ledPanel);
+                this.workspace1.Show(ledPanel);
                 ledPanel = RootWorkItem.SmartParts[ViewNames.CashierLed];
                 ((SmartPartCashierLed)ledPanel).Clear();
-                this.workspace3.Show((ISmartPart)ledPanel);
+                this.workspace3.Show(ledPanel);
                 ledPanel = RootWorkItem.SmartParts[ViewNames.TerminalMode];
-                this.workspace2.Show((ISmartPart)ledPanel);
+                this.workspace2.Show(ledPanel);
                 _activated = true;
             }
             // A presenter that did not initialize keeps F1 and F2 off, as Initialize left them.
@@ -207,11 +207,11 @@ namespace UI.Features.Redemption
             // The panels leave their workspaces and the presenter is disposed before the main menu
             // is pushed. Initialize must run again before this view is used once more.
             ISmartPart ledPanel = RootWorkItem.SmartParts[ViewNames.ParticipantLed];
-            this.workspace1.Close((ISmartPart)ledPanel);
+            this.workspace1.Close(ledPanel);
             ledPanel = RootWorkItem.SmartParts[ViewNames.CashierLed];
-            this.workspace3.Close((ISmartPart)ledPanel);
+            this.workspace3.Close(ledPanel);
             ledPanel = RootWorkItem.SmartParts[ViewNames.TerminalMode];
-            this.workspace2.Close((ISmartPart)ledPanel);
+            this.workspace2.Close(ledPanel);
             _activated = false;
             Presenter.Dispose();
             Stack.Push<MainMenuView>();
