@@ -90,9 +90,8 @@ namespace UI.Helpers
 
             _pinEntry.Dispose();
 
-            FormContainer _fc = RootWorkItem.Items.Get<FormContainer>(ViewNames.FormContainer);
             // Redraws the form container after the modal PIN form is gone.
-            _fc.Refresh();
+            RootWorkItem.Items.Get<FormContainer>(ViewNames.FormContainer).Refresh();
 
             return returnResult;
 

@@ -40,9 +40,7 @@ namespace UI.Features.BalanceInquiry
 
             try
             {
-                ReceiptPrinter _receiptPrinter = new ReceiptPrinter();
-
-                _receiptPrinter.PrintWICBenefitBalance(_securityService.Cashier, _currentTransaction.WICAuthority, _currentTransaction.PAN,
+                new ReceiptPrinter().PrintWICBenefitBalance(_securityService.Cashier, _currentTransaction.WICAuthority, _currentTransaction.PAN,
                         _currentTransaction.FirstDateToSpend.Value,
                        _currentTransaction.ExpirationDate, _currentTransaction.Items);
             }

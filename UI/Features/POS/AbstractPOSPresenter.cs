@@ -683,9 +683,7 @@ namespace UI.Features.POS
 
                     // The reader's serial port is closed only after the session closed
                     // successfully.
-                    SCReaderCE.Stm7700CardWrapper st = new SCReaderCE.Stm7700CardWrapper();
-
-                    st.CloseSerialPort();
+                    new SCReaderCE.Stm7700CardWrapper().CloseSerialPort();
                 }
 
                 _view.Close();

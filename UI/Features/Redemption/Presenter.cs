@@ -556,8 +556,7 @@ namespace UI.Features.Redemption
                 try
                 {
                     lastException = null;
-                    ReceiptPrinter receiptPrinter = new ReceiptPrinter();
-                    receiptPrinter.PrintUtilizationReceipt(_securityService.Cashier, _currentTransaction.TransactionDate,
+                    new ReceiptPrinter().PrintUtilizationReceipt(_securityService.Cashier, _currentTransaction.TransactionDate,
                                                            _currentTransaction.TransactionNumber,
                                                            _currentTransaction.TraceAuditNumber,
                                                            _currentTransaction.WICAuthority,

@@ -37,8 +37,7 @@ namespace UI.Services.TerminalTime
         {
             get
             {
-                DateTime date = monthCalendar1.SelectionStart;
-                return new DateTime(date.Year, monthCalendar1.SelectionStart.Month, monthCalendar1.SelectionStart.Day, dateTimePicker1.Value.Hour, dateTimePicker1.Value.Minute, dateTimePicker1.Value.Second);
+                return new DateTime(monthCalendar1.SelectionStart.Year, monthCalendar1.SelectionStart.Month, monthCalendar1.SelectionStart.Day, dateTimePicker1.Value.Hour, dateTimePicker1.Value.Minute, dateTimePicker1.Value.Second);
             }
         }
 
