@@ -757,8 +757,8 @@ namespace UI.Services
                 var catSubcat = new Dictionary<string, long>();
                 var aCount = aplStore.Count();
 
-                APLRecord a = null;
-                APLRecord p = null;
+                APLRecord apl = null;
+                APLRecord previous = null;
                 bool setter;
 
                 // Walks the APL in file order and keeps, for each category and subcategory key,
@@ -769,9 +769,9 @@ namespace UI.Services
                 for (; i < aCount; i++)
                 {
                     setter = true;
-                    p = a;
-                    a = aplStore.Read(i);
-                    if (p == null || p.CompareTo(a) != 0 || !p.CategoryCode.Equals(a.CategoryCode) || !p.SubcategoryCode.Equals(a.SubcategoryCode))
+                    previous = apl;
+                    apl = aplStore.Read(i);
+                    if (previous == null || previous.CompareTo(apl) != 0 || !previous.CategoryCode.Equals(apl.CategoryCode) || !previous.SubcategoryCode.Equals(apl.SubcategoryCode))
                     {
                         setter = true;
                     }
@@ -779,7 +779,7 @@ namespace UI.Services
                     {
                         // Both bounds are inclusive, as in the item lookup: a record starting
                         // today is inside the window.
-                        if ((a.StartDate != null && a.StartDate.Value > WindowsCE.DateTime.Now.Date) || (a.EndDate != null && a.EndDate.Value < WindowsCE.DateTime.Now.Date))
+                        if ((apl.StartDate != null && apl.StartDate.Value > WindowsCE.DateTime.Now.Date) || (apl.EndDate != null && apl.EndDate.Value < WindowsCE.DateTime.Now.Date))
                         {
                             setter = false;
                         }
@@ -791,7 +791,7 @@ namespace UI.Services
 
                     // The key is the two codes joined with no separator. It becomes the BEN
                     // record's CatSubcatCode.
-                    var key = String.Format("{0}{1}", a.CategoryCode, a.SubcategoryCode);
+                    var key = String.Format("{0}{1}", apl.CategoryCode, apl.SubcategoryCode);
                     if (!catSubcat.ContainsKey(key))
                     {
                         catSubcat.Add(key, i);
@@ -807,13 +807,13 @@ namespace UI.Services
                 // the file.
                 foreach (var key in catSubcat.Keys.OrderBy(r => r))
                 {
-                    a = aplStore.Read(catSubcat[key]);
+                    apl = aplStore.Read(catSubcat[key]);
                     var benRecord = new BENRecord
                     {
                         CatSubcatCode = key,
-                        CategoryDescription = a.CategoryDescription,
-                        SubcategoryDescription = a.SubcategoryDescription,
-                        BenefitUnit = a.BenefitUnit
+                        CategoryDescription = apl.CategoryDescription,
+                        SubcategoryDescription = apl.SubcategoryDescription,
+                        BenefitUnit = apl.BenefitUnit
                     };
 
                     benStore.Append(benRecord);
