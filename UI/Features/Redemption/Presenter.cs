@@ -519,16 +519,16 @@ namespace UI.Features.Redemption
             if (signature.Length > 0)
             {
                 byte[] bSeed = new byte[4];
-                byte[] x = new byte[4];
-                byte[] y = new byte[4];
+                byte[] bCVer = new byte[4];
+                byte[] bNVer = new byte[4];
 
                 Array.Copy(signature, bSeed, 4);
-                Array.Copy(signature, 4, x, 0, 4);
-                Array.Copy(signature, 8, y, 0, 4);
+                Array.Copy(signature, 4, bCVer, 0, 4);
+                Array.Copy(signature, 8, bNVer, 0, 4);
 
                 string seed = BinaryHelper.ByteArrayToHexString(bSeed);
-                string cVer = BinaryHelper.ByteArrayToHexString(x);
-                string nVer = BinaryHelper.ByteArrayToHexString(y);
+                string cVer = BinaryHelper.ByteArrayToHexString(bCVer);
+                string nVer = BinaryHelper.ByteArrayToHexString(bNVer);
 
                 // Each field is prefixed by a fixed tag and length, with 04 being the 4-byte
                 // length. For example, bytes 01 02 03 04 for the first field give "8204" followed
