@@ -100,7 +100,7 @@ namespace UI.Helpers
 
         public void PrintWICBeginningBalance(Cashier cashier, DateTime transactionDate, int transactionNumber, int traceAuditNumber, WICAuthority wicAuthority, string PAN, DateTime firstDateToSpend, DateTime endDateToSpend, List<WICItemStructure> items)
         {
-            Exception exception1 = null;
+            Exception exception = null;
             TerminalSettings terminalSettings = RootWorkItem.Services.Get<RepositoryService>().CurrentTerminalSettings;
             this.InitPrinter();
             try
@@ -116,8 +116,8 @@ namespace UI.Helpers
             }
             catch (System.Exception ex)
             {
-                exception1 = ex;
-                // `throw ex` resets the stack trace; exception1 only tells ClosePrinter that an
+                exception = ex;
+                // `throw ex` resets the stack trace; `exception` only tells ClosePrinter that an
                 // error happened.
                 throw ex;
             }
@@ -127,7 +127,7 @@ namespace UI.Helpers
                 // failure can replace the original exception.
                 try
                 {
-                    this.ClosePrinter(exception1 != null);
+                    this.ClosePrinter(exception != null);
                 }
                 catch
                 {
@@ -137,7 +137,7 @@ namespace UI.Helpers
 
         public void PrintWICEndingBalance(Cashier cashier, DateTime transactionDate, int transactionNumber, int traceAuditNumber, WICAuthority wicAuthority, string PAN, DateTime? endDateToSpend, string errorMessage, List<WICItemStructure> items)
         {
-            Exception exception1 = null;
+            Exception exception = null;
             TerminalSettings terminalSettings = RootWorkItem.Services.Get<RepositoryService>().CurrentTerminalSettings;
             this.InitPrinter();
             try
@@ -162,18 +162,18 @@ namespace UI.Helpers
             }
             catch (System.Exception ex)
             {
-                exception1 = ex;
+                exception = ex;
                 throw ex;
             }
             finally
             {
-                this.ClosePrinter(exception1 != null);
+                this.ClosePrinter(exception != null);
             }
         }
 
         public void PrintUtilizationReceipt(Cashier cashier, DateTime transactionDate, int transactionNumber, int traceAuditNumber, WICAuthority wicAuthority, string PAN, DateTime firstDateToSpend, DateTime endDateToSpend, List<UtilizationItem> items, IEnumerable<TransactionItem> trxitems)
         {
-            Exception exception1 = null;
+            Exception exception = null;
             TerminalSettings terminalSettings = RootWorkItem.Services.Get<RepositoryService>().CurrentTerminalSettings;
             this.InitPrinter();
             try
@@ -191,18 +191,18 @@ namespace UI.Helpers
             }
             catch (System.Exception ex)
             {
-                exception1 = ex;
+                exception = ex;
                 throw ex;
             }
             finally
             {
-                this.ClosePrinter(exception1 != null);
+                this.ClosePrinter(exception != null);
             }
         }
 
         public void PrintWICBenefitBalance(Cashier cashier, WICAuthority wicAuthority, string PAN, DateTime firstDateToSpend, DateTime endDateToSpend, List<WICItemStructure> items)
         {
-            Exception exception1 = null;
+            Exception exception = null;
             TerminalSettings terminalSettings = RootWorkItem.Services.Get<RepositoryService>().CurrentTerminalSettings;
             this.InitPrinter();
             try
@@ -222,12 +222,12 @@ namespace UI.Helpers
             }
             catch (System.Exception ex)
             {
-                exception1 = ex;
+                exception = ex;
                 throw ex;
             }
             finally
             {
-                this.ClosePrinter(exception1 != null);
+                this.ClosePrinter(exception != null);
             }
         }
 
