@@ -84,11 +84,11 @@ namespace UI.Infrastructure.GUI
             var actionsAndControls =
                 from method in GetActionMethods(controlType).Where(method => method.GetParameters().Length == 0)
                 let name = method.Name.Substring(2)
-                select new { method, elementName = name } into a
+                select new { method, elementName = name } into named
                     // メソッド名のControlが取得できない場合は無視
-                    select new { a, matchingControl = GetControl(control, typeof(CustomControls.PictureBoxEx), a.elementName) as CustomControls.PictureBoxEx } into a
-                    where(a.matchingControl != null)
-                    select new { a.a.method, a.matchingControl };
+                    select new { named, matchingControl = GetControl(control, typeof(CustomControls.PictureBoxEx), named.elementName) as CustomControls.PictureBoxEx } into matched
+                    where(matched.matchingControl != null)
+                    select new { matched.named.method, matched.matchingControl };
 
             // The query above is lazy, so the reflection and control-tree search run only when
             // this loop enumerates it.
