@@ -68,9 +68,9 @@ namespace UI.Features.Settings
 
           // The flag is taken before the assignment, so the logger is set up again only when the
           // trace setting really changes.
-          bool flag = (userSettings.PreferencesSettings.TraceActive != checkBox3.Checked);
+          bool traceChanged = (userSettings.PreferencesSettings.TraceActive != checkBox3.Checked);
           userSettings.PreferencesSettings.TraceActive = checkBox3.Checked;
-          if (flag)
+          if (traceChanged)
             LoggerHelper.Configure(userSettings.PreferencesSettings.TraceActive);
 
           userSettings.PreferencesSettings.AutoWifi = checkBox4.Checked;
