@@ -254,9 +254,9 @@ namespace UI.Features.Redemption
             transactionView.AddItem(description, price, quantity, splittedAmount);
         }
         
-        internal void VoidItem(CustomControls.TransactionLineViewModel item, int p)
+        internal void VoidItem(CustomControls.TransactionLineViewModel item, int quantity)
         {
-            transactionView.VoidItem(item, p);
+            transactionView.VoidItem(item, quantity);
         }
 
         internal void RefreshTransactionLines(IEnumerable<TransactionItem> lines)

@@ -159,9 +159,9 @@ namespace UI.Features.Redemption
             transactionView1.AddItem(description, price, quantity, splittedAmount);
         }
 
-        internal void VoidItem(CustomControls.TransactionLineViewModel item, int p)
+        internal void VoidItem(CustomControls.TransactionLineViewModel item, int quantity)
         {
-            transactionView1.VoidItem(item, p);
+            transactionView1.VoidItem(item, quantity);
         }
 
         /// <summary>
