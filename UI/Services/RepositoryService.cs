@@ -365,13 +365,13 @@ namespace UI.Services
             }
         }
 
-        public BENRecord SearchBENRecord(BENRecord b, WICAuthority wa)
+        public BENRecord SearchBENRecord(BENRecord ben, WICAuthority wa)
         {
             var store = new FileStore<BENRecord>(GetBENFileName(wa.BIN));
             try
             {
                 store.Open(false);
-                return store.BinarySearch(b);
+                return store.BinarySearch(ben);
             }
             finally
             {
