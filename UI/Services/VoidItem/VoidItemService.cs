@@ -10,14 +10,14 @@ namespace UI.Services.VoidItem
       // The form offers only the quantity not yet voided. Example: Multiplier 5 and VoidMultiplier
       // 2 give 3.
       voidItemForm.SetItem(transactionItem.StoreItemDescription, transactionItem.Multiplier - transactionItem.VoidMultiplier);
-      int? v = null;
+      int? multiplicity = null;
       // Returns null when the dialog is cancelled or the quantity is zero.
       if (voidItemForm.ShowDialog() == System.Windows.Forms.DialogResult.OK && voidItemForm.Multiplicity > 0)
       {
-        v = voidItemForm.Multiplicity;
+        multiplicity = voidItemForm.Multiplicity;
       }
       voidItemForm.Dispose();
-      return v;
+      return multiplicity;
     }
 	}
 }
