@@ -106,7 +106,7 @@ namespace UI.Helpers
             try
             {
                 PrintHeader(terminalSettings);
-                ReceiptPrinter.PrintTitle("WIC Beginning Balance", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle(BEGINNING_BALANCE, transactionDate, PAN);
                 StartPrint();
                 this.PrintLines(wicAuthority, items, new DateTime?(endDateToSpend));
                 StartPrint();
@@ -143,7 +143,7 @@ namespace UI.Helpers
             try
             {
                 PrintHeader(terminalSettings);
-                ReceiptPrinter.PrintTitle("WIC Ending Balance", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle(ENDING_BALANCE, transactionDate, PAN);
                 StartPrint();
                 // When an error message is given, it replaces the balance lines, but the footer
                 // and trailer still print.
@@ -180,7 +180,7 @@ namespace UI.Helpers
             {
                 PrintHeader(terminalSettings);
                 StartPrint();
-                ReceiptPrinter.PrintTitle("WIC Utilization Receipt", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle(UTILIZATION_RECEIPT, transactionDate, PAN);
                 StartPrint();
                 this.PrintUtilizationLines(wicAuthority, items, trxitems, new DateTime?(endDateToSpend));
                 StartPrint();
@@ -211,7 +211,7 @@ namespace UI.Helpers
                 PrintHeader(terminalSettings);
                 // The balance receipt has no transaction, so it uses the device clock and the
                 // footer overload without trans or trace numbers.
-                ReceiptPrinter.PrintTitle("WIC Benefit Balance", WindowsCE.DateTime.Now, PAN);
+                ReceiptPrinter.PrintTitle(BENEFIT_BALANCE, WindowsCE.DateTime.Now, PAN);
                 StartPrint();
                 this.PrintLines(wicAuthority, items, new DateTime?(endDateToSpend));
                 StartPrint();
