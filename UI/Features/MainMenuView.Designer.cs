@@ -83,7 +83,7 @@ namespace UI.Features
       this.pictureBox4.Name = "pictureBox4";
       this.pictureBox4.Size = new System.Drawing.Size(80, 80);
       this.pictureBox4.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
-      this.pictureBox4.DoubleClick += new System.EventHandler(this.menuItemSettings_Click);
+      this.pictureBox4.DoubleClick += new System.EventHandler(this.menuItemReports_Click);
       // 
       // MainMenuView
       // 

@@ -166,7 +166,7 @@ namespace UI.Features
     /// <summary>
     /// Wired to the fourth tile. It opens Reports, the same as key 4.
     /// </summary>
-    private void menuItemSettings_Click(object sender, EventArgs e)
+    private void menuItemReports_Click(object sender, EventArgs e)
     {
       OpenReports();
     }
