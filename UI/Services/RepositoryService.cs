@@ -730,13 +730,13 @@ namespace UI.Services
             // counts toward the retention above on later runs.
             if (File.Exists(TransactionsFileName))
             {
-                var fileName2 = Path.Combine(FileSystemHelper.BackupPath, String.Format("{0}{1}_BKP.dat", WindowsCE.DateTime.Now.ToString("yyyyddMMHHmmss"), WindowsCE.DateTime.Now.Millisecond));
-                trxLogger.InfoFormat("move file: {0} to {1}", TransactionsFileName, fileName2);
-                File.Move(TransactionsFileName, fileName2);
+                var backupFileName = Path.Combine(FileSystemHelper.BackupPath, String.Format("{0}{1}_BKP.dat", WindowsCE.DateTime.Now.ToString("yyyyddMMHHmmss"), WindowsCE.DateTime.Now.Millisecond));
+                trxLogger.InfoFormat("move file: {0} to {1}", TransactionsFileName, backupFileName);
+                File.Move(TransactionsFileName, backupFileName);
                 // The move is checked afterward, and a missing target is raised as an error.
-                if (!File.Exists(fileName2))
+                if (!File.Exists(backupFileName))
                 {
-                    trxLogger.ErrorFormat("{0} does not exists", fileName2);
+                    trxLogger.ErrorFormat("{0} does not exists", backupFileName);
                     throw new Exception("FileSystem error");
                 }
             }
