@@ -39,7 +39,7 @@ namespace UI.Features
       // - Exit this program
       // PURP KEY/F1:
       // - Settings/Programming mode
-      SetNatigationKeys(new NavigationKey[] {
+      SetNavigationKeys(new NavigationKey[] {
         NavigationKey.EscClose,
         NavigationKey.F1Settings});
 
@@ -166,7 +166,7 @@ namespace UI.Features
     /// <summary>
     /// Wired to the fourth tile. It opens Reports, the same as key 4.
     /// </summary>
-    private void menuItemSettings_Click(object sender, EventArgs e)
+    private void menuItemReports_Click(object sender, EventArgs e)
     {
       OpenReports();
     }

@@ -100,13 +100,13 @@ namespace UI.Helpers
 
         public void PrintWICBeginningBalance(Cashier cashier, DateTime transactionDate, int transactionNumber, int traceAuditNumber, WICAuthority wicAuthority, string PAN, DateTime firstDateToSpend, DateTime endDateToSpend, List<WICItemStructure> items)
         {
-            Exception exception1 = null;
+            Exception exception = null;
             TerminalSettings terminalSettings = RootWorkItem.Services.Get<RepositoryService>().CurrentTerminalSettings;
             this.InitPrinter();
             try
             {
                 PrintHeader(terminalSettings);
-                ReceiptPrinter.PrintTittle("WIC Beginning Balance", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle(BEGINNING_BALANCE, transactionDate, PAN);
                 StartPrint();
                 this.PrintLines(wicAuthority, items, new DateTime?(endDateToSpend));
                 StartPrint();
@@ -116,8 +116,8 @@ namespace UI.Helpers
             }
             catch (System.Exception ex)
             {
-                exception1 = ex;
-                // `throw ex` resets the stack trace; exception1 only tells ClosePrinter that an
+                exception = ex;
+                // `throw ex` resets the stack trace; `exception` only tells ClosePrinter that an
                 // error happened.
                 throw ex;
             }
@@ -127,7 +127,7 @@ namespace UI.Helpers
                 // failure can replace the original exception.
                 try
                 {
-                    this.ClosePrinter(exception1 != null);
+                    this.ClosePrinter(exception != null);
                 }
                 catch
                 {
@@ -137,13 +137,13 @@ namespace UI.Helpers
 
         public void PrintWICEndingBalance(Cashier cashier, DateTime transactionDate, int transactionNumber, int traceAuditNumber, WICAuthority wicAuthority, string PAN, DateTime? endDateToSpend, string errorMessage, List<WICItemStructure> items)
         {
-            Exception exception1 = null;
+            Exception exception = null;
             TerminalSettings terminalSettings = RootWorkItem.Services.Get<RepositoryService>().CurrentTerminalSettings;
             this.InitPrinter();
             try
             {
                 PrintHeader(terminalSettings);
-                ReceiptPrinter.PrintTittle("WIC Ending Balance", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle(ENDING_BALANCE, transactionDate, PAN);
                 StartPrint();
                 // When an error message is given, it replaces the balance lines, but the footer
                 // and trailer still print.
@@ -162,25 +162,25 @@ namespace UI.Helpers
             }
             catch (System.Exception ex)
             {
-                exception1 = ex;
+                exception = ex;
                 throw ex;
             }
             finally
             {
-                this.ClosePrinter(exception1 != null);
+                this.ClosePrinter(exception != null);
             }
         }
 
         public void PrintUtilizationReceipt(Cashier cashier, DateTime transactionDate, int transactionNumber, int traceAuditNumber, WICAuthority wicAuthority, string PAN, DateTime firstDateToSpend, DateTime endDateToSpend, List<UtilizationItem> items, IEnumerable<TransactionItem> trxitems)
         {
-            Exception exception1 = null;
+            Exception exception = null;
             TerminalSettings terminalSettings = RootWorkItem.Services.Get<RepositoryService>().CurrentTerminalSettings;
             this.InitPrinter();
             try
             {
                 PrintHeader(terminalSettings);
                 StartPrint();
-                ReceiptPrinter.PrintTittle("WIC Utilization Receipt", transactionDate, PAN);
+                ReceiptPrinter.PrintTitle(UTILIZATION_RECEIPT, transactionDate, PAN);
                 StartPrint();
                 this.PrintUtilizationLines(wicAuthority, items, trxitems, new DateTime?(endDateToSpend));
                 StartPrint();
@@ -191,18 +191,18 @@ namespace UI.Helpers
             }
             catch (System.Exception ex)
             {
-                exception1 = ex;
+                exception = ex;
                 throw ex;
             }
             finally
             {
-                this.ClosePrinter(exception1 != null);
+                this.ClosePrinter(exception != null);
             }
         }
 
         public void PrintWICBenefitBalance(Cashier cashier, WICAuthority wicAuthority, string PAN, DateTime firstDateToSpend, DateTime endDateToSpend, List<WICItemStructure> items)
         {
-            Exception exception1 = null;
+            Exception exception = null;
             TerminalSettings terminalSettings = RootWorkItem.Services.Get<RepositoryService>().CurrentTerminalSettings;
             this.InitPrinter();
             try
@@ -211,7 +211,7 @@ namespace UI.Helpers
                 PrintHeader(terminalSettings);
                 // The balance receipt has no transaction, so it uses the device clock and the
                 // footer overload without trans or trace numbers.
-                ReceiptPrinter.PrintTittle("WIC Benefit Balance", WindowsCE.DateTime.Now, PAN);
+                ReceiptPrinter.PrintTitle(BENEFIT_BALANCE, WindowsCE.DateTime.Now, PAN);
                 StartPrint();
                 this.PrintLines(wicAuthority, items, new DateTime?(endDateToSpend));
                 StartPrint();
@@ -222,12 +222,12 @@ namespace UI.Helpers
             }
             catch (System.Exception ex)
             {
-                exception1 = ex;
+                exception = ex;
                 throw ex;
             }
             finally
             {
-                this.ClosePrinter(exception1 != null);
+                this.ClosePrinter(exception != null);
             }
         }
 
@@ -240,7 +240,7 @@ namespace UI.Helpers
             {
                 PrintHeader(ts);
                 StartPrint();
-                PrintTittle(CASHIER_RECEIPT, transactionDate);
+                PrintTitle(CASHIER_RECEIPT, transactionDate);
                 PrintTransactionLines(foodBasket.TransactionItems);
                 StartPrint();
                 PrintTotals(foodBasket, surcharge);
@@ -708,12 +708,12 @@ namespace UI.Helpers
             return output.ToArray();
         }
 
-        private static void PrintTittle(String title, DateTime transactionDate)
+        private static void PrintTitle(String title, DateTime transactionDate)
         {
-            PrintTittle(title, transactionDate, null);
+            PrintTitle(title, transactionDate, null);
         }
 
-        private static void PrintTittle(String title, DateTime transactionDate, String PAN)
+        private static void PrintTitle(String title, DateTime transactionDate, String PAN)
         {
             PrintLine('=');
             PrintCentered(title);
